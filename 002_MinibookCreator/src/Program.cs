@@ -4,7 +4,7 @@ using MinibookCreator.Model;
 
 namespace MinibookCreator
 {
-    static class Program
+    public static class Program
     {
         public static UserSettings settings;
         public static List<MiniBookTemplate> lstTemplates = new List<MiniBookTemplate>();
