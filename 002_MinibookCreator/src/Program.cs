@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Windows.Forms;
 using MinibookCreator.Model;
+using MinibookCreator.View;
 
 namespace MinibookCreator
 {
@@ -8,5 +11,46 @@ namespace MinibookCreator
     {
         public static UserSettings settings;
         public static List<MiniBookTemplate> lstTemplates = new List<MiniBookTemplate>();
+
+        /// <summary>
+        /// The splash screen shows while the first main window is built. Start Page closes the main
+        /// window with Retry, which opens it again with a new book; any other result ends the
+        /// program.
+        /// </summary>
+        [STAThread]
+        static void Main(string[] args)
+        {
+            Application.EnableVisualStyles();
+            Application.SetCompatibleTextRenderingDefault(false);
+            settings = UserSettings.LoadFromXML(Properties.Settings.Default.SettingsXML);
+            lstTemplates = LoadTemplates(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Templates"));
+
+            MainSplashScreen splash = new MainSplashScreen();
+            splash.Show();
+            splash.Refresh();
+            frmMiniBookCreator2 frm = new frmMiniBookCreator2(args);
+            splash.Close();
+            Application.Run(frm);
+            while (frm.DialogResult == DialogResult.Retry)
+            {
+                frm = new frmMiniBookCreator2(new string[0]);
+                Application.Run(frm);
+            }
+        }
+
+        /// <summary>
+        /// One template per .mbk file of the folder, titled by its file name without the extension.
+        /// A missing folder gives an empty list.
+        /// </summary>
+        public static List<MiniBookTemplate> LoadTemplates(string sFolder)
+        {
+            List<MiniBookTemplate> lst = new List<MiniBookTemplate>();
+            if (Directory.Exists(sFolder))
+            {
+                foreach (string sFile in Directory.GetFiles(sFolder, "*.mbk"))
+                    lst.Add(new MiniBookTemplate(Path.GetFileNameWithoutExtension(sFile), "", "", null, null, sFile));
+            }
+            return lst;
+        }
     }
 }
