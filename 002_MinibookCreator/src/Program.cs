@@ -27,7 +27,7 @@ namespace MinibookCreator
 
             MainSplashScreen splash = new MainSplashScreen();
             splash.Show();
-            splash.Refresh();
+            Application.DoEvents();
             frmMiniBookCreator2 frm = new frmMiniBookCreator2(args);
             splash.Close();
             Application.Run(frm);
