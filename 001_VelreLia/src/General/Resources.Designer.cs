@@ -1,7 +1,7 @@
 namespace VelreLia.General
 {
     /// <summary>
-    /// Strongly-typed access to the strings of Resources.resx.
+    /// Strongly-typed access to Resources.resx: the trace log error text and the MLMessageBoxIcons images.
     /// </summary>
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
