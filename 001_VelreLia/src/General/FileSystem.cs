@@ -17,6 +17,7 @@ namespace VelreLia.General
         public const int COPY_FILE_OPEN_SOURCE_FOR_WRITE = 0x00000004;
         public const int COPY_FILE_RESTARTABLE = 0x00000002;
         public const int COPY_FILE_COPY_SYMLINK = 0x00000800;
+        public const int COPY_PROGRESS_REASON_CHUNK_FINISHED = 0;
         
         public delegate void CopyStartDelegate(string sSourceFile, string sDestinationFile);
         public delegate int CopyFileExCallbackDelegate(long TotalFileSize,

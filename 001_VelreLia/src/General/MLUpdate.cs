@@ -1,5 +1,5 @@
 using System;
-using VelreLia.Logging;
+using VelreLia.General;
 using System.Windows.Forms;
 
 namespace VelreLia.General

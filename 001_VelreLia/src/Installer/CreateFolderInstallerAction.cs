@@ -50,7 +50,7 @@ namespace VelreLia.Installer
             {
                 MLTrace.Log(" QueueCreateFolder.DoAction() Exception: " + e.Message);
 
-                if (enMlInstallerMode == enumMLInstallerMode.ENMLINSTALLERMODE_STRICT)
+                if (enMlInstallerMode == enumMLInstallerMode.Install)
                     return false;
             }
 

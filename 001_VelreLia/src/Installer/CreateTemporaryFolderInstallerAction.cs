@@ -56,7 +56,7 @@ namespace VelreLia.Installer
             {
                 MLTrace.Log(" QueueCreateTemporaryFolder.DoAction() Exception: " + e.Message);
                 
-                if (enMlInstallerMode==enumMLInstallerMode.ENMLINSTALLERMODE_STRICT)
+                if (enMlInstallerMode==enumMLInstallerMode.Install)
                     return false;
             }
 

@@ -61,7 +61,7 @@ namespace VelreLia.Installer
                     if (!FileSystem.FileCopyWithProgress(strFileName, sUndeletePath, true, null,
                                                           CopyProgress))
                     {
-                        if ((enMlInstallerMode == enumMLInstallerMode.ENMLINSTALLERMODE_STRICT))
+                        if ((enMlInstallerMode == enumMLInstallerMode.Install))
                             return (false);
                     }
 

@@ -69,7 +69,7 @@ namespace VelreLia.Installer
             catch (Exception ex)
             {
                 MLTrace.Log(" DownloadFileInstallerAction.DoAction() Exception: " + ex.Message);
-                if (enMlInstallerMode == enumMLInstallerMode.ENMLINSTALLERMODE_STRICT)
+                if (enMlInstallerMode == enumMLInstallerMode.Install)
                     throw ex;
             }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using VelreLia.Logging;
+using VelreLia.General;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 

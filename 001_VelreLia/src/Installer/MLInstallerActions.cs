@@ -255,7 +255,7 @@ namespace VelreLia.Installer
                     // Outside install mode a failed delete is only logged and the step carries on
                     // and reports success; in install mode it stops at once without writing the
                     // end marker.
-                    if (enMlInstallerMode == enumMLInstallerMode.MLINSTALLERMODE_INSTALL)
+                    if (enMlInstallerMode == enumMLInstallerMode.Install)
                     {
                         return false;
                     }
@@ -291,7 +291,7 @@ namespace VelreLia.Installer
                     {
                         MLTrace.Log(" RecursiveDeleteInstallerAction.DoAction() Exception: " + ex.Message);
 
-                        if (enMlInstallerMode == enumMLInstallerMode.MLINSTALLERMODE_INSTALL)
+                        if (enMlInstallerMode == enumMLInstallerMode.Install)
                         {
                             return false;
                         }
@@ -304,7 +304,7 @@ namespace VelreLia.Installer
             {
                 // A missing target is an error only when installing; in other modes it counts as
                 // already deleted and still reports progress.
-                if (enMlInstallerMode == enumMLInstallerMode.MLINSTALLERMODE_INSTALL)
+                if (enMlInstallerMode == enumMLInstallerMode.Install)
                 {
                     throw new Exception("RecursiveDeleteInstallerAction.DoAction() - target not found");
                 }
@@ -379,7 +379,7 @@ namespace VelreLia.Installer
             {
                 MLTrace.Log(" RecursiveCopyInstallerAction.DoAction() Exception: " + ex.Message);
 
-                if (enMlInstallerMode == enumMLInstallerMode.MLINSTALLERMODE_INSTALL)
+                if (enMlInstallerMode == enumMLInstallerMode.Install)
                 {
                     return false;
                 }
@@ -473,7 +473,7 @@ namespace VelreLia.Installer
             {
                 MLTrace.Log(" RecursiveCopyInstallerAction.DoAction() Exception: " + ex.Message);
 
-                if (enMlInstallerMode == enumMLInstallerMode.MLINSTALLERMODE_INSTALL)
+                if (enMlInstallerMode == enumMLInstallerMode.Install)
                 {
                     return false;
                 }
@@ -570,7 +570,7 @@ namespace VelreLia.Installer
             {
                 MLTrace.Log(" RecursiveCopyInstallerAction.DoAction() Exception: " + ex.Message);
 
-                if (enMlInstallerMode == enumMLInstallerMode.MLINSTALLERMODE_INSTALL)
+                if (enMlInstallerMode == enumMLInstallerMode.Install)
                 {
                     return false;
                 }

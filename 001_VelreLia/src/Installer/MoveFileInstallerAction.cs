@@ -69,7 +69,7 @@ namespace VelreLia.Installer
                 if (!FileSystem.FileCopyWithProgress(sSourceFile, sDestinationFile, true, null,
                                                       CopyProgress))
                 {
-                    if ((enMlInstallerMode == enumMLInstallerMode.ENMLINSTALLERMODE_STRICT))
+                    if ((enMlInstallerMode == enumMLInstallerMode.Install))
                         return (false);
                 }
 

@@ -109,6 +109,7 @@ namespace VelreLia.Installer
 
             if (File.Exists(sSource))
             {
+                m_lTotalBytes = new FileInfo(sSource).Length;
                 try
                 {
                     if (log != null)
@@ -118,13 +119,13 @@ namespace VelreLia.Installer
 
                     if (!General.FileSystem.FileCopyWithProgress(sSource, sTarget, true, null, CopyProgress))
                     {
-                        if ((enMlInstallerMode == enumMLInstallerMode.ENMLINSTALLERMODE_STRICT))
+                        if ((enMlInstallerMode == enumMLInstallerMode.Install))
                             return (false);
                     }
                 }
                 catch (IOException e)
                 {
-                    if ((enMlInstallerMode == enumMLInstallerMode.ENMLINSTALLERMODE_STRICT))
+                    if ((enMlInstallerMode == enumMLInstallerMode.Install))
                     {
                         throw e;
                     }
@@ -132,7 +133,7 @@ namespace VelreLia.Installer
             }
             else if (Directory.Exists(sSource))
             {
-                m_lTotalBytes = General.FileSystem.xcopy_estimate(sSource,  General.FileSystem.xcopy_estimate_mode.xem_FileCount);
+                m_lTotalBytes = General.FileSystem.xcopy_estimate(sSource,  General.FileSystem.xcopy_estimate_mode.xem_FileSize);
                 string [] sourceFiles = Directory.GetFiles(sSource, "*", SearchOption.AllDirectories);
                 foreach (string sSourceFile in sourceFiles)
                 {
@@ -157,13 +158,13 @@ namespace VelreLia.Installer
 
                         if (!General.FileSystem.FileCopyWithProgress(sSourceFile, sDestFile, true, CopyStart, CopyProgress))
                         {
-                            if ((enMlInstallerMode == enumMLInstallerMode.ENMLINSTALLERMODE_STRICT))
+                            if ((enMlInstallerMode == enumMLInstallerMode.Install))
                                 return (false);
                         }
                     }
                     catch (IOException e)
                     {
-                        if ((enMlInstallerMode == enumMLInstallerMode.ENMLINSTALLERMODE_STRICT))
+                        if ((enMlInstallerMode == enumMLInstallerMode.Install))
                         {
                             throw e;
                         }
@@ -172,7 +173,7 @@ namespace VelreLia.Installer
             }
             else
             {
-                if ((enMlInstallerMode == enumMLInstallerMode.ENMLINSTALLERMODE_STRICT))
+                if ((enMlInstallerMode == enumMLInstallerMode.Install))
                     throw new Exception("source no found");
             }
 

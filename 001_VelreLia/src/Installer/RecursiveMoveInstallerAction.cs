@@ -112,6 +112,7 @@ namespace VelreLia.Installer
 
             if (File.Exists(sSource))
             {
+                m_lTotalBytes = new FileInfo(sSource).Length;
                 try
                 {
                     if (log != null)
@@ -132,7 +133,7 @@ namespace VelreLia.Installer
                 }
                 catch (IOException e)
                 {
-                    if ((enMlInstallerMode == enumMLInstallerMode.ENMLINSTALLERMODE_STRICT))
+                    if ((enMlInstallerMode == enumMLInstallerMode.Install))
                     {
                         throw e;
                     }
@@ -140,7 +141,7 @@ namespace VelreLia.Installer
             }
             else if (Directory.Exists(sSource))
             {
-                m_lTotalBytes = General.FileSystem.xcopy_estimate(sSource, General.FileSystem.xcopy_estimate_mode.xem_FileCount);
+                m_lTotalBytes = General.FileSystem.xcopy_estimate(sSource, General.FileSystem.xcopy_estimate_mode.xem_FileSize);
                 string [] sourceFiles = Directory.GetFiles(sSource, "*", SearchOption.AllDirectories);
                 foreach (string sSourceFile in sourceFiles)
                 {
@@ -176,7 +177,7 @@ namespace VelreLia.Installer
                     }
                     catch (IOException e)
                     {
-                        if ((enMlInstallerMode == enumMLInstallerMode.ENMLINSTALLERMODE_STRICT))
+                        if ((enMlInstallerMode == enumMLInstallerMode.Install))
                         {
                             throw e;
                         }

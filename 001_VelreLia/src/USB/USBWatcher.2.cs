@@ -1,4 +1,4 @@
-using VelreLia.Logging;
+using VelreLia.General;
 
 namespace VelreLia.USB
 {

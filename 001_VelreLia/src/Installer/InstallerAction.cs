@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using VelreLia.General;
+
+namespace VelreLia.Installer
+{
+    /// <summary>
+    /// Kind of an installer step, set by each action's constructor.
+    /// </summary>
+    public enum e_ActionType
+    {
+        BeginTransactionElement,
+        EndTransactionElement,
+        CopyFile,
+        MoveFile,
+        DeleteFile,
+        CreateFolder,
+        CreateTempFolder,
+        DownloadFile,
+        RecursiveCopy,
+        RecursiveMove,
+        RecursiveDelete,
+        DeleteEmptyFolders,
+        SetVariable,
+        MapDriveUSBDevice,
+        UnmapDriveUSBDevice
+    }
+
+    /// <summary>
+    /// One install step. Its weight is its share of the queue's progress total; progress handlers
+    /// are not stored in the transaction log.
+    /// </summary>
+    [Serializable]
+    public abstract class InstallerAction
+    {
+        protected string m_sIdentifier;
+        protected e_ActionType m_ActionType;
+        protected long m_lWeight;
+        protected string m_sDescription;
+
+        [field: NonSerialized]
+        public event d_InstallStepProgress InstallStepProgress;
+
+        public string Identifier
+        {
+            get
+            {
+                return m_sIdentifier;
+            }
+        }
+
+        public long Weight
+        {
+            get
+            {
+                return m_lWeight;
+            }
+        }
+
+        public string Description
+        {
+            get
+            {
+                return m_sDescription;
+            }
+        }
+
+        public void ClearProgressCallbacks()
+        {
+            InstallStepProgress = null;
+        }
+
+        protected void RaiseInstallStepProgress(long l)
+        {
+            RaiseInstallStepProgress(m_sDescription, l);
+        }
+
+        protected void RaiseInstallStepProgress(string sDescription, long l)
+        {
+            if (InstallStepProgress != null)
+            {
+                InstallStepProgress(sDescription, l, m_lWeight);
+            }
+        }
+
+        protected static string GenerateIdentifier()
+        {
+            return FileSystem.GenerateRandomName();
+        }
+
+        /// <summary>
+        /// Replaces each variable key (written with its @ signs, e.g. "@TMP@") found in s by its value.
+        /// </summary>
+        public static string ExpandVariables(string s, Dictionary<string, string> vars)
+        {
+            foreach (KeyValuePair<string, string> var in vars)
+            {
+                s = s.Replace(var.Key, var.Value);
+            }
+            return s;
+        }
+
+        public abstract bool DoAction(MLInstaller installer, MLInstallerTransactionLog log, ref Dictionary<string, string> vars, enumMLInstallerMode enMlInstallerMode);
+    }
+}

@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+
+namespace VelreLia.Installer
+{
+    /// <summary>
+    /// The undo steps of one transaction, in the order they were stored. Each step is appended to
+    /// the log file as soon as it is stored (one binary-serialized action after the other), so a
+    /// later run can reload the file and roll back what an interrupted run did.
+    /// </summary>
+    public class MLInstallerTransactionLog
+    {
+        private readonly string m_sFilename;
+        private readonly List<InstallerAction> m_lstRollbackActions = new List<InstallerAction>();
+
+        public MLInstallerTransactionLog(string sFilename)
+        {
+            m_sFilename = sFilename;
+
+            if (File.Exists(m_sFilename))
+            {
+                using (FileStream stream = new FileStream(m_sFilename, FileMode.Open, FileAccess.Read))
+                {
+                    BinaryFormatter formatter = CreateFormatter();
+                    while (stream.Position < stream.Length)
+                    {
+                        m_lstRollbackActions.Add((InstallerAction)formatter.Deserialize(stream));
+                    }
+                }
+            }
+        }
+
+        public IEnumerable<InstallerAction> RollbackActions
+        {
+            get
+            {
+                return m_lstRollbackActions;
+            }
+        }
+
+        public void StoreRollbackAction(InstallerAction action)
+        {
+            m_lstRollbackActions.Add(action);
+
+            using (FileStream stream = new FileStream(m_sFilename, FileMode.Append, FileAccess.Write))
+            {
+                CreateFormatter().Serialize(stream, action);
+            }
+        }
+
+        public void DeleteLog()
+        {
+            File.Delete(m_sFilename);
+        }
+
+        private static BinaryFormatter CreateFormatter()
+        {
+            BinaryFormatter formatter = new BinaryFormatter();
+            formatter.SurrogateSelector = new FieldSurrogateSelector();
+            return formatter;
+        }
+
+        /// <summary>
+        /// Stores objects of types not marked [Serializable] (a USB device held by a drive step,
+        /// the target of a custom function) field by field.
+        /// </summary>
+        private class FieldSurrogateSelector : SurrogateSelector, ISerializationSurrogate
+        {
+            public override ISerializationSurrogate GetSurrogate(Type type, StreamingContext context, out ISurrogateSelector selector)
+            {
+                if (type.IsSerializable)
+                {
+                    return base.GetSurrogate(type, context, out selector);
+                }
+
+                selector = this;
+                return this;
+            }
+
+            public void GetObjectData(object obj, SerializationInfo info, StreamingContext context)
+            {
+                foreach (FieldInfo field in GetFields(obj.GetType()))
+                {
+                    info.AddValue(field.DeclaringType.Name + "." + field.Name, field.GetValue(obj));
+                }
+            }
+
+            public object SetObjectData(object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector)
+            {
+                foreach (FieldInfo field in GetFields(obj.GetType()))
+                {
+                    field.SetValue(obj, info.GetValue(field.DeclaringType.Name + "." + field.Name, field.FieldType));
+                }
+                return obj;
+            }
+
+            private static IEnumerable<FieldInfo> GetFields(Type type)
+            {
+                for (; type != null; type = type.BaseType)
+                {
+                    foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        yield return field;
+                    }
+                }
+            }
+        }
+    }
+}
