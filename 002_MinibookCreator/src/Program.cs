@@ -22,8 +22,7 @@ namespace MinibookCreator
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            settings = UserSettings.LoadFromXML(Properties.Settings.Default.SettingsXML);
-            lstTemplates = LoadTemplates(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Templates"));
+            LoadSettingsAndTemplates(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Templates"));
 
             MainSplashScreen splash = new MainSplashScreen();
             splash.Show();
@@ -39,18 +38,19 @@ namespace MinibookCreator
         }
 
         /// <summary>
-        /// One template per .mbk file of the folder, titled by its file name without the extension.
-        /// A missing folder gives an empty list.
+        /// Settings come from the stored XML text, first-start defaults when there is none. There is
+        /// one template per .mbk file of the folder, titled by its file name without the extension;
+        /// a missing folder gives none.
         /// </summary>
-        public static List<MiniBookTemplate> LoadTemplates(string sFolder)
+        public static void LoadSettingsAndTemplates(string sTemplateFolder)
         {
-            List<MiniBookTemplate> lst = new List<MiniBookTemplate>();
-            if (Directory.Exists(sFolder))
+            settings = UserSettings.LoadFromXML(Properties.Settings.Default.SettingsXML);
+            lstTemplates = new List<MiniBookTemplate>();
+            if (Directory.Exists(sTemplateFolder))
             {
-                foreach (string sFile in Directory.GetFiles(sFolder, "*.mbk"))
-                    lst.Add(new MiniBookTemplate(Path.GetFileNameWithoutExtension(sFile), "", "", null, null, sFile));
+                foreach (string sFile in Directory.GetFiles(sTemplateFolder, "*.mbk"))
+                    lstTemplates.Add(new MiniBookTemplate(Path.GetFileNameWithoutExtension(sFile), "", "", null, null, sFile));
             }
-            return lst;
         }
     }
 }
