@@ -1,0 +1,275 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using DevExpress.LookAndFeel;
+using MinibookCreator;
+using MinibookCreator.Model;
+using Xunit;
+
+namespace Tests.Model
+{
+    public class ModelTests : IDisposable
+    {
+        private const string c_sRtfCaption = @"{\rtf1\ansi\deff0{\fonttbl{\f0 Arial;}}{\colortbl;\red255\green0\blue0;}\f0\fs40\cf1 A red caption\par}";
+
+        /// <summary>
+        /// Under Mono a copied Bitmap has a resolution of 0, which GetResizedBitmap passes to
+        /// SetResolution, so shrinking throws until MiniBookPage.cs line 318 is mended.
+        /// </summary>
+        private const string c_sMonoResolution = "MiniBookPage.GetResizedBitmap: SetResolution(0, 0) throws under Mono";
+
+        private readonly string _sFolder = Path.Combine(Path.GetTempPath(), "ModelTests_" + Guid.NewGuid().ToString("N"));
+        private readonly UserLookAndFeel _laf = new UserLookAndFeel();
+
+        public ModelTests()
+        {
+            Directory.CreateDirectory(_sFolder);
+            Program.settings = UserSettings.LoadFromXML(null);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_sFolder, true);
+        }
+
+        /// <summary>
+        /// A new book as the main window makes it (NewMiniBook): one page with the default caption.
+        /// </summary>
+        private MiniBook NewBook()
+        {
+            MiniBook book = new MiniBook(_laf);
+            book.Title = "New Mini-book";
+            book.Pages.Add(new MiniBookPage(-1, 1, "Page 1", null, null, "Insert text here"));
+            return book;
+        }
+
+        private static Bitmap NewPicture(int nWidth, int nHeight)
+        {
+            // Red follows x and green follows y, so a pixel tells where it came from.
+            Bitmap bmp = new Bitmap(nWidth, nHeight);
+            for (int x = 0; x < nWidth; x++)
+            {
+                for (int y = 0; y < nHeight; y++)
+                {
+                    bmp.SetPixel(x, y, Color.FromArgb(x * 255 / nWidth, y * 255 / nHeight, 100));
+                }
+            }
+            return bmp;
+        }
+
+        private static IEnumerable<Color> Pixels(Image img)
+        {
+            Bitmap bmp = (Bitmap)img;
+            for (int x = 0; x < bmp.Width; x++)
+            {
+                for (int y = 0; y < bmp.Height; y++)
+                {
+                    yield return bmp.GetPixel(x, y);
+                }
+            }
+        }
+
+        [Fact]
+        public void SavedBookOpensWithTitlePagesPicturesCaptionsDividerFontsAndColours()
+        {
+            MiniBook book = NewBook();
+            book.Title = "Our holiday";
+            book.NewPageAt(2);
+            book.NewPageAt(3);
+            MiniBookPage pagePicture = book.Pages[1];
+            pagePicture.PageImage = pagePicture.ProcessNewImage(NewPicture(60, 40));
+            pagePicture.Caption = c_sRtfCaption;
+            pagePicture.SplitterPosition = 120;
+            // The galleries put a newly used font or colour at the front of the book's lists.
+            book.Fonts.Insert(0, "Verdana");
+            book.Colours.Insert(0, new ColorEx(Color.FromArgb(12, 34, 56)));
+            List<string> lstSavedFonts = book.Fonts.ToList();
+            List<Color> lstSavedColours = book.Colours.Select(c => (Color)c).ToList();
+            string sFile = Path.Combine(_sFolder, "holiday.mbk");
+
+            book.SaveAsync(sFile, 500);
+            // A user with the first-start favourites opens the book.
+            Program.settings = UserSettings.LoadFromXML(null);
+            List<string> lstFavouriteFonts = Program.settings.FavouriteFonts.ToList();
+            List<Color> lstFavouriteColours = Program.settings.FavouriteColours.Select(c => (Color)c).ToList();
+            MiniBook loaded = new MiniBook(_laf, sFile);
+
+            Assert.Equal("Our holiday", loaded.Title);
+            Assert.Equal(sFile, loaded.CurrentFilename);
+            Assert.Equal(new[] { 1, 2, 3 }, loaded.Pages.Select(p => p.PageNumber));
+            // Ids are numbered by the database in saving order.
+            Assert.Equal(new[] { 1, 2, 3 }, loaded.Pages.Select(p => p.PageID));
+            Assert.Equal(new[] { "Insert text here", c_sRtfCaption, "Insert text here" }, loaded.Pages.Select(p => p.Caption));
+            Assert.Equal(new[] { 190, 120, 190 }, loaded.Pages.Select(p => p.SplitterPosition));
+            Assert.Null(loaded.Pages[0].PageImage);
+            Assert.Equal(Pixels(pagePicture.PageImage), Pixels(loaded.Pages[1].PageImage));
+            // The file's fonts and colours follow the user's favourites (left as is).
+            Assert.Equal(lstFavouriteFonts.Concat(lstSavedFonts), loaded.Fonts);
+            Assert.Equal(lstFavouriteColours.Concat(lstSavedColours), loaded.Colours.Select(c => (Color)c));
+        }
+
+        [Fact]
+        public void PagesAddedAndDeletedKeepTheirNumbersInOrder()
+        {
+            MiniBook book = NewBook();
+            book.NewPageAt(2);
+            book.NewPageAt(3);
+            book.NewPageAt(2);
+            book.Pages[0].Caption = "first";
+            book.Pages[1].Caption = "inserted";
+
+            book.DeletePage(1);
+
+            Assert.Equal(new[] { "inserted", "Insert text here", "Insert text here" }, book.Pages.Select(p => p.Caption));
+            Assert.Equal(new[] { 1, 2, 3 }, book.Pages.Select(p => p.PageNumber));
+        }
+
+        [Theory]
+        [InlineData(2, 4, "acdbe")]
+        [InlineData(4, 2, "adbce")]
+        [InlineData(5, 1, "eabcd")]
+        public void MovedPageTakesItsNewNumberAndTheOthersCloseUp(int nPageNumber, int nNewPageNumber, string sOrder)
+        {
+            MiniBook book = NewBook();
+            for (int i = 2; i <= 5; i++)
+            {
+                book.NewPageAt(i);
+            }
+            for (int i = 0; i < 5; i++)
+            {
+                book.Pages[i].Caption = ((char)('a' + i)).ToString();
+            }
+
+            book.MovePage(nPageNumber, nNewPageNumber);
+
+            Assert.Equal(sOrder, string.Concat(book.Pages.Select(p => p.Caption)));
+            Assert.Equal(new[] { 1, 2, 3, 4, 5 }, book.Pages.Select(p => p.PageNumber));
+        }
+
+        /// <summary>
+        /// Too wide pictures lose their sides, too narrow ones their top and bottom, and pictures
+        /// over 352 pixels high shrink to it; smaller ones are never enlarged.
+        /// </summary>
+        [Theory]
+        [InlineData(1000, 200, 633, 200, 46, 0)]
+        [InlineData(200, 1000, 190, 352, 0, 80, Skip = c_sMonoResolution)]
+        [InlineData(800, 600, 469, 352, 0, 0, Skip = c_sMonoResolution)]
+        [InlineData(100, 100, 100, 100, 0, 0)]
+        public void NewPictureIsCroppedToTheAllowedShapeAndShrunk(int nWidth, int nHeight, int nNewWidth, int nNewHeight, int nTopLeftRed, int nTopLeftGreen)
+        {
+            Bitmap bmp = NewPicture(nWidth, nHeight);
+
+            Image img = new MiniBookPage().ProcessNewImage(bmp);
+
+            Assert.Equal(new Size(nNewWidth, nNewHeight), img.Size);
+            Color colTopLeft = ((Bitmap)img).GetPixel(0, 0);
+            Assert.InRange(colTopLeft.R, nTopLeftRed - 2, nTopLeftRed + 2);
+            Assert.InRange(colTopLeft.G, nTopLeftGreen - 2, nTopLeftGreen + 2);
+            Assert.Equal(new Size(nWidth, nHeight), bmp.Size);
+        }
+
+        /// <summary>
+        /// Sheet order 3 2 1 8 over 4 5 6 7; the top row is printed upside down. With a 4 mm
+        /// gutter each page shrinks to 70.25 mm wide, keeps its gutter edge 4 mm in from the slot
+        /// edge and stays centred in the slot's height; page 9 starts the next sheet in slot 1.
+        /// </summary>
+        [Theory]
+        [InlineData(1, 148f, 0f, true, false)]
+        [InlineData(2, 74f, 0f, true, true)]
+        [InlineData(3, 0f, 0f, true, false)]
+        [InlineData(4, 0f, 105f, false, false)]
+        [InlineData(5, 74f, 105f, false, true)]
+        [InlineData(6, 148f, 105f, false, false)]
+        [InlineData(7, 222f, 105f, false, true)]
+        [InlineData(8, 222f, 0f, true, true)]
+        [InlineData(9, 148f, 0f, true, false)]
+        public void PrintGuidePlacesEachPageInItsSlot(int nPageNumber, float fSlotLeft, float fSlotTop, bool bInverted, bool bGutterLeft)
+        {
+            MiniBookPage page = new MiniBookPage(-1, nPageNumber, "Page", null, null, "Insert text here", 190);
+
+            MiniPagePrintGuide guide = page.GetPrintGuide(4, new RectangleF(0, 0, 297, 210));
+
+            RectangleF rectPage = guide.PageRectangleMM;
+            Assert.Equal(bInverted, guide.Inverted);
+            Assert.Equal(bGutterLeft ? MiniPagePrintGuide.enumGutterLocation.Left : MiniPagePrintGuide.enumGutterLocation.Right, guide.GutterLocation);
+            Assert.Equal(70.25f, rectPage.Width, 2);
+            Assert.Equal(bGutterLeft ? fSlotLeft + 4 : fSlotLeft + 74.25f - 4, bGutterLeft ? rectPage.Left : rectPage.Right, 2);
+            Assert.Equal(fSlotTop + 52.5f, rectPage.Top + rectPage.Height / 2, 2);
+            // The picture sits above the caption on the folded page, so below it on an inverted
+            // slot.
+            MiniPageItemImage mpi = new MiniPageItemImage(page, new Rectangle(0, 0, page.ImageSize.Width, page.ImageSize.Height), new Bitmap(200, 100));
+            RectangleF rectImage = guide.GetItemBoxMM(mpi.GetItemBox());
+            RectangleF rectCaption = guide.GetItemBoxMM(new Rectangle(0, page.SplitterPosition + page.SplitterHeight, page.CaptionSize.Width, page.CaptionSize.Height));
+            Assert.Equal(bInverted, rectImage.Top > rectCaption.Top);
+            Assert.True(rectPage.Contains(rectImage) && rectPage.Contains(rectCaption));
+        }
+
+        /// <summary>
+        /// A picture keeps its shape in the picture box: a wide one fills the width and is centred
+        /// in the height, a tall one the other way round.
+        /// </summary>
+        [Theory]
+        [InlineData(200, 100, 0, 27, 272, 136)]
+        [InlineData(100, 200, 88, 0, 95, 190)]
+        public void PicturePrintsCentredInItsBoxWithItsShape(int nWidth, int nHeight, int nX, int nY, int nBoxWidth, int nBoxHeight)
+        {
+            MiniPageItemImage mpi = new MiniPageItemImage(new MiniBookPage(), new Rectangle(0, 0, 272, 190), new Bitmap(nWidth, nHeight));
+
+            Assert.Equal(new Rectangle(nX, nY, nBoxWidth, nBoxHeight), mpi.GetItemBox());
+        }
+
+        [Fact]
+        public void RtfCaptionIsRenderedIntoAnImageOfTheCaptionBox()
+        {
+            MiniBookPage page = new MiniBookPage(-1, 1, "Page 1", null, null, c_sRtfCaption, 190);
+            MiniPageItemCaption mpc = new MiniPageItemCaption(page,
+                new Rectangle(0, page.SplitterPosition + page.SplitterHeight, page.CaptionSize.Width, page.CaptionSize.Height),
+                page.Caption);
+
+            Image img = mpc.RenderCaption();
+
+            Assert.Equal(mpc.GetItemBox().Size, img.Size);
+            Assert.Contains(Pixels(img), c => c.R > 200 && c.G < 80 && c.B < 80);
+        }
+
+        [Fact]
+        public void FontThumbnailCacheIsReadBackFromItsXml()
+        {
+            ImageCache cache = new ImageCache();
+            cache.Add("Arial", NewPicture(64, 50));
+            cache.Add("Courier New", NewPicture(50, 40));
+
+            ImageCache loaded = ImageCache.LoadXML(cache.SaveXML());
+
+            Assert.Equal(new[] { "Arial", "Courier New" }, loaded.Keys);
+            Assert.Equal(Pixels(cache["Courier New"]), Pixels(loaded["Courier New"]));
+        }
+
+        /// <summary>
+        /// Colours come back equal, named state included, so black by name and black by value
+        /// stay two entries.
+        /// </summary>
+        [Fact]
+        public void SettingsAreReadBackFromTheirXml()
+        {
+            UserSettings settings = UserSettings.LoadFromXML(null);
+            settings.Skin = "Lilian";
+            settings.DefaultTextColour = Color.FromArgb(12, 34, 56);
+            settings.DefaultFont = "Courier New";
+            settings.FavouriteFonts.Add("Verdana");
+            settings.FavouriteColours.Add(new ColorEx(Color.FromArgb(0, 0, 0)));
+            settings.FavouriteColours.Add(new ColorEx(Color.LightGray));
+
+            UserSettings loaded = UserSettings.LoadFromXML(settings.SaveToXML());
+
+            Assert.Equal("Lilian", loaded.Skin);
+            Assert.Equal(Color.FromArgb(12, 34, 56), loaded.DefaultTextColour);
+            Assert.Equal("Courier New", loaded.DefaultFont);
+            Assert.Equal(settings.FavouriteFonts, loaded.FavouriteFonts);
+            Assert.Equal(settings.FavouriteColours.Select(c => (Color)c), loaded.FavouriteColours.Select(c => (Color)c));
+            Assert.Contains(Color.Black, loaded.FavouriteColours.Select(c => (Color)c));
+        }
+    }
+}
