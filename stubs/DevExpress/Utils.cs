@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Windows.Forms;
 
 namespace DevExpress.Utils
 {
@@ -48,6 +49,17 @@ namespace DevExpress.Utils
         {
             get => m_cForeColor;
             set { m_cForeColor = value; OnChanged(); }
+        }
+
+        /// <summary>Applies the values whose Use… flag is set to the control.</summary>
+        internal void ApplyTo(Control c)
+        {
+            if (Options.UseFont && m_fFont != null)
+                c.Font = m_fFont;
+            if (Options.UseBackColor)
+                c.BackColor = m_cBackColor;
+            if (Options.UseForeColor)
+                c.ForeColor = m_cForeColor;
         }
 
         internal void OnChanged()
