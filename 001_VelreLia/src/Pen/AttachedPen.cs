@@ -4,7 +4,6 @@ using System.IO;
 using System.Text.RegularExpressions;
 
 using VelreLia.Pen;
-using VelreLia.Publications;
 using VelreLia.General;
 
 namespace VelreLia.Pen

@@ -147,22 +147,22 @@ namespace VelreLia.USB
 			uint uDrives = VelreLia.General.Win32.GetLogicalDrives();
 
 			if (sRequestedDrive == ""
-				|| (((uDrives >> (char)(sRequestedDrive[0] - 'A')) & 1U) == 0))
+				|| (((uDrives >> (char)(sRequestedDrive[0] - 'A')) & 1U) != 0))
 			{
-				// now we try to find a free drive letter. They measure lower case letters in their count,
-				// so they start at b: we are working in hex so we set ourselves one along for drive c:
+				// An empty or taken request gets the first free letter from C: to Z:. After this
+				// shift bit 0 is B:; each pass below steps to the next letter, then tests it.
 				 uDrives = uDrives >> 1; 
 			
 				sRequestedDrive = "";
-				char cNextDrive = 'C';
+				char cNextDrive = 'B';
 
-				// Each pass shifts one bit and advances the letter, so the scan never yields A, B
-				// or C; the first letter it can give is D.
-				while (uDrives > 0)
+				// Each pass shifts one bit and advances the letter, so the scan tests C: to Z: and
+				// takes the first letter whose bit is clear (free).
+				while (cNextDrive < 'Z')
 				{
 					uDrives = uDrives >> 1;
 					cNextDrive = (char) (1 + cNextDrive);
-					if ((uDrives & 1) > 0)
+					if ((uDrives & 1) == 0)
 					{
 						sRequestedDrive = cNextDrive.ToString();
 						break;
@@ -190,8 +190,13 @@ namespace VelreLia.USB
 
 		public bool RemoveDriveLetter()
 		{
-			// The mount point is passed as "F:\". The stored letter is left as it is.
-			return VelreLia.General.Win32.DeleteVolumeMountPoint(m_sDriveLetter+":\\");
+			// The mount point is passed as "F:\". The stored letter is cleared on success.
+			if (VelreLia.General.Win32.DeleteVolumeMountPoint(m_sDriveLetter+":\\"))
+			{
+				m_sDriveLetter = "";
+				return true;
+			}
+			return false;
 		}
 
 		public ulong GetFreeSpace()
