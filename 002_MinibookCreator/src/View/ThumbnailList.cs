@@ -1,0 +1,157 @@
+using System;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+using DevExpress.Utils;
+using DevExpress.XtraEditors;
+using MinibookCreator.Model;
+
+namespace MinibookCreator.View
+{
+    /// <summary>
+    /// Lists the book's pages as thumbnails: each page is drawn with its picture above the
+    /// divider and its page number below, on a gradient that uses the highlight colours for the
+    /// current page. Bound to a BindingSource, the selection and the source's position follow
+    /// each other.
+    /// </summary>
+    public class ThumbnailList : ListBoxControl
+    {
+        private Color _clrBorder = Color.Gray;
+        private Color _clrGradientStart = Color.White;
+        private Color _clrGradientEnd = Color.LightGray;
+        private Color _clrHiliteStart = Color.LightYellow;
+        private Color _clrHiliteEnd = Color.Orange;
+        private int _nInnerPadding = 2;
+        private int _nOuterHorizontalPadding = 10;
+        private int _nOuterVerticalPadding = 5;
+
+        public ThumbnailList()
+        {
+            DrawMode = DrawMode.OwnerDrawFixed;
+        }
+
+        #region Properties
+
+        public Color BorderColor
+        {
+            get { return _clrBorder; }
+            set { _clrBorder = value; Invalidate(); }
+        }
+
+        public Color GradientStartColor
+        {
+            get { return _clrGradientStart; }
+            set { _clrGradientStart = value; Invalidate(); }
+        }
+
+        public Color GradientEndColor
+        {
+            get { return _clrGradientEnd; }
+            set { _clrGradientEnd = value; Invalidate(); }
+        }
+
+        public Color HiliteStartColor
+        {
+            get { return _clrHiliteStart; }
+            set { _clrHiliteStart = value; Invalidate(); }
+        }
+
+        public Color HiliteEndColor
+        {
+            get { return _clrHiliteEnd; }
+            set { _clrHiliteEnd = value; Invalidate(); }
+        }
+
+        /// <summary>
+        /// Space between the page's edge and its picture.
+        /// </summary>
+        public int InnerPadding
+        {
+            get { return _nInnerPadding; }
+            set { _nInnerPadding = value; Invalidate(); }
+        }
+
+        /// <summary>
+        /// Space left and right of the page inside its row.
+        /// </summary>
+        public int OuterHorizontalPadding
+        {
+            get { return _nOuterHorizontalPadding; }
+            set { _nOuterHorizontalPadding = value; Invalidate(); }
+        }
+
+        /// <summary>
+        /// Space above and below the page inside its row.
+        /// </summary>
+        public int OuterVerticalPadding
+        {
+            get { return _nOuterVerticalPadding; }
+            set { _nOuterVerticalPadding = value; Invalidate(); }
+        }
+
+        #endregion Properties
+
+        /// <summary>
+        /// The book's page list raises no change events, so the bound source is reset to read the
+        /// pages' count and order again, and the selection is put back on the source's position.
+        /// </summary>
+        public override void Refresh()
+        {
+            BindingSource bs = DataSource as BindingSource;
+            if (bs != null)
+            {
+                bs.ResetBindings(false);
+                SelectedIndex = bs.Position;
+            }
+            base.Refresh();
+        }
+
+        /// <summary>
+        /// The page keeps the 272 by 396 shape of a mini-page and is centred in the row above its
+        /// page number; the picture sits in the box above the divider as it prints.
+        /// </summary>
+        protected override void OnDrawItem(DrawItemEventArgs e)
+        {
+            if (e.Index < 0 || e.Index >= Items.Count) return;
+            Graphics g = e.Graphics;
+            Rectangle rectRow = e.Bounds;
+            bool bSelected = (e.State & DrawItemState.Selected) != 0;
+            using (Brush brRow = new LinearGradientBrush(rectRow, bSelected ? _clrHiliteStart : _clrGradientStart, bSelected ? _clrHiliteEnd : _clrGradientEnd, LinearGradientMode.Vertical))
+            {
+                g.FillRectangle(brRow, rectRow);
+            }
+
+            MiniBookPage page = Items[e.Index] as MiniBookPage;
+            string sLabel = page != null ? page.ToString() : GetItemText(Items[e.Index]);
+            int nLabelHeight = Font.Height;
+            Rectangle rectLabel = new Rectangle(rectRow.X, rectRow.Bottom - _nOuterVerticalPadding - nLabelHeight, rectRow.Width, nLabelHeight);
+            using (StringFormat sf = new StringFormat())
+            {
+                sf.Alignment = Appearance.Options.UseTextOptions && Appearance.TextOptions.HAlignment == HorzAlignment.Center ? StringAlignment.Center : StringAlignment.Near;
+                g.DrawString(sLabel, Font, Brushes.Black, rectLabel, sf);
+            }
+            if (page == null) return;
+
+            // Largest page of the mini-page's shape that fits above the label.
+            Size szPage = page.PageSize;
+            int nMaxWidth = rectRow.Width - 2 * _nOuterHorizontalPadding;
+            int nMaxHeight = rectLabel.Top - rectRow.Top - 2 * _nOuterVerticalPadding;
+            float fScale = Math.Min((float)nMaxWidth / szPage.Width, (float)nMaxHeight / szPage.Height);
+            if (fScale <= 0) return;
+            Rectangle rectPage = new Rectangle(0, 0, (int)(szPage.Width * fScale), (int)(szPage.Height * fScale));
+            rectPage.Offset(rectRow.X + (rectRow.Width - rectPage.Width) / 2, rectRow.Y + _nOuterVerticalPadding);
+            g.FillRectangle(Brushes.White, rectPage);
+            if (page.PageImage != null)
+            {
+                Rectangle rectImageBox = new Rectangle(new Point(0, 0), page.ImageSize);
+                rectImageBox.Inflate(-_nInnerPadding, -_nInnerPadding);
+                Rectangle rectImage = new MiniPageItemImage(page, rectImageBox, page.PageImage).GetItemBox();
+                g.DrawImage(page.PageImage, rectPage.X + rectImage.X * fScale, rectPage.Y + rectImage.Y * fScale, rectImage.Width * fScale, rectImage.Height * fScale);
+            }
+            using (Pen penBorder = new Pen(_clrBorder))
+            {
+                g.DrawRectangle(penBorder, rectPage);
+            }
+        }
+    }
+}
