@@ -93,9 +93,9 @@ namespace VelreLia.Installer
         /// </summary>
         public static string ExpandVariables(string s, Dictionary<string, string> vars)
         {
-            foreach (KeyValuePair<string, string> var in vars)
+            foreach (KeyValuePair<string, string> variable in vars)
             {
-                s = s.Replace(var.Key, var.Value);
+                s = s.Replace(variable.Key, variable.Value);
             }
             return s;
         }
