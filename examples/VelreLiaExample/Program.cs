@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 
 using VelreLia.General;
 using VelreLia.Installer;
@@ -23,17 +24,10 @@ namespace VelreLiaExample
 				Win32.MachineFile = args[0];
 			}
 
-			// The pen to map: the last one found without a drive letter.
+			// The device to map: the first pen without a drive letter.
 			AttachedPens pens = new AttachedPens(PenDeviceClass.GetPenClasses());
 			pens.RefreshAttachedPens(4);
-			USBMassSorageDevice penToMap = null;
-			foreach (string sDeviceID in pens.Pens.Keys)
-			{
-				if (pens[sDeviceID].DriveLetter == "")
-				{
-					penToMap = new USBMassSorageDevice("Pen", sDeviceID);
-				}
-			}
+			USBMassSorageDevice penToMap = new USBMassSorageDevice("Pen", pens.Pens.First(kvp => kvp.Value.DriveLetter == "").Key);
 
 			string sFolder = Path.Combine(Path.GetTempPath(), "VelreLiaExample");
 			string sCopy = Path.Combine(sFolder, "machine.xml");
@@ -55,8 +49,7 @@ namespace VelreLiaExample
 			USBScan scan = new USBScan();
 			AttachedPens devices = new AttachedPens(new[] { new PenDeviceClass(PenTechnology.ptUnknown, "^USB\\\\", false, "USB device") });
 			devices.RefreshAttachedPens(int.MaxValue);
-			Console.WriteLine();
-			Console.WriteLine("USB devices:");
+			Console.WriteLine("\nUSB devices:");
 			foreach (string sDeviceID in devices.Pens.Keys)
 			{
 				USBDevice device = scan[@"SYSTEM\CurrentControlSet\Enum\" + sDeviceID];
@@ -64,8 +57,7 @@ namespace VelreLiaExample
 			}
 
 			pens.RefreshAttachedPens(4);
-			Console.WriteLine();
-			Console.WriteLine("Attached pens:");
+			Console.WriteLine("\nAttached pens:");
 			foreach (AttachedPen pen in pens)
 			{
 				Console.WriteLine("  {0} ({1}) {2}", pen.DeviceClass.Description, pen, DriveText(pen));
