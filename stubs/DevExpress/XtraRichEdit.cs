@@ -188,6 +188,7 @@ namespace DevExpress.XtraRichEdit.API.Native
         {
             if (!(cp.ForeColorSet && cp.ForeColor.HasValue) && !(cp.FontNameSet && cp.FontName != null))
                 return;
+
             m_recOwner.RunQuietly(() =>
             {
                 int iStart = cp.Range.Start.ToInt();
@@ -200,17 +201,16 @@ namespace DevExpress.XtraRichEdit.API.Native
                 if (cp.FontNameSet && cp.FontName != null)
                 {
                     int i = iStart;
-                    do
+                    while (i < iEnd)
                     {
                         Font fRun = FontAt(i);
                         int j = i + 1;
                         while (j < iEnd && SameSizeAndStyle(FontAt(j), fRun))
                             j++;
-                        m_recOwner.Select(i, Math.Min(j, iEnd) - i);
+                        m_recOwner.Select(i, j - i);
                         m_recOwner.SelectionFont = new Font(cp.FontName, fRun.Size, fRun.Style, fRun.Unit);
                         i = j;
                     }
-                    while (i < iEnd);
                 }
             });
             m_recOwner.PostContentChanged();
