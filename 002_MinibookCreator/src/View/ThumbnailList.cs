@@ -12,7 +12,7 @@ namespace MinibookCreator.View
     /// Lists the book's pages as thumbnails: each page is drawn with its picture above the
     /// divider and its page number below, on a gradient that uses the highlight colours for the
     /// current page. Bound to a BindingSource, the selection and the source's position follow
-    /// each other.
+    /// each other, and Refresh reads the pages again.
     /// </summary>
     public class ThumbnailList : ListBoxControl
     {
@@ -24,6 +24,7 @@ namespace MinibookCreator.View
         private int _nInnerPadding = 2;
         private int _nOuterHorizontalPadding = 10;
         private int _nOuterVerticalPadding = 5;
+        private BindingSource _bs;
 
         public ThumbnailList()
         {
@@ -92,18 +93,55 @@ namespace MinibookCreator.View
         #endregion Properties
 
         /// <summary>
-        /// The book's page list raises no change events, so the bound source is reset to read the
-        /// pages' count and order again, and the selection is put back on the source's position.
+        /// The bound source. Its items are listed, the selection follows its position and moves it;
+        /// the list box's own binding is not used, as it cannot follow a list that raises no change
+        /// events.
+        /// </summary>
+        public new object DataSource
+        {
+            get { return _bs; }
+            set
+            {
+                if (_bs != null) _bs.PositionChanged -= new EventHandler(bs_PositionChanged);
+                _bs = value as BindingSource;
+                if (_bs != null) _bs.PositionChanged += new EventHandler(bs_PositionChanged);
+                Refresh();
+            }
+        }
+
+        /// <summary>
+        /// The book's page list raises no change events, so its count and order are read again,
+        /// and the selection is put back on the source's position.
         /// </summary>
         public override void Refresh()
         {
-            BindingSource bs = DataSource as BindingSource;
-            if (bs != null)
+            if (_bs != null)
             {
-                bs.ResetBindings(false);
-                SelectedIndex = bs.Position;
+                BeginUpdate();
+                Items.Clear();
+                foreach (object item in _bs.List)
+                {
+                    Items.Add(item);
+                }
+                EndUpdate();
+                SelectedIndex = _bs.Position;
             }
             base.Refresh();
+        }
+
+        /// <summary>
+        /// A position past the listed items means pages were added since the list was read.
+        /// </summary>
+        private void bs_PositionChanged(object sender, EventArgs e)
+        {
+            if (_bs.Position >= Items.Count) Refresh();
+            SelectedIndex = _bs.Position;
+        }
+
+        protected override void OnSelectedIndexChanged(EventArgs e)
+        {
+            if (_bs != null && SelectedIndex >= 0 && SelectedIndex != _bs.Position) _bs.Position = SelectedIndex;
+            base.OnSelectedIndexChanged(e);
         }
 
         /// <summary>
