@@ -24,7 +24,7 @@ namespace DevExpress.Utils
         public AppearanceObject()
         {
             Options = new AppearanceOptions(this);
-            TextOptions = new AppearanceTextOptions(this);
+            TextOptions = new AppearanceTextOptions();
         }
 
         public event EventHandler Changed;
@@ -103,28 +103,12 @@ namespace DevExpress.Utils
         }
     }
 
+    /// <summary>Text alignment; stored and ignored.</summary>
     public class AppearanceTextOptions
     {
-        private readonly AppearanceObject m_aoOwner;
-        private HorzAlignment m_haHAlignment;
-        private VertAlignment m_vaVAlignment;
+        public HorzAlignment HAlignment { get; set; }
 
-        internal AppearanceTextOptions(AppearanceObject aoOwner)
-        {
-            m_aoOwner = aoOwner;
-        }
-
-        public HorzAlignment HAlignment
-        {
-            get => m_haHAlignment;
-            set { m_haHAlignment = value; m_aoOwner.OnChanged(); }
-        }
-
-        public VertAlignment VAlignment
-        {
-            get => m_vaVAlignment;
-            set { m_vaVAlignment = value; m_aoOwner.OnChanged(); }
-        }
+        public VertAlignment VAlignment { get; set; }
     }
 
     /// <summary>Wraps the Graphics of a custom-draw event.</summary>
@@ -185,8 +169,6 @@ namespace DevExpress.Utils
 
         public Image this[int iIndex] => iIndex >= 0 && iIndex < m_lstImages.Count ? m_lstImages[iIndex] : null;
 
-        public int Count => m_lstImages.Count;
-
         public void Add(Image img)
         {
             m_lstImages.Add(img);
@@ -199,10 +181,6 @@ namespace DevExpress.Utils
 
     public class ImageCollection : Component, ISupportInitialize
     {
-        public ImageCollection()
-        {
-        }
-
         public ImageCollection(IContainer container)
         {
             container?.Add(this);

@@ -46,10 +46,6 @@ namespace DevExpress.XtraEditors
     /// <summary>Holds a look and feel for the editors that name it; stored and ignored.</summary>
     public class StyleController : Component, ISupportInitialize
     {
-        public StyleController()
-        {
-        }
-
         public StyleController(IContainer container)
         {
             container?.Add(this);
