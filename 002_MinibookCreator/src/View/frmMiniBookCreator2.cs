@@ -1292,9 +1292,9 @@ namespace MinibookCreator.View
             else
             {
                 // unset all others
-                foreach (GalleryItem galGalleryItem in gallery.GetCheckedItems())
+                foreach (GalleryItem galCheckedItem in gallery.GetCheckedItems())
                 {
-                    gallery.SetItemCheck(galGalleryItem, false, true);
+                    gallery.SetItemCheck(galCheckedItem, false, true);
                 }
                 var galGalleryItem = new GalleryItem();
                 // Custom colours are named from a running counter: "Custom Colour 1", then 2, and
