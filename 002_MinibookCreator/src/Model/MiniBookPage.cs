@@ -315,7 +315,11 @@ namespace MinibookCreator.Model
         public static Bitmap GetResizedBitmap(Image bm, int nNewWidth, int nNewHeight, InterpolationMode mode)
         {
             var resizedBitmap = new Bitmap(nNewWidth, nNewHeight, bm.PixelFormat);
-            resizedBitmap.SetResolution(bm.HorizontalResolution, bm.VerticalResolution);
+            // Under Mono a copied bitmap has a resolution of 0, which SetResolution rejects.
+            if (bm.HorizontalResolution > 0)
+            {
+                resizedBitmap.SetResolution(bm.HorizontalResolution, bm.VerticalResolution);
+            }
 
             Graphics g = Graphics.FromImage(resizedBitmap);
             g.InterpolationMode = mode;
