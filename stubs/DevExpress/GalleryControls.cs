@@ -38,7 +38,7 @@ namespace DevExpress.XtraBars.Ribbon
 
         public GalleryAppearances Appearance { get; } = new GalleryAppearances();
 
-        public int ColumnCount { get; set; } = 4;
+        public int ColumnCount { get; set; } = 3;
 
         public int RowCount { get; set; } = 4;
 
@@ -168,11 +168,11 @@ namespace DevExpress.XtraBars.Ribbon
 
         internal ToolStripControlHost CreateHost()
         {
-            Size szCell = ImageSize + new Size(6, 6);
+            Size szCell = ImageSize + new Size(10, 10);
             FlowLayoutPanel flpItems = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true };
             Button btnDropDown = new Button { Dock = DockStyle.Right, Width = 18, Text = "\u25BE", FlatStyle = FlatStyle.Flat };
-            Panel pnlHost = new Panel();
-            pnlHost.Size = new Size(ColumnCount * szCell.Width + SystemInformation.VerticalScrollBarWidth + btnDropDown.Width,
+            Panel pnlHost = new FixedSizePanel();
+            pnlHost.Size = new Size(ColumnCount * szCell.Width + SystemInformation.VerticalScrollBarWidth + btnDropDown.Width + 4,
                                     Math.Max(1, c_iHeight / szCell.Height) * szCell.Height);
             pnlHost.Controls.Add(flpItems);
             pnlHost.Controls.Add(btnDropDown);
@@ -193,7 +193,14 @@ namespace DevExpress.XtraBars.Ribbon
         {
             foreach (FlowLayoutPanel flp in m_lstPanels)
                 foreach (CheckBox chk in flp.Controls)
-                    chk.Checked = ((GalleryItem)chk.Tag).Checked;
+                    ShowCheck(chk);
+        }
+
+        /// <summary>A checked button is pressed and framed in the highlight colour around its image.</summary>
+        private static void ShowCheck(CheckBox chk)
+        {
+            chk.Checked = ((GalleryItem)chk.Tag).Checked;
+            chk.BackColor = chk.Checked ? SystemColors.Highlight : SystemColors.Control;
         }
 
         private void FillPanel(FlowLayoutPanel flp)
@@ -211,19 +218,35 @@ namespace DevExpress.XtraBars.Ribbon
                 {
                     Appearance = System.Windows.Forms.Appearance.Button,
                     AutoCheck = false,
-                    Checked = gi.Checked,
                     Image = GetItemImage(gi),
-                    Size = ImageSize + new Size(4, 4),
+                    Size = ImageSize + new Size(8, 8),
                     Margin = new Padding(1),
                     Tag = gi
                 };
                 if (chk.Image == null)
                     chk.Text = gi.Caption;
+                ShowCheck(chk);
                 chk.Click += (sender, e) => OnItemClicked(gi);
                 m_ttHints.SetToolTip(chk, gi.Hint);
                 flp.Controls.Add(chk);
             }
             flp.ResumeLayout();
+        }
+    }
+
+    /// <summary>
+    /// A panel whose preferred size is its size and which the form's automatic scaling leaves alone, so that the
+    /// toolbar hosting it lays it out at that size.
+    /// </summary>
+    internal class FixedSizePanel : Panel
+    {
+        public override Size GetPreferredSize(Size proposedSize)
+        {
+            return Size;
+        }
+
+        protected override void ScaleControl(SizeF factor, BoundsSpecified specified)
+        {
         }
     }
 
@@ -289,6 +312,7 @@ namespace DevExpress.XtraBars.Ribbon
                 m_lbItems.Items.Add(gi);
             m_lbItems.EndUpdate();
             m_tsddPopup.Show(screenLocation);
+            m_lbItems.Focus();
         }
 
         private void DrawListItem(object sender, DrawItemEventArgs e)

@@ -97,7 +97,8 @@ namespace DevExpress.XtraBars.Ribbon
 
         public void EndInit()
         {
-            m_tsmiApplication.Text = ApplicationButtonText;
+            // Without a button text the accessible name is shown, so that the menu can be found beside a blank icon.
+            m_tsmiApplication.Text = ApplicationButtonText ?? ApplicationButtonAccessibleName;
             m_tsmiApplication.Image = ApplicationIcon;
             m_tsmiApplication.AccessibleName = ApplicationButtonAccessibleName;
             m_tsmiApplication.AccessibleDescription = ApplicationButtonAccessibleDescription;
@@ -106,16 +107,22 @@ namespace DevExpress.XtraBars.Ribbon
 
             // Controls docked at the top stack upwards from the last one added.
             SuspendLayout();
-            int iHeight = m_msMenu.GetPreferredSize(Size.Empty).Height;
             for (int i = Pages.Count - 1; i >= 0; i--)
-            {
-                ToolStrip tsPage = CreatePageStrip(Pages[i]);
-                Controls.Add(tsPage);
-                iHeight += tsPage.GetPreferredSize(Size.Empty).Height;
-            }
+                Controls.Add(CreatePageStrip(Pages[i]));
             Controls.Add(m_msMenu);
-            Height = iHeight;
             ResumeLayout();
+        }
+
+        /// <summary>Once built, the ribbon is as high as its menu and page strips, which wrap their entries to its width.</summary>
+        protected override void OnLayout(LayoutEventArgs levent)
+        {
+            base.OnLayout(levent);
+            if (!m_bBuilt)
+                return;
+            int iHeight = 0;
+            foreach (Control c in Controls)
+                iHeight += c.Height;
+            Height = iHeight;
         }
 
         private void FillApplicationMenu(object sender, EventArgs e)
@@ -126,7 +133,7 @@ namespace DevExpress.XtraBars.Ribbon
 
         private static ToolStrip CreatePageStrip(RibbonPage rp)
         {
-            ToolStrip tsPage = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden, Text = rp.Text };
+            ToolStrip tsPage = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden, LayoutStyle = ToolStripLayoutStyle.Flow, Text = rp.Text };
             foreach (RibbonPageGroup rpg in rp.Groups)
             {
                 if (tsPage.Items.Count > 0)

@@ -76,6 +76,7 @@ namespace DevExpress.XtraBars
             if (m_tsddPopup == null)
             {
                 Visible = true;
+                Location = Point.Empty;
                 m_tsddPopup = new ToolStripDropDown { Padding = Padding.Empty };
                 m_tsddPopup.Items.Add(new ToolStripControlHost(this) { Margin = Padding.Empty, Padding = Padding.Empty, AutoSize = false, Size = Size });
             }
