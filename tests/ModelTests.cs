@@ -14,12 +14,6 @@ namespace Tests.Model
     {
         private const string c_sRtfCaption = @"{\rtf1\ansi\deff0{\fonttbl{\f0 Arial;}}{\colortbl;\red255\green0\blue0;}\f0\fs40\cf1 A red caption\par}";
 
-        /// <summary>
-        /// Under Mono a copied Bitmap has a resolution of 0, which GetResizedBitmap passes to
-        /// SetResolution, so shrinking throws until MiniBookPage.cs line 318 is mended.
-        /// </summary>
-        private const string c_sMonoResolution = "MiniBookPage.GetResizedBitmap: SetResolution(0, 0) throws under Mono";
-
         private readonly string _sFolder = Path.Combine(Path.GetTempPath(), "ModelTests_" + Guid.NewGuid().ToString("N"));
         private readonly UserLookAndFeel _laf = new UserLookAndFeel();
 
@@ -154,8 +148,8 @@ namespace Tests.Model
         /// </summary>
         [Theory]
         [InlineData(1000, 200, 633, 200, 46, 0)]
-        [InlineData(200, 1000, 190, 352, 0, 80, Skip = c_sMonoResolution)]
-        [InlineData(800, 600, 469, 352, 0, 0, Skip = c_sMonoResolution)]
+        [InlineData(200, 1000, 190, 352, 0, 80)]
+        [InlineData(800, 600, 469, 352, 0, 0)]
         [InlineData(100, 100, 100, 100, 0, 0)]
         public void NewPictureIsCroppedToTheAllowedShapeAndShrunk(int nWidth, int nHeight, int nNewWidth, int nNewHeight, int nTopLeftRed, int nTopLeftGreen)
         {
