@@ -210,7 +210,9 @@ namespace Tests.Devices
         public void MapDriveStep_MapsAndSetsTheVariableAndRollbackUnmaps()
         {
             Machine(Drives("CD") + Controller(Port(c_sPenPal, "free='5'")));
-            USBMassSorageDevice device = new USBMassSorageDevice("pen", c_sPenPal);
+            AttachedPens pens = new AttachedPens(PenDeviceClass.GetPenClasses());
+            pens.RefreshAttachedPens(1);
+            AttachedPen device = pens.Pens[c_sPenPal];
             MLInstaller installer = new MLInstaller();
             installer.Queue.QueueBeginInstallTransaction("map");
             installer.Queue.QueueMapDriveToUSBMassStorageDevice("map", device, "", "@PEN@");

@@ -65,20 +65,23 @@ namespace VelreLia.Installer
         }
 
         /// <summary>
-        /// Stores objects of types not marked [Serializable] (a USB device held by a drive step,
-        /// the target of a custom function) field by field.
+        /// Stores objects of types not marked [Serializable], or with such a base (a USB device or
+        /// pen held by a drive step, the target of a custom function), field by field.
         /// </summary>
         private class FieldSurrogateSelector : SurrogateSelector, ISerializationSurrogate
         {
             public override ISerializationSurrogate GetSurrogate(Type type, StreamingContext context, out ISurrogateSelector selector)
             {
-                if (type.IsSerializable)
+                // Field by field also where only a base type is not marked (Mono's regex Match).
+                for (Type t = type; t != null; t = t.BaseType)
                 {
-                    return base.GetSurrogate(type, context, out selector);
+                    if (!t.IsSerializable)
+                    {
+                        selector = this;
+                        return this;
+                    }
                 }
-
-                selector = this;
-                return this;
+                return base.GetSurrogate(type, context, out selector);
             }
 
             public void GetObjectData(object obj, SerializationInfo info, StreamingContext context)
