@@ -44,7 +44,7 @@ namespace MinibookCreator.View
 
         public MiniBookPageView()
         {
-            SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.ResizeRedraw, true);
+            SetStyle(ControlStyles.ResizeRedraw, true);
 
             _redCaption = new RichEditControlML();
             _redCaption.BorderStyle = BorderStyle.None;

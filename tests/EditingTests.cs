@@ -1,0 +1,268 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.XtraBars.Ribbon;
+using MinibookCreator;
+using MinibookCreator.Model;
+using MinibookCreator.View;
+using Xunit;
+using StoredSettings = MinibookCreator.Properties.Settings;
+
+namespace Tests.Editing
+{
+    /// <summary>
+    /// Drives the main window as a user does: ribbon and menu commands are clicked through their
+    /// realised tool strip items, gallery swatches through their buttons, dialogs are answered.
+    /// </summary>
+    public class EditingTests : IDisposable
+    {
+        private readonly string _sFolder = Path.Combine(Path.GetTempPath(), "EditingTests-" + Guid.NewGuid().ToString("N"));
+        private readonly string _sStoredSettingsXML = StoredSettings.Default.SettingsXML;
+        private readonly string _sStoredMRUXML = StoredSettings.Default.MRUXML;
+        private readonly frmMiniBookCreator2 _frm;
+
+        public EditingTests()
+        {
+            Directory.CreateDirectory(_sFolder);
+            Program.settings = UserSettings.LoadFromXML(null);
+            Program.settings.FavouriteFonts.Add(FontFamily.GenericSerif.Name);
+            StoredSettings.Default.MRUXML = "";
+            _frm = new frmMiniBookCreator2(new string[0]);
+            _frm.Show();
+            Application.DoEvents();
+        }
+
+        public void Dispose()
+        {
+            _frm.Dirty = false;
+            _frm.Close();
+            _frm.Dispose();
+            StoredSettings.Default.SettingsXML = _sStoredSettingsXML;
+            StoredSettings.Default.MRUXML = _sStoredMRUXML;
+            StoredSettings.Default.Save();
+            Directory.Delete(_sFolder, true);
+        }
+
+        #region helpers
+
+        private static IEnumerable<Control> AllControls(Control c)
+        {
+            return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(AllControls(x)));
+        }
+
+        private static IEnumerable<ToolStripItem> AllItems(ToolStripItemCollection items)
+        {
+            return items.Cast<ToolStripItem>().SelectMany(i => new[] { i }.Concat(i is ToolStripDropDownItem dd ? AllItems(dd.DropDownItems) : new ToolStripItem[0]));
+        }
+
+        private T Find<T>()
+        {
+            return AllControls(_frm).OfType<T>().First();
+        }
+
+        private T Field<T>(string sName)
+        {
+            return (T)typeof(frmMiniBookCreator2).GetField(sName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_frm);
+        }
+
+        private ToolStripItem Command(string sText)
+        {
+            return AllControls(_frm).OfType<ToolStrip>().SelectMany(ts => AllItems(ts.Items)).First(i => i.Text == sText);
+        }
+
+        private void Click(string sText)
+        {
+            Command(sText).PerformClick();
+            Application.DoEvents();
+        }
+
+        private static void Raise(Control c, string sOnEvent, EventArgs e)
+        {
+            c.GetType().GetMethod(sOnEvent, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
+            Application.DoEvents();
+        }
+
+        /// <summary>
+        /// The gallery button of the item whose Tag is the font name or colour.
+        /// </summary>
+        private CheckBox Swatch(object tag)
+        {
+            return AllControls(_frm).OfType<CheckBox>().First(c => c.Tag is GalleryItem gi && gi.Tag.Equals(tag));
+        }
+
+        /// <summary>
+        /// Types as the keyboard does, one WM_CHAR message per character.
+        /// </summary>
+        private static void Type(Control c, string sText)
+        {
+            MethodInfo wndProc = typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance);
+            foreach (char ch in sText)
+                wndProc.Invoke(c, new object[] { Message.Create(c.Handle, 0x0102, (IntPtr)ch, IntPtr.Zero) });
+            Application.DoEvents();
+        }
+
+        /// <summary>
+        /// Runs the action, answering the modal dialog it opens.
+        /// </summary>
+        private static void WithDialog(Action open, Action<Form> answer)
+        {
+            using (Timer timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    Form dlg = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && f.Visible);
+                    if (dlg == null) return;
+                    timer.Stop();
+                    answer(dlg);
+                };
+                timer.Start();
+                open();
+            }
+        }
+
+        private static void ChooseFile(Form dlg, string sPath)
+        {
+            AllControls(dlg).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = sPath;
+            AllControls(dlg).OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+        }
+
+        #endregion helpers
+
+        [Fact]
+        public void AddMoveDeleteAndGoToPages_TheThumbnailsAndDirtyFollow()
+        {
+            ThumbnailList thl = Find<ThumbnailList>();
+            MiniBookPageView pv = Find<MiniBookPageView>();
+            Assert.False(_frm.Dirty);
+
+            Click("New Page");
+            Click("New Page");
+            MiniBookPage third = pv.Page;
+            Assert.True(_frm.Dirty);
+            Assert.Equal(3, thl.Items.Count);
+            Assert.Equal(2, thl.SelectedIndex);
+            Assert.Same(third, thl.Items[2]);
+
+            _frm.Dirty = false;
+            Click("Move Up");
+            Assert.True(_frm.Dirty);
+            Assert.Same(third, thl.Items[1]);
+            Assert.Equal(1, thl.SelectedIndex);
+            Assert.Equal(new[] { 1, 2, 3 }, thl.Items.Cast<MiniBookPage>().Select(p => p.PageNumber));
+
+            Field<Button>("btnFirst").PerformClick();
+            Assert.Same(thl.Items[0], pv.Page);
+            Assert.Equal(0, thl.SelectedIndex);
+            thl.SelectedIndex = 2;
+            Assert.Same(thl.Items[2], pv.Page);
+            Field<Button>("btnPrev").PerformClick();
+            Assert.Same(third, pv.Page);
+
+            _frm.Dirty = false;
+            Click("Delete Page");
+            Assert.True(_frm.Dirty);
+            Assert.Equal(2, thl.Items.Count);
+            Assert.DoesNotContain(third, thl.Items.Cast<MiniBookPage>());
+            Assert.Same(thl.Items[0], pv.Page);
+            Assert.Equal(new[] { 1, 2 }, thl.Items.Cast<MiniBookPage>().Select(p => p.PageNumber));
+        }
+
+        [Fact]
+        public void DoubleClickingAThumbnail_SetsThePagePictureCroppedToTheAllowedShape()
+        {
+            string sPicture = Path.Combine(_sFolder, "wide.png");
+            using (Bitmap bmp = new Bitmap(1000, 200))
+                bmp.Save(sPicture);
+            MiniBookPageView pv = Find<MiniBookPageView>();
+
+            WithDialog(() => Raise(Find<ThumbnailList>(), "OnDoubleClick", EventArgs.Empty), dlg => ChooseFile(dlg, sPicture));
+
+            Assert.Equal(new Size(633, 200), pv.Page.PageImage.Size);
+            Assert.Same(pv.Page.PageImage, pv.Image);
+            Assert.True(_frm.Dirty);
+        }
+
+        [Fact]
+        public void CaptionFontAndColour_ApplyToTheSelection_OrWithoutOneToTheNextTypedCharacter()
+        {
+            MiniBookPageView pv = Find<MiniBookPageView>();
+            RichEditControlML red = pv.CaptionEditor;
+            string sSerif = FontFamily.GenericSerif.Name;
+
+            red.Select(0, 6);
+            Raise(Swatch(Color.Red), "OnClick", EventArgs.Empty);
+            Raise(Swatch(sSerif), "OnClick", EventArgs.Empty);
+            red.Select(red.TextLength, 0);
+            Raise(Swatch(Color.Blue), "OnClick", EventArgs.Empty);
+            Type(red, "x");
+
+            Assert.True(_frm.Dirty);
+            // The page's caption, read back as the printout reads it.
+            using (RichTextBox rtb = new RichTextBox { Rtf = pv.Page.Caption })
+            {
+                Assert.StartsWith("Insert text herex", rtb.Text);
+                rtb.Select(0, 6);
+                Assert.Equal(Color.Red.ToArgb(), rtb.SelectionColor.ToArgb());
+                Assert.Equal(sSerif, rtb.SelectionFont.Name);
+                rtb.Select(7, 4);
+                Assert.Equal(Color.Black.ToArgb(), rtb.SelectionColor.ToArgb());
+                Assert.NotEqual(sSerif, rtb.SelectionFont.Name);
+                rtb.Select(16, 1);
+                Assert.Equal(Color.Blue.ToArgb(), rtb.SelectionColor.ToArgb());
+            }
+        }
+
+        [Fact]
+        public void CustomColourPicker_OkAddsANumberedColourAndColoursTheSelection()
+        {
+            RichEditControlML red = Find<MiniBookPageView>().CaptionEditor;
+            Color colCustom = Color.FromArgb(10, 200, 30);
+            Control flpColours = Swatch(Color.Black).Parent;
+            red.Select(0, 6);
+
+            flpColours.Parent.Controls.OfType<Button>().Single().PerformClick();
+            Application.DoEvents();
+            Assert.True(Field<Control>("popupPicker").Visible);
+            Field<CustomColorPicker>("picker").Color = colCustom;
+            Field<Button>("btnPickerOK").PerformClick();
+            Application.DoEvents();
+
+            CheckBox chkFirst = flpColours.Controls.Cast<CheckBox>().First();
+            Assert.StartsWith("Custom Colour ", ((GalleryItem)chkFirst.Tag).Caption);
+            Assert.Equal(colCustom, ((GalleryItem)chkFirst.Tag).Tag);
+            Assert.True(chkFirst.Checked);
+            red.Select(0, 6);
+            Assert.Equal(colCustom.ToArgb(), red.SelectionColor.ToArgb());
+        }
+
+        [Fact]
+        public void SaveAsThenReopenFromTheRecentFiles()
+        {
+            string sFile = Path.Combine(_sFolder, "book.mbk");
+            RichEditControlML red = Find<MiniBookPageView>().CaptionEditor;
+            Assert.False(Command("Save").Enabled);
+            Assert.False(Command("Save As").Enabled);
+
+            red.Select(0, 0);
+            Type(red, "Hello ");
+            Assert.True(Command("Save").Enabled);
+            Assert.True(Command("Save As").Enabled);
+            WithDialog(() => Click("Save As"), dlg => ChooseFile(dlg, sFile));
+            Assert.True(File.Exists(sFile));
+            Assert.False(_frm.Dirty);
+            Assert.False(Command("Save").Enabled);
+
+            Click("New Page");
+            _frm.Dirty = false;
+            Click("book.mbk");
+
+            Assert.Single(Find<ThumbnailList>().Items);
+            Assert.StartsWith("Hello Insert text here", red.Text);
+            Assert.StartsWith("book", _frm.Text);
+        }
+    }
+}
