@@ -1,0 +1,106 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DevExpress.LookAndFeel;
+using MinibookCreator;
+using MinibookCreator.Model;
+using MinibookCreator.View;
+using Xunit;
+using StoredSettings = MinibookCreator.Properties.Settings;
+
+namespace Tests.Start
+{
+    public class StartTests : IDisposable
+    {
+        private readonly string _sFolder = Path.Combine(Path.GetTempPath(), "StartTests-" + Guid.NewGuid().ToString("N"));
+        private readonly string _sStoredSettingsXML = StoredSettings.Default.SettingsXML;
+
+        public StartTests()
+        {
+            Directory.CreateDirectory(_sFolder);
+        }
+
+        public void Dispose()
+        {
+            StoredSettings.Default.SettingsXML = _sStoredSettingsXML;
+            StoredSettings.Default.Save();
+            Directory.Delete(_sFolder, true);
+        }
+
+        [Fact]
+        public void StartReadsStoredSettingsAndTemplates_ClosingStoresSettingsForTheNextStart()
+        {
+            foreach (string sName in new[] { "Alpha.mbk", "Beta.mbk", "notes.txt" })
+                File.WriteAllText(Path.Combine(_sFolder, sName), "");
+            UserSettings stored = UserSettings.LoadFromXML(null);
+            stored.Skin = "Office 2007 Blue";
+            StoredSettings.Default.SettingsXML = stored.SaveToXML();
+
+            Program.LoadSettingsAndTemplates(_sFolder);
+
+            Assert.Equal("Office 2007 Blue", Program.settings.Skin);
+            Assert.Equal(new[] { "Alpha", "Beta" }, Program.lstTemplates.Select(t => t.Title).OrderBy(s => s));
+            Assert.Equal(Path.Combine(_sFolder, "Beta.mbk"), Program.lstTemplates.Single(t => t.Title == "Beta").Filename);
+
+            using (frmMiniBookCreator2 frm = new frmMiniBookCreator2(new string[0]))
+            {
+                frm.Show();
+                Application.DoEvents();
+                Program.settings.Skin = "Caramel";
+                frm.Close();
+            }
+            Program.LoadSettingsAndTemplates(Path.Combine(_sFolder, "missing"));
+
+            Assert.Equal("Caramel", Program.settings.Skin);
+            Assert.Empty(Program.lstTemplates);
+        }
+
+        [Fact]
+        public void FormBuiltWithATemplateOpensACopyOfItAsANewBook()
+        {
+            Program.LoadSettingsAndTemplates(_sFolder);
+            string sName = "Template-" + Guid.NewGuid().ToString("N") + ".mbk";
+            string sTemplate = Path.Combine(_sFolder, sName);
+            MiniBook mb = new MiniBook(new UserLookAndFeel());
+            mb.Pages.Add(new MiniBookPage(-1, 1, "Page 1", null, null, "From the template", 190));
+            mb.Save(sTemplate);
+            byte[] abTemplate = File.ReadAllBytes(sTemplate);
+            string sCopy = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "WellaDor", "MinibookCreator", "Templates", sName);
+            try
+            {
+                using (frmMiniBookCreator2 frm = new frmMiniBookCreator2(new MiniBookTemplate("Template", "", "", null, null, sTemplate)))
+                {
+                    Assert.Equal(abTemplate, File.ReadAllBytes(sCopy));
+                    Assert.Equal(abTemplate, File.ReadAllBytes(sTemplate));
+                    Assert.StartsWith("New book", frm.Text);
+                }
+            }
+            finally
+            {
+                File.Delete(sCopy);
+            }
+        }
+
+        [Theory]
+        [InlineData("OK", "Office 2007 Blue")]
+        [InlineData("Cancel", "Caramel")]
+        public void OptionsShowEachPickedSkin_OnlyOKKeepsIt(string sButton, string sKeptSkin)
+        {
+            UserSettings settings = UserSettings.LoadFromXML(null);
+            settings.Skin = "Caramel";
+            string sShownSkin = null;
+            using (frmSettings f = new frmSettings(settings))
+            {
+                f.SkinChanged += s => sShownSkin = s;
+                f.Show();
+                f.Controls.OfType<ListBox>().Single().SelectedItem = "Office 2007 Blue";
+                Assert.Equal("Office 2007 Blue", sShownSkin);
+                f.Controls.OfType<Button>().Single(b => b.Text == sButton).PerformClick();
+                f.Close();
+            }
+            Assert.Equal(sKeptSkin, settings.Skin);
+            Assert.Equal(sKeptSkin, sShownSkin);
+        }
+    }
+}
