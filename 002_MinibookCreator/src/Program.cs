@@ -13,7 +13,7 @@ namespace MinibookCreator
         public static List<MiniBookTemplate> lstTemplates = new List<MiniBookTemplate>();
 
         /// <summary>
-        /// The splash screen shows while the first main window is built. Start Page closes the main
+        /// The main window shows its splash screen while it is built. Start Page closes the main
         /// window with Retry, which opens it again with a new book; any other result ends the
         /// program.
         /// </summary>
@@ -24,11 +24,7 @@ namespace MinibookCreator
             Application.SetCompatibleTextRenderingDefault(false);
             LoadSettingsAndTemplates(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Templates"));
 
-            MainSplashScreen splash = new MainSplashScreen();
-            splash.Show();
-            Application.DoEvents();
             frmMiniBookCreator2 frm = new frmMiniBookCreator2(args);
-            splash.Close();
             Application.Run(frm);
             while (frm.DialogResult == DialogResult.Retry)
             {
