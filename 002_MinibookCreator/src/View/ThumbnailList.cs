@@ -117,13 +117,11 @@ namespace MinibookCreator.View
         {
             if (_bs != null)
             {
-                BeginUpdate();
                 Items.Clear();
                 foreach (object item in _bs.List)
                 {
                     Items.Add(item);
                 }
-                EndUpdate();
                 SelectedIndex = _bs.Position;
             }
             base.Refresh();
