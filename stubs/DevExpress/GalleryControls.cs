@@ -312,7 +312,6 @@ namespace DevExpress.XtraBars.Ribbon
                 m_lbItems.Items.Add(gi);
             m_lbItems.EndUpdate();
             m_tsddPopup.Show(screenLocation);
-            m_lbItems.Focus();
         }
 
         private void DrawListItem(object sender, DrawItemEventArgs e)

@@ -6,18 +6,34 @@ using DevExpress.XtraBars;
 
 namespace DevExpress.XtraRichEdit.UI
 {
-    /// <summary>A bar button running a command on a rich-edit control; enabled while a control is attached.</summary>
+    /// <summary>
+    /// A bar button running a command on a rich-edit control. Unless an item says otherwise it is enabled while a
+    /// control is attached, and its command does nothing.
+    /// </summary>
     public class RichEditCommandItem : BarButtonItem
     {
         private static readonly float[] s_afFontSizes = { 8, 9, 10, 11, 12, 14, 16, 18, 20, 22, 24, 26, 28, 36, 48, 72 };
+        private readonly Func<RichEditControl, bool> m_fnIsEnabled;
+        private readonly Action<RichEditControl> m_aExecute;
+
+        public RichEditCommandItem()
+        {
+        }
+
+        internal RichEditCommandItem(Func<RichEditControl, bool> fnIsEnabled, Action<RichEditControl> aExecute)
+        {
+            m_fnIsEnabled = fnIsEnabled;
+            m_aExecute = aExecute;
+        }
 
         protected internal virtual bool IsEnabledFor(RichEditControl control)
         {
-            return control != null;
+            return control != null && (m_fnIsEnabled == null || m_fnIsEnabled(control));
         }
 
         protected internal virtual void Execute(RichEditControl control)
         {
+            m_aExecute?.Invoke(control);
         }
 
         /// <summary>
@@ -93,9 +109,8 @@ namespace DevExpress.XtraRichEdit.UI
     /// <summary>Enabled while the control holds unsaved changes.</summary>
     public class FileSaveItem : RichEditCommandItem
     {
-        protected internal override bool IsEnabledFor(RichEditControl control)
+        public FileSaveItem() : base(c => c.Modified, null)
         {
-            return control != null && control.Modified;
         }
     }
 
@@ -117,109 +132,78 @@ namespace DevExpress.XtraRichEdit.UI
 
     public class UndoItem : RichEditCommandItem
     {
-        protected internal override bool IsEnabledFor(RichEditControl control)
+        public UndoItem() : base(c => c.CanUndo, c => c.Undo())
         {
-            return control != null && control.CanUndo;
-        }
-
-        protected internal override void Execute(RichEditControl control)
-        {
-            control.Undo();
         }
     }
 
     public class RedoItem : RichEditCommandItem
     {
-        protected internal override bool IsEnabledFor(RichEditControl control)
+        public RedoItem() : base(c => c.CanRedo, c => c.Redo())
         {
-            return control != null && control.CanRedo;
-        }
-
-        protected internal override void Execute(RichEditControl control)
-        {
-            control.Redo();
         }
     }
 
     public class CutItem : RichEditCommandItem
     {
-        protected internal override bool IsEnabledFor(RichEditControl control)
+        public CutItem() : base(c => c.SelectionLength > 0, c => c.Cut())
         {
-            return control != null && control.SelectionLength > 0;
-        }
-
-        protected internal override void Execute(RichEditControl control)
-        {
-            control.Cut();
         }
     }
 
     public class CopyItem : RichEditCommandItem
     {
-        protected internal override bool IsEnabledFor(RichEditControl control)
+        public CopyItem() : base(c => c.SelectionLength > 0, c => c.Copy())
         {
-            return control != null && control.SelectionLength > 0;
-        }
-
-        protected internal override void Execute(RichEditControl control)
-        {
-            control.Copy();
         }
     }
 
     public class PasteItem : RichEditCommandItem
     {
-        protected internal override void Execute(RichEditControl control)
+        public PasteItem() : base(null, c => c.Paste())
         {
-            control.Paste();
         }
     }
 
     public class PasteSpecialItem : RichEditCommandItem
     {
-        protected internal override void Execute(RichEditControl control)
+        public PasteSpecialItem() : base(null, c => c.Paste())
         {
-            control.Paste();
         }
     }
 
     public class ToggleFontBoldItem : RichEditCommandItem
     {
-        protected internal override void Execute(RichEditControl control)
+        public ToggleFontBoldItem() : base(null, c => ToggleStyle(c, FontStyle.Bold))
         {
-            ToggleStyle(control, FontStyle.Bold);
         }
     }
 
     public class ToggleFontItalicItem : RichEditCommandItem
     {
-        protected internal override void Execute(RichEditControl control)
+        public ToggleFontItalicItem() : base(null, c => ToggleStyle(c, FontStyle.Italic))
         {
-            ToggleStyle(control, FontStyle.Italic);
         }
     }
 
     public class ToggleFontUnderlineItem : RichEditCommandItem
     {
-        protected internal override void Execute(RichEditControl control)
+        public ToggleFontUnderlineItem() : base(null, c => ToggleStyle(c, FontStyle.Underline))
         {
-            ToggleStyle(control, FontStyle.Underline);
         }
     }
 
     public class FontSizeIncreaseItem : RichEditCommandItem
     {
-        protected internal override void Execute(RichEditControl control)
+        public FontSizeIncreaseItem() : base(null, c => StepSize(c, true))
         {
-            StepSize(control, true);
         }
     }
 
     public class FontSizeDecreaseItem : RichEditCommandItem
     {
-        protected internal override void Execute(RichEditControl control)
+        public FontSizeDecreaseItem() : base(null, c => StepSize(c, false))
         {
-            StepSize(control, false);
         }
     }
 }

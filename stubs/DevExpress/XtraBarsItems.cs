@@ -87,12 +87,6 @@ namespace DevExpress.XtraBars
             OnChanged();
         }
 
-        protected override void SetItem(int iIndex, T item)
-        {
-            base.SetItem(iIndex, item);
-            OnChanged();
-        }
-
         protected override void RemoveItem(int iIndex)
         {
             base.RemoveItem(iIndex);
@@ -117,17 +111,14 @@ namespace DevExpress.XtraBars
 
     /// <summary>
     /// A command of the ribbon, menus or status bar. It is shown once per link, as a ToolStripMenuItem in a menu
-    /// and as a ToolStripButton elsewhere; a click on a shown entry raises ItemClick.
+    /// and as a ToolStripButton elsewhere; a click on a shown entry raises ItemClick. Caption and Enabled changes
+    /// reach every entry; the other settings are read when the entries are made.
     /// </summary>
     public abstract class BarItem : Component
     {
         private readonly List<ToolStripItem> m_lstEntries = new List<ToolStripItem>();
         private string m_sCaption;
         private bool m_bEnabled = true;
-        private Image m_imgGlyph;
-        private Image m_imgLargeGlyph;
-        private BarShortcut m_bsItemShortcut;
-        private SuperToolTip m_sttSuperTip;
 
         public event ItemClickEventHandler ItemClick;
 
@@ -152,17 +143,9 @@ namespace DevExpress.XtraBars
             }
         }
 
-        public Image Glyph
-        {
-            get => m_imgGlyph;
-            set { m_imgGlyph = value; UpdateEntries(); }
-        }
+        public Image Glyph { get; set; }
 
-        public Image LargeGlyph
-        {
-            get => m_imgLargeGlyph;
-            set { m_imgLargeGlyph = value; UpdateEntries(); }
-        }
+        public Image LargeGlyph { get; set; }
 
         public int ImageIndex { get; set; } = -1;
 
@@ -172,17 +155,9 @@ namespace DevExpress.XtraBars
 
         public string Name { get; set; }
 
-        public BarShortcut ItemShortcut
-        {
-            get => m_bsItemShortcut;
-            set { m_bsItemShortcut = value; UpdateEntries(); }
-        }
+        public BarShortcut ItemShortcut { get; set; }
 
-        public SuperToolTip SuperTip
-        {
-            get => m_sttSuperTip;
-            set { m_sttSuperTip = value; UpdateEntries(); }
-        }
+        public SuperToolTip SuperTip { get; set; }
 
         public BarItemEventFireMode ItemClickFireMode { get; set; }
 
@@ -240,15 +215,15 @@ namespace DevExpress.XtraBars
         {
             tsi.Text = m_sCaption;
             tsi.Enabled = m_bEnabled;
-            tsi.ToolTipText = m_sttSuperTip != null ? m_sttSuperTip.ToString() : m_sCaption;
+            tsi.ToolTipText = SuperTip?.ToString();
             if (tsi is ToolStripMenuItem tsmi)
             {
-                tsi.Image = m_imgGlyph ?? Ribbon?.Images?.Images[ImageIndex];
-                tsmi.ShortcutKeyDisplayString = m_bsItemShortcut?.ToString();
+                tsi.Image = Glyph ?? Ribbon?.Images?.Images[ImageIndex];
+                tsmi.ShortcutKeyDisplayString = ItemShortcut?.ToString();
             }
             else
             {
-                tsi.Image = m_imgLargeGlyph ?? m_imgGlyph ?? Ribbon?.LargeImages?.Images[LargeImageIndex] ?? Ribbon?.Images?.Images[ImageIndex];
+                tsi.Image = LargeGlyph ?? Glyph ?? Ribbon?.LargeImages?.Images[LargeImageIndex] ?? Ribbon?.Images?.Images[ImageIndex];
             }
         }
 
