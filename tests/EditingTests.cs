@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -41,6 +43,10 @@ namespace Tests.Editing
             _frm.Dirty = false;
             _frm.Close();
             _frm.Dispose();
+            // Mono's double-buffered controls fail in their finalizers once the display has closed;
+            // the popups and dialogs left behind are finalized while it is open.
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
             StoredSettings.Default.SettingsXML = _sStoredSettingsXML;
             StoredSettings.Default.MRUXML = _sStoredMRUXML;
             StoredSettings.Default.Save();
@@ -128,6 +134,22 @@ namespace Tests.Editing
         {
             AllControls(dlg).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = sPath;
             AllControls(dlg).OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
+        }
+
+        /// <summary>
+        /// Mono prints only through an installed CUPS printer, which test machines lack, so a
+        /// printer named "Preview" is entered in Mono's printer table as the default. A preview
+        /// renders into bitmaps and never reaches it.
+        /// </summary>
+        private static void UsePreviewPrinter()
+        {
+            Assembly asmDrawing = typeof(PrinterSettings).Assembly;
+            Type tServices = asmDrawing.GetType("System.Drawing.Printing.PrintingServicesUnix");
+            Type tPrinter = asmDrawing.GetType("System.Drawing.Printing.SysPrn+Printer");
+            object printer = Activator.CreateInstance(tPrinter, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { "", "", "Ready", "" }, null);
+            tPrinter.GetField("Settings").SetValue(printer, new PrinterSettings());
+            ((Hashtable)tServices.GetField("installed_printers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))["Preview"] = printer;
+            tServices.GetField("default_printer", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, "Preview");
         }
 
         #endregion helpers
@@ -263,6 +285,28 @@ namespace Tests.Editing
             Assert.Single(Find<ThumbnailList>().Items);
             Assert.StartsWith("Hello Insert text here", red.Text);
             Assert.StartsWith("book", _frm.Text);
+        }
+
+        [Fact]
+        public void PrintPreview_RendersEverySheet_EightPagesToALandscapeSheet()
+        {
+            UsePreviewPrinter();
+            for (int i = 0; i < 8; i++)
+                Click("New Page");
+            PreviewPrintController pc = new PreviewPrintController();
+            bool bLandscape = false;
+
+            WithDialog(() => Click("Print Pre&view"), dlg =>
+            {
+                PrintDocument pd = ((PrintPreviewDialog)dlg).Document;
+                bLandscape = pd.DefaultPageSettings.Landscape;
+                pd.PrintController = pc;
+                pd.Print();
+                dlg.Close();
+            });
+
+            Assert.True(bLandscape);
+            Assert.Equal(2, pc.GetPreviewPageInfo().Length);
         }
     }
 }
