@@ -25,7 +25,7 @@ namespace Tests.Editing
         private readonly string _sFolder = Path.Combine(Path.GetTempPath(), "EditingTests-" + Guid.NewGuid().ToString("N"));
         private readonly string _sStoredSettingsXML = StoredSettings.Default.SettingsXML;
         private readonly string _sStoredMRUXML = StoredSettings.Default.MRUXML;
-        private readonly frmMiniBookCreator2 _frm;
+        private frmMiniBookCreator2 _frm;
 
         public EditingTests()
         {
@@ -33,16 +33,29 @@ namespace Tests.Editing
             Program.settings = UserSettings.LoadFromXML(null);
             Program.settings.FavouriteFonts.Add(FontFamily.GenericSerif.Name);
             StoredSettings.Default.MRUXML = "";
+            OpenMainWindow();
+        }
+
+        /// <summary>
+        /// The main window as the program starts it.
+        /// </summary>
+        private void OpenMainWindow()
+        {
             _frm = new frmMiniBookCreator2(new string[0]);
             _frm.Show();
             Application.DoEvents();
         }
 
-        public void Dispose()
+        private void CloseMainWindow()
         {
             _frm.Dirty = false;
             _frm.Close();
             _frm.Dispose();
+        }
+
+        public void Dispose()
+        {
+            CloseMainWindow();
             // Mono's double-buffered controls fail in their finalizers once the display has closed;
             // the popups and dialogs left behind are finalized while it is open.
             GC.Collect();
@@ -236,6 +249,32 @@ namespace Tests.Editing
                 rtb.Select(16, 1);
                 Assert.Equal(Color.Blue.ToArgb(), rtb.SelectionColor.ToArgb());
             }
+
+            red.Select(7, 4);
+            float fSize = red.SelectionFont.Size;
+            Click("Bigger");
+            red.Select(7, 4);
+            Assert.True(red.SelectionFont.Size > fSize);
+        }
+
+        [Theory]
+        [InlineData(-500, 60)]
+        [InlineData(40, 230)]
+        [InlineData(500, 352)]
+        public void DraggingTheDivider_SharesThePageBetweenPictureAndCaption(int nDrag, int nSplitterPosition)
+        {
+            MiniBookPageView pv = Find<MiniBookPageView>();
+            Panel pnlDivider = pv.Controls.OfType<Panel>().Single();
+            _frm.Dirty = false;
+
+            Raise(pnlDivider, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, 2, 0));
+            Raise(pnlDivider, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 10, 2 + nDrag, 0));
+            Raise(pnlDivider, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 10, 2 + nDrag, 0));
+
+            Assert.Equal(nSplitterPosition, pv.Page.SplitterPosition);
+            Assert.Equal(pnlDivider.Bottom, pv.CaptionEditor.Top);
+            Assert.Equal(pv.Page.CaptionSize, pv.CaptionEditor.Size);
+            Assert.True(_frm.Dirty);
         }
 
         [Fact]
@@ -262,7 +301,7 @@ namespace Tests.Editing
         }
 
         [Fact]
-        public void SaveAsThenReopenFromTheRecentFiles()
+        public void SaveAsAndSave_ThenReopenFromTheRecentFilesAfterARestart()
         {
             string sFile = Path.Combine(_sFolder, "book.mbk");
             RichEditControlML red = Find<MiniBookPageView>().CaptionEditor;
@@ -277,13 +316,16 @@ namespace Tests.Editing
             Assert.True(File.Exists(sFile));
             Assert.False(_frm.Dirty);
             Assert.False(Command("Save").Enabled);
-
             Click("New Page");
-            _frm.Dirty = false;
+            Click("Save");
+            Assert.False(_frm.Dirty);
+
+            CloseMainWindow();
+            OpenMainWindow();
             Click("book.mbk");
 
-            Assert.Single(Find<ThumbnailList>().Items);
-            Assert.StartsWith("Hello Insert text here", red.Text);
+            Assert.Equal(2, Find<ThumbnailList>().Items.Count);
+            Assert.StartsWith("Hello Insert text here", Find<MiniBookPageView>().CaptionEditor.Text);
             Assert.StartsWith("book", _frm.Text);
         }
 

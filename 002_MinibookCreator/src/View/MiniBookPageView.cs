@@ -180,7 +180,7 @@ namespace MinibookCreator.View
         /// </summary>
         public void ForceBindingWrite()
         {
-            if (_page != null && _redCaption.Modified) _page.Caption = _redCaption.Rtf;
+            if (_page != null) _page.Caption = _redCaption.Rtf;
         }
 
         protected virtual void OnEditValueChanged()
