@@ -26,10 +26,6 @@ namespace MinibookCreator.View
         private MiniBookPage _page;
         private Image _image;
         private Point _pntImageLocation = new Point(4, 4);
-        private Color _clrBorder = Color.Gray;
-        private Color _clrGradientStart = Color.White;
-        private Color _clrGradientEnd = Color.White;
-        private DevExpress.LookAndFeel.UserLookAndFeel _CurrentLookAndFeel;
         private readonly RichEditControlML _redCaption;
         private readonly Panel _pnlDivider;
         /// <summary>
@@ -83,41 +79,13 @@ namespace MinibookCreator.View
             get { return _redCaption; }
         }
 
-        public DevExpress.LookAndFeel.UserLookAndFeel CurrentLookAndFeel
-        {
-            get { return _CurrentLookAndFeel; }
-            set { _CurrentLookAndFeel = value; }
-        }
+        public DevExpress.LookAndFeel.UserLookAndFeel CurrentLookAndFeel { get; set; }
 
-        public Color BorderColor
-        {
-            get { return _clrBorder; }
-            set
-            {
-                _clrBorder = value;
-                Invalidate();
-            }
-        }
+        public Color BorderColor { get; set; } = Color.Gray;
 
-        public Color GradientStartColor
-        {
-            get { return _clrGradientStart; }
-            set
-            {
-                _clrGradientStart = value;
-                Invalidate();
-            }
-        }
+        public Color GradientStartColor { get; set; } = Color.White;
 
-        public Color GradientEndColor
-        {
-            get { return _clrGradientEnd; }
-            set
-            {
-                _clrGradientEnd = value;
-                Invalidate();
-            }
-        }
+        public Color GradientEndColor { get; set; } = Color.White;
 
         /// <summary>
         /// The picture shown above the divider.
@@ -243,7 +211,7 @@ namespace MinibookCreator.View
         /// </summary>
         protected override void OnPaint(PaintEventArgs e)
         {
-            using (Brush brBackground = new LinearGradientBrush(ClientRectangle, _clrGradientStart, _clrGradientEnd, LinearGradientMode.Vertical))
+            using (Brush brBackground = new LinearGradientBrush(ClientRectangle, GradientStartColor, GradientEndColor, LinearGradientMode.Vertical))
             {
                 e.Graphics.FillRectangle(brBackground, ClientRectangle);
             }
@@ -255,7 +223,7 @@ namespace MinibookCreator.View
                 var mpi = new MiniPageItemImage(_page, new Rectangle(_pntImageLocation, _page.ImageSize), _image);
                 e.Graphics.DrawImage(_image, mpi.GetItemBox());
             }
-            using (Pen penBorder = new Pen(_clrBorder))
+            using (Pen penBorder = new Pen(BorderColor))
             {
                 e.Graphics.DrawRectangle(penBorder, rectPage.X - 1, rectPage.Y - 1, rectPage.Width + 1, rectPage.Height + 1);
             }

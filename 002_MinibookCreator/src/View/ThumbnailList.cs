@@ -16,14 +16,6 @@ namespace MinibookCreator.View
     /// </summary>
     public class ThumbnailList : ListBoxControl
     {
-        private Color _clrBorder = Color.Gray;
-        private Color _clrGradientStart = Color.White;
-        private Color _clrGradientEnd = Color.LightGray;
-        private Color _clrHiliteStart = Color.LightYellow;
-        private Color _clrHiliteEnd = Color.Orange;
-        private int _nInnerPadding = 2;
-        private int _nOuterHorizontalPadding = 10;
-        private int _nOuterVerticalPadding = 5;
         private BindingSource _bs;
 
         public ThumbnailList()
@@ -33,62 +25,30 @@ namespace MinibookCreator.View
 
         #region Properties
 
-        public Color BorderColor
-        {
-            get { return _clrBorder; }
-            set { _clrBorder = value; Invalidate(); }
-        }
+        public Color BorderColor { get; set; } = Color.Gray;
 
-        public Color GradientStartColor
-        {
-            get { return _clrGradientStart; }
-            set { _clrGradientStart = value; Invalidate(); }
-        }
+        public Color GradientStartColor { get; set; } = Color.White;
 
-        public Color GradientEndColor
-        {
-            get { return _clrGradientEnd; }
-            set { _clrGradientEnd = value; Invalidate(); }
-        }
+        public Color GradientEndColor { get; set; } = Color.LightGray;
 
-        public Color HiliteStartColor
-        {
-            get { return _clrHiliteStart; }
-            set { _clrHiliteStart = value; Invalidate(); }
-        }
+        public Color HiliteStartColor { get; set; } = Color.LightYellow;
 
-        public Color HiliteEndColor
-        {
-            get { return _clrHiliteEnd; }
-            set { _clrHiliteEnd = value; Invalidate(); }
-        }
+        public Color HiliteEndColor { get; set; } = Color.Orange;
 
         /// <summary>
         /// Space between the page's edge and its picture.
         /// </summary>
-        public int InnerPadding
-        {
-            get { return _nInnerPadding; }
-            set { _nInnerPadding = value; Invalidate(); }
-        }
+        public int InnerPadding { get; set; } = 2;
 
         /// <summary>
         /// Space left and right of the page inside its row.
         /// </summary>
-        public int OuterHorizontalPadding
-        {
-            get { return _nOuterHorizontalPadding; }
-            set { _nOuterHorizontalPadding = value; Invalidate(); }
-        }
+        public int OuterHorizontalPadding { get; set; } = 10;
 
         /// <summary>
         /// Space above and below the page inside its row.
         /// </summary>
-        public int OuterVerticalPadding
-        {
-            get { return _nOuterVerticalPadding; }
-            set { _nOuterVerticalPadding = value; Invalidate(); }
-        }
+        public int OuterVerticalPadding { get; set; } = 5;
 
         #endregion Properties
 
@@ -152,7 +112,7 @@ namespace MinibookCreator.View
             Graphics g = e.Graphics;
             Rectangle rectRow = e.Bounds;
             bool bSelected = (e.State & DrawItemState.Selected) != 0;
-            using (Brush brRow = new LinearGradientBrush(rectRow, bSelected ? _clrHiliteStart : _clrGradientStart, bSelected ? _clrHiliteEnd : _clrGradientEnd, LinearGradientMode.Vertical))
+            using (Brush brRow = new LinearGradientBrush(rectRow, bSelected ? HiliteStartColor : GradientStartColor, bSelected ? HiliteEndColor : GradientEndColor, LinearGradientMode.Vertical))
             {
                 g.FillRectangle(brRow, rectRow);
             }
@@ -160,7 +120,7 @@ namespace MinibookCreator.View
             MiniBookPage page = Items[e.Index] as MiniBookPage;
             string sLabel = page != null ? page.ToString() : GetItemText(Items[e.Index]);
             int nLabelHeight = Font.Height;
-            Rectangle rectLabel = new Rectangle(rectRow.X, rectRow.Bottom - _nOuterVerticalPadding - nLabelHeight, rectRow.Width, nLabelHeight);
+            Rectangle rectLabel = new Rectangle(rectRow.X, rectRow.Bottom - OuterVerticalPadding - nLabelHeight, rectRow.Width, nLabelHeight);
             using (StringFormat sf = new StringFormat())
             {
                 sf.Alignment = Appearance.Options.UseTextOptions && Appearance.TextOptions.HAlignment == HorzAlignment.Center ? StringAlignment.Center : StringAlignment.Near;
@@ -170,21 +130,21 @@ namespace MinibookCreator.View
 
             // Largest page of the mini-page's shape that fits above the label.
             Size szPage = page.PageSize;
-            int nMaxWidth = rectRow.Width - 2 * _nOuterHorizontalPadding;
-            int nMaxHeight = rectLabel.Top - rectRow.Top - 2 * _nOuterVerticalPadding;
+            int nMaxWidth = rectRow.Width - 2 * OuterHorizontalPadding;
+            int nMaxHeight = rectLabel.Top - rectRow.Top - 2 * OuterVerticalPadding;
             float fScale = Math.Min((float)nMaxWidth / szPage.Width, (float)nMaxHeight / szPage.Height);
             if (fScale <= 0) return;
             Rectangle rectPage = new Rectangle(0, 0, (int)(szPage.Width * fScale), (int)(szPage.Height * fScale));
-            rectPage.Offset(rectRow.X + (rectRow.Width - rectPage.Width) / 2, rectRow.Y + _nOuterVerticalPadding);
+            rectPage.Offset(rectRow.X + (rectRow.Width - rectPage.Width) / 2, rectRow.Y + OuterVerticalPadding);
             g.FillRectangle(Brushes.White, rectPage);
             if (page.PageImage != null)
             {
                 Rectangle rectImageBox = new Rectangle(new Point(0, 0), page.ImageSize);
-                rectImageBox.Inflate(-_nInnerPadding, -_nInnerPadding);
+                rectImageBox.Inflate(-InnerPadding, -InnerPadding);
                 Rectangle rectImage = new MiniPageItemImage(page, rectImageBox, page.PageImage).GetItemBox();
                 g.DrawImage(page.PageImage, rectPage.X + rectImage.X * fScale, rectPage.Y + rectImage.Y * fScale, rectImage.Width * fScale, rectImage.Height * fScale);
             }
-            using (Pen penBorder = new Pen(_clrBorder))
+            using (Pen penBorder = new Pen(BorderColor))
             {
                 g.DrawRectangle(penBorder, rectPage);
             }
