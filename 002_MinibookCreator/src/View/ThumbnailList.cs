@@ -108,7 +108,7 @@ namespace MinibookCreator.View
         /// </summary>
         protected override void OnDrawItem(DrawItemEventArgs e)
         {
-            if (e.Index < 0 || e.Index >= Items.Count) return;
+            if (e.Index < 0) return;
             Graphics g = e.Graphics;
             Rectangle rectRow = e.Bounds;
             bool bSelected = (e.State & DrawItemState.Selected) != 0;
@@ -133,7 +133,6 @@ namespace MinibookCreator.View
             int nMaxWidth = rectRow.Width - 2 * OuterHorizontalPadding;
             int nMaxHeight = rectLabel.Top - rectRow.Top - 2 * OuterVerticalPadding;
             float fScale = Math.Min((float)nMaxWidth / szPage.Width, (float)nMaxHeight / szPage.Height);
-            if (fScale <= 0) return;
             Rectangle rectPage = new Rectangle(0, 0, (int)(szPage.Width * fScale), (int)(szPage.Height * fScale));
             rectPage.Offset(rectRow.X + (rectRow.Width - rectPage.Width) / 2, rectRow.Y + OuterVerticalPadding);
             g.FillRectangle(Brushes.White, rectPage);
