@@ -56,10 +56,6 @@ namespace Tests.Editing
         public void Dispose()
         {
             CloseMainWindow();
-            // Mono's double-buffered controls fail in their finalizers once the display has closed;
-            // the popups and dialogs left behind are finalized while it is open.
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
             StoredSettings.Default.SettingsXML = _sStoredSettingsXML;
             StoredSettings.Default.MRUXML = _sStoredMRUXML;
             StoredSettings.Default.Save();
@@ -298,6 +294,9 @@ namespace Tests.Editing
             Assert.True(chkFirst.Checked);
             red.Select(0, 6);
             Assert.Equal(colCustom.ToArgb(), red.SelectionColor.ToArgb());
+            // The drop-down now holding the picker is disposed by no one; Mono's finalizer of a
+            // shown drop-down fails once the display has closed.
+            Field<Control>("popupPicker").Parent.Dispose();
         }
 
         [Fact]
