@@ -294,9 +294,6 @@ namespace Tests.Editing
             Assert.True(chkFirst.Checked);
             red.Select(0, 6);
             Assert.Equal(colCustom.ToArgb(), red.SelectionColor.ToArgb());
-            // The drop-down now holding the picker is disposed by no one; Mono's finalizer of a
-            // shown drop-down fails once the display has closed.
-            Field<Control>("popupPicker").Parent.Dispose();
         }
 
         [Fact]
@@ -335,19 +332,22 @@ namespace Tests.Editing
             for (int i = 0; i < 8; i++)
                 Click("New Page");
             PreviewPrintController pc = new PreviewPrintController();
-            bool bLandscape = false;
 
             WithDialog(() => Click("Print Pre&view"), dlg =>
             {
                 PrintDocument pd = ((PrintPreviewDialog)dlg).Document;
-                bLandscape = pd.DefaultPageSettings.Landscape;
                 pd.PrintController = pc;
                 pd.Print();
                 dlg.Close();
             });
 
-            Assert.True(bLandscape);
             Assert.Equal(2, pc.GetPreviewPageInfo().Length);
+            Bitmap bmSheet = (Bitmap)pc.GetPreviewPageInfo()[0].Image;
+            Assert.True(bmSheet.Width > bmSheet.Height);
+            // Every slot of the first sheet, four across and two down, holds some ink.
+            int nSlotWidth = bmSheet.Width / 4, nSlotHeight = bmSheet.Height / 2;
+            for (int nSlot = 0; nSlot < 8; nSlot++)
+                Assert.Contains(Enumerable.Range(0, nSlotWidth * nSlotHeight), i => bmSheet.GetPixel(nSlot % 4 * nSlotWidth + i % nSlotWidth, nSlot / 4 * nSlotHeight + i / nSlotWidth).GetBrightness() < 0.5f);
         }
     }
 }

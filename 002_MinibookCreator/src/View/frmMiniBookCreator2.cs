@@ -672,6 +672,16 @@ namespace MinibookCreator.View
             PrintDocument pd = new PrintDocument();
             PrintPreviewDialog ppd = new PrintPreviewDialog();
             pd.DefaultPageSettings.Landscape = true;
+            // Mono's preview draws each sheet on a bitmap of the paper as it stands, never turned for
+            // Landscape, which cuts off the right-hand slots. Where the printer gives no printable
+            // area (Mono), the preview turns the paper itself and drops the Landscape flag. Mono's
+            // preview has no working Print button, so this paper never reaches a printer.
+            if (pd.DefaultPageSettings.PrintableArea.IsEmpty)
+            {
+                PaperSize paper = pd.DefaultPageSettings.PaperSize;
+                pd.DefaultPageSettings.PaperSize = new PaperSize(paper.PaperName, paper.Height, paper.Width);
+                pd.DefaultPageSettings.Landscape = false;
+            }
             pd.BeginPrint += new PrintEventHandler(pd_BeginPrint);
             pd.PrintPage += new PrintPageEventHandler(pd_PrintPage);
             ppd.Document = pd;
@@ -705,6 +715,10 @@ namespace MinibookCreator.View
                     (e.PageSettings.Landscape ? e.PageSettings.PrintableArea.Height : e.PageSettings.PrintableArea.Width),
                     (e.PageSettings.Landscape ? e.PageSettings.PrintableArea.Width : e.PageSettings.PrintableArea.Height)
                 );
+            // Mono leaves PrintableArea empty (0,0,0,0), which would shrink every mini-page to
+            // nothing, so the whole paper, turned the same way, is taken as the printable area.
+            if (rectFlipped.IsEmpty)
+                rectFlipped.Size = e.PageSettings.Landscape ? new SizeF(e.PageSettings.PaperSize.Height, e.PageSettings.PaperSize.Width) : new SizeF(e.PageSettings.PaperSize.Width, e.PageSettings.PaperSize.Height);
 
             // Shifts page coordinates back by the printable area's offset, so anything placed at
             // the printable area's corner lands at the graphics origin.
