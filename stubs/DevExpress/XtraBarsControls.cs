@@ -43,7 +43,7 @@ namespace DevExpress.XtraBars
 
     /// <summary>
     /// A panel shown as a popup: ShowPopup moves it into a ToolStripDropDown, where it stays hosted; clicks inside
-    /// keep it open, HidePopup or a click outside closes it.
+    /// keep it open, HidePopup or a click outside closes it. The container given disposes it, and it the drop-down.
     /// </summary>
     public class PopupControlContainer : Panel, ISupportInitialize
     {
@@ -56,6 +56,7 @@ namespace DevExpress.XtraBars
 
         public PopupControlContainer(IContainer container)
         {
+            container?.Add(this);
         }
 
         public event EventHandler Popup;
@@ -86,6 +87,18 @@ namespace DevExpress.XtraBars
         public void HidePopup()
         {
             m_tsddPopup?.Close();
+        }
+
+        /// <summary>Disposes the drop-down once shown too, which the panel is then hosted in.</summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && m_tsddPopup != null)
+            {
+                ToolStripDropDown tsddPopup = m_tsddPopup;
+                m_tsddPopup = null;
+                tsddPopup.Dispose();
+            }
+            base.Dispose(disposing);
         }
 
         public void BeginInit()
