@@ -214,7 +214,7 @@ namespace DevExpress.XtraBars.Ribbon
             }
             foreach (GalleryItem gi in AllItems)
             {
-                CheckBox chk = new CheckBox
+                CheckBox chk = new GalleryButton
                 {
                     Appearance = System.Windows.Forms.Appearance.Button,
                     AutoCheck = false,
@@ -231,6 +231,15 @@ namespace DevExpress.XtraBars.Ribbon
                 flp.Controls.Add(chk);
             }
             flp.ResumeLayout();
+        }
+    }
+
+    /// <summary>A gallery button that never takes the focus, so that typing goes on into the editor.</summary>
+    internal class GalleryButton : CheckBox
+    {
+        public GalleryButton()
+        {
+            SetStyle(ControlStyles.Selectable, false);
         }
     }
 
