@@ -229,20 +229,20 @@ namespace Tests.Editing
             Raise(Swatch(sSerif), "OnClick", EventArgs.Empty);
             red.Select(red.TextLength, 0);
             Raise(Swatch(Color.Blue), "OnClick", EventArgs.Empty);
-            Type(red, "x");
+            Type(red, "xy");
 
             Assert.True(_frm.Dirty);
             // The page's caption, read back as the printout reads it.
             using (RichTextBox rtb = new RichTextBox { Rtf = pv.Page.Caption })
             {
-                Assert.StartsWith("Insert text herex", rtb.Text);
+                Assert.StartsWith("Insert text herexy", rtb.Text);
                 rtb.Select(0, 6);
                 Assert.Equal(Color.Red.ToArgb(), rtb.SelectionColor.ToArgb());
                 Assert.Equal(sSerif, rtb.SelectionFont.Name);
                 rtb.Select(7, 4);
                 Assert.Equal(Color.Black.ToArgb(), rtb.SelectionColor.ToArgb());
                 Assert.NotEqual(sSerif, rtb.SelectionFont.Name);
-                rtb.Select(16, 1);
+                rtb.Select(16, 2);
                 Assert.Equal(Color.Blue.ToArgb(), rtb.SelectionColor.ToArgb());
             }
 

@@ -3,6 +3,7 @@
 // and the design-time repository items are inert.
 using System;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraRichEdit.API.Native;
 
@@ -11,11 +12,24 @@ namespace DevExpress.XtraRichEdit
     /// <summary>
     /// A RichTextBox raising ContentChanged after text changes and UpdateUI after text and selection changes.
     /// While its Document selects or formats, none of these nor SelectionChanged is raised; one ContentChanged
-    /// is posted after formatting instead.
+    /// is posted after formatting instead. A selection change that comes with a text change follows ContentChanged.
     /// </summary>
+    /// <remarks>
+    /// Mono's RichTextBox looks runs up by a position that it clamps to the second-last character of the last
+    /// line (Line.FindTag). When the last character of the text has a run of its own, it finds the run before:
+    /// SelectionColor and SelectionFont report that run's format for the last character, and a character typed
+    /// at the end joins that run while the last run slides onto the typed character. So the last character's
+    /// format is read from its run, and after typing at the end the last two characters get the format the last
+    /// one had.
+    /// </remarks>
     public class RichEditControl : RichTextBox
     {
         private int m_nQuietDepth;
+        private int m_iTextLength;
+        private bool m_bSelectionChangePending;
+        private int m_iLengthAfterTypingAtEnd = -1;
+        private Color m_cEndColour;
+        private Font m_fEndFont;
 
         public RichEditControl()
         {
@@ -52,21 +66,60 @@ namespace DevExpress.XtraRichEdit
                 BeginInvoke(new Action(() => ContentChanged?.Invoke(this, EventArgs.Empty)));
         }
 
+        /// <summary>The colour and font of the run holding the character at iPosition, found by index.</summary>
+        internal void FormatAt(int iPosition, out Color cColour, out Font fFont)
+        {
+            const BindingFlags c_bf = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+            object oDocument = typeof(TextBoxBase).GetField("document", c_bf).GetValue(this);
+            object[] aoArgs = { iPosition, null, null, null };
+            oDocument.GetType().GetMethod("CharIndexToLineTag", c_bf).Invoke(oDocument, aoArgs);
+            cColour = (Color)aoArgs[2].GetType().GetProperty("Color", c_bf).GetValue(aoArgs[2], null);
+            fFont = (Font)aoArgs[2].GetType().GetProperty("Font", c_bf).GetValue(aoArgs[2], null);
+        }
+
+        protected override void OnKeyPress(KeyPressEventArgs e)
+        {
+            base.OnKeyPress(e);
+            if (e.Handled || SelectionLength > 0 || SelectionStart < TextLength || TextLength == 0)
+                return;
+            m_iLengthAfterTypingAtEnd = TextLength + 1;
+            FormatAt(TextLength - 1, out m_cEndColour, out m_fEndFont);
+        }
+
         protected override void OnSelectionChanged(EventArgs e)
         {
             if (m_nQuietDepth > 0)
                 return;
+            if (TextLength != m_iTextLength)
+            {
+                m_bSelectionChangePending = true;
+                return;
+            }
             base.OnSelectionChanged(e);
             UpdateUI?.Invoke(this, EventArgs.Empty);
         }
 
         protected override void OnTextChanged(EventArgs e)
         {
+            m_iTextLength = TextLength;
             base.OnTextChanged(e);
             if (m_nQuietDepth > 0)
                 return;
+            if (TextLength == m_iLengthAfterTypingAtEnd && SelectionStart == TextLength)
+                RunQuietly(() =>
+                {
+                    Select(TextLength - 2, 2);
+                    SelectionColor = m_cEndColour;
+                    SelectionFont = m_fEndFont;
+                });
+            m_iLengthAfterTypingAtEnd = -1;
             ContentChanged?.Invoke(this, EventArgs.Empty);
             UpdateUI?.Invoke(this, EventArgs.Empty);
+            if (m_bSelectionChangePending)
+            {
+                m_bSelectionChangePending = false;
+                OnSelectionChanged(e);
+            }
         }
     }
 }
@@ -175,7 +228,15 @@ namespace DevExpress.XtraRichEdit.API.Native
             {
                 m_recOwner.Select(r.Start.ToInt(), r.Length);
                 Color cColour = m_recOwner.SelectionColor;
-                cp = new CharacterProperties(r, m_recOwner.SelectionFont?.Name, cColour.IsEmpty ? (Color?)null : cColour);
+                Font fFont = m_recOwner.SelectionFont;
+                if (r.Length > 0 && r.Start.ToInt() + r.Length == m_recOwner.TextLength)
+                {
+                    // Mono may report the run before for the last character (see RichEditControl).
+                    m_recOwner.FormatAt(m_recOwner.TextLength - 1, out Color cLast, out Font fLast);
+                    cColour = r.Length == 1 || cColour == cLast ? cLast : Color.Empty;
+                    fFont = r.Length == 1 || fFont?.Name == fLast.Name ? fLast : null;
+                }
+                cp = new CharacterProperties(r, fFont?.Name, cColour.IsEmpty ? (Color?)null : cColour);
             });
             return cp;
         }
