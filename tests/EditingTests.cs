@@ -281,8 +281,7 @@ namespace Tests.Editing
             Control flpColours = Swatch(Color.Black).Parent;
             red.Select(0, 6);
 
-            flpColours.Parent.Controls.OfType<Button>().Single().PerformClick();
-            Application.DoEvents();
+            Raise(flpColours.Parent.Controls.OfType<Button>().Single(), "OnClick", EventArgs.Empty);
             Assert.True(Field<Control>("popupPicker").Visible);
             Field<CustomColorPicker>("picker").Color = colCustom;
             Field<Button>("btnPickerOK").PerformClick();

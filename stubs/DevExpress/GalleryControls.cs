@@ -170,7 +170,7 @@ namespace DevExpress.XtraBars.Ribbon
         {
             Size szCell = ImageSize + new Size(10, 10);
             FlowLayoutPanel flpItems = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoScroll = true };
-            Button btnDropDown = new Button { Dock = DockStyle.Right, Width = 18, Text = "\u25BE", FlatStyle = FlatStyle.Flat };
+            Button btnDropDown = new GalleryDropDownButton { Dock = DockStyle.Right, Width = 18, Text = "\u25BE", FlatStyle = FlatStyle.Flat };
             Panel pnlHost = new FixedSizePanel();
             pnlHost.Size = new Size(ColumnCount * szCell.Width + SystemInformation.VerticalScrollBarWidth + btnDropDown.Width + 4,
                                     Math.Max(1, c_iHeight / szCell.Height) * szCell.Height);
@@ -238,6 +238,15 @@ namespace DevExpress.XtraBars.Ribbon
     internal class GalleryButton : CheckBox
     {
         public GalleryButton()
+        {
+            SetStyle(ControlStyles.Selectable, false);
+        }
+    }
+
+    /// <summary>The button opening a gallery's drop-down, which never takes the focus either.</summary>
+    internal class GalleryDropDownButton : Button
+    {
+        public GalleryDropDownButton()
         {
             SetStyle(ControlStyles.Selectable, false);
         }
@@ -312,7 +321,7 @@ namespace DevExpress.XtraBars.Ribbon
                     m_tsddPopup.Close();
                     GalleryItemClick?.Invoke(this, new GalleryItemClickEventArgs((GalleryItem)m_lbItems.Items[iIndex]));
                 };
-                m_tsddPopup = new ToolStripDropDown { Padding = Padding.Empty };
+                m_tsddPopup = new PopupDropDown { Padding = Padding.Empty };
                 m_tsddPopup.Items.Add(new ToolStripControlHost(m_lbItems) { Margin = Padding.Empty, Padding = Padding.Empty, AutoSize = false, Size = m_lbItems.Size });
             }
             m_lbItems.BeginUpdate();

@@ -3,6 +3,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.LookAndFeel;
 using DevExpress.XtraBars.Ribbon;
@@ -78,7 +79,7 @@ namespace DevExpress.XtraBars
             {
                 Visible = true;
                 Location = Point.Empty;
-                m_tsddPopup = new ToolStripDropDown { Padding = Padding.Empty };
+                m_tsddPopup = new PopupDropDown { Padding = Padding.Empty };
                 m_tsddPopup.Items.Add(new ToolStripControlHost(this) { Margin = Padding.Empty, Padding = Padding.Empty, AutoSize = false, Size = Size });
             }
             m_tsddPopup.Show(screenLocation);
@@ -107,6 +108,19 @@ namespace DevExpress.XtraBars
 
         public void EndInit()
         {
+        }
+    }
+
+    /// <summary>
+    /// A drop-down that gives the keyboard back when it closes. Mono's drop-downs take the keyboard when shown and
+    /// give it back on closing only when they belong to a tool strip item, so typing would go on into the closed one.
+    /// </summary>
+    internal class PopupDropDown : ToolStripDropDown
+    {
+        protected override void OnClosed(ToolStripDropDownClosedEventArgs e)
+        {
+            base.OnClosed(e);
+            typeof(ToolStripManager).GetMethod("SetActiveToolStrip", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { null, false });
         }
     }
 
