@@ -11,4 +11,5 @@ export MONO_IOMAP=all
 dotnet build MinibookCreator.slnx -nologo -v q
 bin="${BUILD_ROOT:+$BUILD_ROOT/bin/Tests}"
 runner="$(dotnet nuget locals global-packages --list | sed 's/^[^:]*: *//')/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
-mono "$runner" "${bin:-tests/bin}/Debug/net48/Tests.dll" -noshadow -parallel none "$@"
+# Tests run in the runner's own domain: unloading a test domain can hang Mono at exit.
+timeout -k 30 1800 mono "$runner" "${bin:-tests/bin}/Debug/net48/Tests.dll" -noshadow -noappdomain -parallel none "$@"
