@@ -207,24 +207,37 @@ namespace Tests.Installer
             }
         }
 
+        // A folder holding x.txt (10 bytes) and sub/y.txt (20 bytes).
+        private string TwoLevelFolder()
+        {
+            Directory.CreateDirectory(Path.Combine(Root("src"), "sub"));
+            File.WriteAllText(Path.Combine(Root("src"), "x.txt"), new string('x', 10));
+            File.WriteAllText(Path.Combine(Root("src"), "sub", "y.txt"), new string('y', 20));
+            return Root("src");
+        }
+
+        // The folder actions join target and file name with a backslash, which the copy takes as
+        // a separator, as Windows does.
+        private void AssertTwoLevelFolderArrived(string sTarget)
+        {
+            Assert.Equal(new string('x', 10), File.ReadAllText(Path.Combine(sTarget, "x.txt")));
+            Assert.Equal(new string('y', 20), File.ReadAllText(Path.Combine(sTarget, "sub", "y.txt")));
+        }
+
         // RecursiveCopy reports progress per chunk as a share of the bytes to copy (S1, S2).
-        // A folder source is given with a trailing separator: the action joins target and file
-        // name with a backslash, so on Unix the copies become "copy\x.txt" files beside it.
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
         public void RecursiveCopyProgressStaysWithinItsWeight(bool bFolder)
         {
-            Directory.CreateDirectory(Root("src"));
-            File.WriteAllText(Path.Combine(Root("src"), "x.txt"), new string('x', 10));
-            File.WriteAllText(Path.Combine(Root("src"), "y.txt"), new string('y', 20));
+            string sSource = TwoLevelFolder();
             if (bFolder)
             {
-                m_installer.Queue.QueueRecursiveCopy("Copy folder", Root("src") + Path.DirectorySeparatorChar, Root("copy"), m_installer.Vars);
+                m_installer.Queue.QueueRecursiveCopy("Copy folder", sSource, Root("copy"), m_installer.Vars);
             }
             else
             {
-                m_installer.Queue.QueueRecursiveCopy("Copy file", Path.Combine(Root("src"), "y.txt"), Root("copy.txt"), m_installer.Vars);
+                m_installer.Queue.QueueRecursiveCopy("Copy file", Path.Combine(sSource, "sub", "y.txt"), Root("copy.txt"), m_installer.Vars);
             }
 
             m_installer.Install();
@@ -235,8 +248,31 @@ namespace Tests.Installer
             if (bFolder)
             {
                 Assert.Contains(m_lstProgress, l => l > 0 && l < lWeight);
+                AssertTwoLevelFolderArrived(Root("copy"));
             }
             Assert.Equal(lWeight, m_lstProgress.Last());
+        }
+
+        [Fact]
+        public void RecursiveMovePutsEveryFileUnderTheTargetAndRemovesTheSource()
+        {
+            string sSource = TwoLevelFolder();
+            m_installer.Queue.QueueRecursiveMove("Move folder", sSource, Root("moved"), m_installer.Vars);
+
+            m_installer.Install();
+
+            AssertTwoLevelFolderArrived(Root("moved"));
+            Assert.Empty(Directory.GetFiles(sSource, "*", SearchOption.AllDirectories));
+        }
+
+        [Fact]
+        public void XcopyPutsEveryFileUnderTheTarget()
+        {
+            string sSource = TwoLevelFolder();
+
+            VelreLia.General.FileSystem.xcopy(sSource, Root("xcopied"), true, null, null);
+
+            AssertTwoLevelFolderArrived(Root("xcopied"));
         }
 
         [Fact]

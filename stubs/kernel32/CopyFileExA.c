@@ -3,12 +3,30 @@
    maps "kernel32.dll" to it. */
 #include <stdint.h>
 #include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
 
 #define CHUNK_SIZE 65536
 #define CALLBACK_CHUNK_FINISHED 0
 
 typedef int (*progress_routine)(int64_t total, int64_t done, int64_t streamSize, int64_t streamDone,
                                 uint32_t stream, uint32_t reason, void *hSrc, void *hDst, void *data);
+
+/* Opens a Windows path, which takes '\' and '/' alike as separators, with every '\' as '/'. */
+static FILE *open_windows_path(const char *path, const char *mode)
+{
+    char *unix_path = strdup(path), *p;
+    FILE *file;
+
+    if (unix_path == NULL)
+        return NULL;
+    for (p = unix_path; *p != '\0'; p++)
+        if (*p == '\\')
+            *p = '/';
+    file = fopen(unix_path, mode);
+    free(unix_path);
+    return file;
+}
 
 /* Copies src over dst in chunks, calling progress after each chunk with the running total; a
    non-zero answer from progress cancels. Returns non-zero on success, 0 on failure or cancel. */
@@ -20,14 +38,14 @@ int CopyFileExA(const char *src, const char *dst, progress_routine progress, voi
     size_t n;
     int ok = 1;
 
-    in = fopen(src, "rb");
+    in = open_windows_path(src, "rb");
     if (in == NULL)
         return 0;
     fseek(in, 0, SEEK_END);
     total = ftell(in);
     fseek(in, 0, SEEK_SET);
 
-    out = fopen(dst, "wb");
+    out = open_windows_path(dst, "wb");
     if (out == NULL)
     {
         fclose(in);
