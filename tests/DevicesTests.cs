@@ -206,8 +206,11 @@ namespace Tests.Devices
             Assert.Equal(c_sRecorderPen, sRemoved);
         }
 
-        [Fact]
-        public void MapDriveStep_MapsAndSetsTheVariableAndRollbackUnmaps()
+        // Rolled back in the same run, or from the .tlg of an interrupted run by a new installer.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void MapDriveStep_MapsAndSetsTheVariableAndRollbackUnmaps(bool bFromLog)
         {
             Machine(Drives("CD") + Controller(Port(c_sPenPal, "free='5'")));
             AttachedPens pens = new AttachedPens(PenDeviceClass.GetPenClasses());
@@ -216,14 +219,25 @@ namespace Tests.Devices
             MLInstaller installer = new MLInstaller();
             installer.Queue.QueueBeginInstallTransaction("map");
             installer.Queue.QueueMapDriveToUSBMassStorageDevice("map", device, "", "@PEN@");
-            installer.Queue.QueueEndInstallTransaction("map");
+            if (!bFromLog)
+                installer.Queue.QueueEndInstallTransaction("map");
+            string sLog = Path.Combine(Path.GetDirectoryName(typeof(MLInstaller).Assembly.Location),
+                                       installer.Queue.OfType<BeginTransactionInstallerAction>().Single().TransactionID + ".tlg");
 
             installer.Install();
             Assert.Equal(@"E:\", installer.Vars["@PEN@"]);
             Assert.Equal(0x1CU, Win32.GetLogicalDrives());
 
-            installer.Rollback();
-            Assert.Equal("", device.DriveLetter);
+            if (bFromLog)
+            {
+                new MLInstaller(sLog).Rollback();
+                File.Delete(sLog);
+            }
+            else
+            {
+                installer.Rollback();
+                Assert.Equal("", device.DriveLetter);
+            }
             Assert.Equal(0xCU, Win32.GetLogicalDrives());
         }
 

@@ -4,13 +4,15 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Text.RegularExpressions;
 
 namespace VelreLia.Installer
 {
     /// <summary>
-    /// The undo steps of one transaction, in the order they were stored. Each step is appended to
-    /// the log file as soon as it is stored (one binary-serialized action after the other), so a
-    /// later run can reload the file and roll back what an interrupted run did.
+    /// The undo steps of one transaction, in the order they were stored. Each store writes the
+    /// whole list to the log file (one binary-serialized action after the other), so the file holds
+    /// the steps as they stand at the last store (a drive step's device with the letter it was
+    /// given), and a later run can reload it and roll back what an interrupted run did.
     /// </summary>
     public class MLInstallerTransactionLog
     {
@@ -46,9 +48,13 @@ namespace VelreLia.Installer
         {
             m_lstRollbackActions.Add(action);
 
-            using (FileStream stream = new FileStream(m_sFilename, FileMode.Append, FileAccess.Write))
+            using (FileStream stream = new FileStream(m_sFilename, FileMode.Create, FileAccess.Write))
             {
-                CreateFormatter().Serialize(stream, action);
+                BinaryFormatter formatter = CreateFormatter();
+                foreach (InstallerAction stored in m_lstRollbackActions)
+                {
+                    formatter.Serialize(stream, stored);
+                }
             }
         }
 
@@ -66,7 +72,9 @@ namespace VelreLia.Installer
 
         /// <summary>
         /// Stores objects of types not marked [Serializable], or with such a base (a USB device or
-        /// pen held by a drive step, the target of a custom function), field by field.
+        /// pen held by a drive step, the target of a custom function), field by field. A Regex (a
+        /// pen's class), which Mono neither marks nor lets serialize itself, is stored by its
+        /// pattern, options and timeout, without the match cache that a used one holds.
         /// </summary>
         private class FieldSurrogateSelector : SurrogateSelector, ISerializationSurrogate
         {
@@ -86,6 +94,14 @@ namespace VelreLia.Installer
 
             public void GetObjectData(object obj, SerializationInfo info, StreamingContext context)
             {
+                Regex regex = obj as Regex;
+                if (regex != null)
+                {
+                    info.AddValue("pattern", regex.ToString());
+                    info.AddValue("options", regex.Options);
+                    info.AddValue("timeout", regex.MatchTimeout);
+                    return;
+                }
                 foreach (FieldInfo field in GetFields(obj.GetType()))
                 {
                     info.AddValue(field.DeclaringType.Name + "." + field.Name, field.GetValue(obj));
@@ -94,6 +110,12 @@ namespace VelreLia.Installer
 
             public object SetObjectData(object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector)
             {
+                if (obj is Regex)
+                {
+                    typeof(Regex).GetConstructor(new[] { typeof(string), typeof(RegexOptions), typeof(TimeSpan) })
+                        .Invoke(obj, new[] { info.GetString("pattern"), info.GetValue("options", typeof(RegexOptions)), info.GetValue("timeout", typeof(TimeSpan)) });
+                    return obj;
+                }
                 foreach (FieldInfo field in GetFields(obj.GetType()))
                 {
                     field.SetValue(obj, info.GetValue(field.DeclaringType.Name + "." + field.Name, field.FieldType));
