@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Security;
+using System.Threading;
 using System.Windows.Forms;
 using VelreLia.General;
 using VelreLia.Installer;
@@ -32,6 +33,21 @@ namespace Tests.Devices
         {
             File.WriteAllText(m_sMachineFile, "<machine>" + sInside + "</machine>");
             Win32.MachineFile = m_sMachineFile;
+        }
+
+        /// <summary>
+        /// A form that hands its messages to a watcher, as the library's callers do.
+        /// </summary>
+        private class WatchingForm : Form
+        {
+            public USBWatcher Watcher;
+
+            protected override void WndProc(ref Message m)
+            {
+                if (Watcher != null)
+                    Watcher.ProcessWndProc(ref m);
+                base.WndProc(ref m);
+            }
         }
 
         /// <summary>
@@ -204,6 +220,31 @@ namespace Tests.Devices
 
             Send(watcher, Win32.DBT_DEVICEREMOVECOMPLETE, InterfaceBroadcast(sPath));
             Assert.Equal(c_sRecorderPen, sRemoved);
+        }
+
+        [Fact]
+        public void UsbWatcher_RaisesInsertedAndRemovedWhenADeviceComesAndGoesInTheMachineFile()
+        {
+            Machine(Controller(Port(c_sKeyboard)));
+            using (WatchingForm frm = new WatchingForm())
+            {
+                frm.Show();
+                frm.Watcher = new USBWatcher(frm);
+                string sInserted = null, sRemoved = null;
+                frm.Watcher.DeviceInserted += s => sInserted = s;
+                frm.Watcher.DeviceRemoved += s => sRemoved = s;
+
+                File.WriteAllText(m_sMachineFile, "<machine>" + Controller(Port(c_sKeyboard), Port(c_sPenPal, "letter='E'")) + "</machine>");
+                for (int i = 0; i < 250 && sInserted == null; i++, Thread.Sleep(20))
+                    Application.DoEvents();
+                Assert.Equal(c_sPenPal, sInserted);
+                Assert.Null(sRemoved);
+
+                File.WriteAllText(m_sMachineFile, "<machine>" + Controller(Port(c_sKeyboard)) + "</machine>");
+                for (int i = 0; i < 250 && sRemoved == null; i++, Thread.Sleep(20))
+                    Application.DoEvents();
+                Assert.Equal(c_sPenPal, sRemoved);
+            }
         }
 
         // Rolled back in the same run, or from the .tlg of an interrupted run by a new installer.
