@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
@@ -143,22 +142,6 @@ namespace Tests.Editing
         {
             AllControls(dlg).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = sPath;
             AllControls(dlg).OfType<Button>().First(b => b.Text == "Save" || b.Text == "Open").PerformClick();
-        }
-
-        /// <summary>
-        /// Mono prints only through an installed CUPS printer, which test machines lack, so a
-        /// printer named "Preview" is entered in Mono's printer table as the default. A preview
-        /// renders into bitmaps and never reaches it.
-        /// </summary>
-        private static void UsePreviewPrinter()
-        {
-            Assembly asmDrawing = typeof(PrinterSettings).Assembly;
-            Type tServices = asmDrawing.GetType("System.Drawing.Printing.PrintingServicesUnix");
-            Type tPrinter = asmDrawing.GetType("System.Drawing.Printing.SysPrn+Printer");
-            object printer = Activator.CreateInstance(tPrinter, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { "", "", "Ready", "" }, null);
-            tPrinter.GetField("Settings").SetValue(printer, new PrinterSettings());
-            ((Hashtable)tServices.GetField("installed_printers", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))["Preview"] = printer;
-            tServices.GetField("default_printer", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, "Preview");
         }
 
         #endregion helpers
@@ -327,7 +310,6 @@ namespace Tests.Editing
         [Fact]
         public void PrintPreview_RendersEverySheet_EightPagesToALandscapeSheet()
         {
-            UsePreviewPrinter();
             for (int i = 0; i < 8; i++)
                 Click("New Page");
             PreviewPrintController pc = new PreviewPrintController();
@@ -347,6 +329,28 @@ namespace Tests.Editing
             int nSlotWidth = bmSheet.Width / 4, nSlotHeight = bmSheet.Height / 2;
             for (int nSlot = 0; nSlot < 8; nSlot++)
                 Assert.Contains(Enumerable.Range(0, nSlotWidth * nSlotHeight), i => bmSheet.GetPixel(nSlot % 4 * nSlotWidth + i % nSlotWidth, nSlot / 4 * nSlotHeight + i / nSlotWidth).GetBrightness() < 0.5f);
+        }
+
+        /// <summary>
+        /// Prints to the default printer, the CUPS PDF printer that .ci/run sets up, whose files
+        /// land in ~/PDF.
+        /// </summary>
+        [Fact]
+        public void Print_SendsTwoSheetsForNinePagesToThePrinter()
+        {
+            string sOutput = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+            Directory.CreateDirectory(sOutput);
+            string[] asBefore = Directory.GetFiles(sOutput, "*.pdf");
+            for (int i = 0; i < 8; i++)
+                Click("New Page");
+
+            WithDialog(() => Click("&Print"), dlg => AllControls(dlg).OfType<Button>().First(b => b.Text == "OK").PerformClick());
+
+            string sPdf = null;
+            for (int i = 0; i < 600 && sPdf == null; i++, System.Threading.Thread.Sleep(100))
+                sPdf = Directory.GetFiles(sOutput, "*.pdf").Except(asBefore).FirstOrDefault(f => File.ReadAllText(f).TrimEnd().EndsWith("%%EOF"));
+            Assert.NotNull(sPdf);
+            Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(sPdf), @"/Type\s*/Page\b").Count);
         }
     }
 }
