@@ -338,7 +338,7 @@ namespace Tests.Editing
         [Fact]
         public void Print_SendsTwoSheetsForNinePagesToThePrinter()
         {
-            string sOutput = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+            string sOutput = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "PDF");
             Directory.CreateDirectory(sOutput);
             string[] asBefore = Directory.GetFiles(sOutput, "*.pdf");
             for (int i = 0; i < 8; i++)
