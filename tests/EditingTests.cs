@@ -244,6 +244,8 @@ namespace Tests.Editing
         {
             MiniBookPageView pv = Find<MiniBookPageView>();
             Panel pnlDivider = pv.Controls.OfType<Panel>().Single();
+            // The pointer leaves the window: a divider dragged under it would get real moves too.
+            Cursor.Position = Point.Empty;
             _frm.Dirty = false;
 
             Raise(pnlDivider, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10, 2, 0));
