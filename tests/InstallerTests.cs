@@ -265,6 +265,22 @@ namespace Tests.Installer
             Assert.Empty(Directory.GetFiles(sSource, "*", SearchOption.AllDirectories));
         }
 
+        // A copy onto a folder fails; the source of the move must stay, whether installing or
+        // rolling back.
+        [Theory]
+        [InlineData(enumMLInstallerMode.Install)]
+        [InlineData(enumMLInstallerMode.Rollback)]
+        public void MoveKeepsItsSourceWhenTheCopyFails(enumMLInstallerMode mode)
+        {
+            string sSource = WriteFile("a.txt", "0123456789");
+            Directory.CreateDirectory(Root("folder"));
+            var vars = m_installer.Vars;
+
+            Assert.False(new MoveFileInstallerAction("Move", sSource, Root("folder")).DoAction(m_installer, null, ref vars, mode));
+
+            Assert.Equal("0123456789", File.ReadAllText(sSource));
+        }
+
         [Fact]
         public void XcopyPutsEveryFileUnderTheTarget()
         {

@@ -45,8 +45,9 @@ namespace VelreLia.General
         /// <summary>
         /// Returns false without copying when the source is missing, and creates the destination
         /// folder chain when it is absent. With bOverwrite, an existing destination is deleted
-        /// first. A file in use brings up a Retry/Cancel dialog, and Cancel rethrows the
-        /// IOException.
+        /// first; without it, an existing destination is kept and the copy fails. A file in use
+        /// brings up a Retry/Cancel dialog, and Cancel rethrows the IOException. Returns false
+        /// when the copy itself fails.
         /// </summary>
         public static bool FileCopyWithProgress(string sSourceFile, string sDestinationFile, bool bOverwrite, CopyStartDelegate csd, CopyFileExCallbackDelegate cbf)
         {
@@ -93,9 +94,8 @@ namespace VelreLia.General
                 csd.Invoke(sSourceFile, sDestinationFile);
             }
 
-            CopyFileEx(sSourceFile, sDestinationFile, cbf, IntPtr.Zero, false, COPY_FILE_RESTARTABLE);
-
-            return true;
+            return CopyFileEx(sSourceFile, sDestinationFile, cbf, IntPtr.Zero, false,
+                              bOverwrite ? COPY_FILE_RESTARTABLE : COPY_FILE_RESTARTABLE | COPY_FILE_FAIL_IF_EXISTS) != 0;
         }
 
         /// <summary>
@@ -209,11 +209,11 @@ namespace VelreLia.General
                         {
                             CreateMultipleLevelDirectories(sDirectory);
                         }
-                        // Uses the same rule as the single-file case: an existing file is kept
-                        // unless bOverwrite is set.
-                        if (bOverwrite || !File.Exists(sNewFile))
+                        // Uses the same rules as the single-file case: an existing file is kept
+                        // unless bOverwrite is set, and a failed copy throws.
+                        if ((bOverwrite || !File.Exists(sNewFile)) && !FileCopyWithProgress(sFile, sNewFile, bOverwrite, csd, cbf))
                         {
-                            FileCopyWithProgress(sFile, sNewFile, bOverwrite, csd, cbf);
+                            throw new IOException(string.Format("xcopy({0}, {1}, {2}, ..., ...) - {3} not copied", sSource, sDestination, bOverwrite, sFile));
                         }
                     }
                     catch (IOException ex)

@@ -61,8 +61,7 @@ namespace VelreLia.Installer
                     if (!FileSystem.FileCopyWithProgress(strFileName, sUndeletePath, true, null,
                                                           CopyProgress))
                     {
-                        if ((enMlInstallerMode == enumMLInstallerMode.Install))
-                            return (false);
+                        return (false);
                     }
 
                     log.StoreRollbackAction(new MoveFileInstallerAction("Replacing deleted file", sUndeletePath, strFileName));

@@ -69,8 +69,7 @@ namespace VelreLia.Installer
                 if (!FileSystem.FileCopyWithProgress(sSourceFile, sDestinationFile, true, null,
                                                       CopyProgress))
                 {
-                    if ((enMlInstallerMode == enumMLInstallerMode.Install))
-                        return (false);
+                    return (false);
                 }
 
                  if (log != null)
