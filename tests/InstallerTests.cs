@@ -282,6 +282,17 @@ namespace Tests.Installer
         }
 
         [Fact]
+        public void CopyWithoutOverwriteKeepsAnExistingDestination()
+        {
+            string sSource = WriteFile("a.txt", "0123456789");
+            string sDestination = WriteFile("b.txt", "kept");
+
+            Assert.False(VelreLia.General.FileSystem.FileCopyWithProgress(sSource, sDestination, false, null, null));
+
+            Assert.Equal("kept", File.ReadAllText(sDestination));
+        }
+
+        [Fact]
         public void XcopyPutsEveryFileUnderTheTarget()
         {
             string sSource = TwoLevelFolder();

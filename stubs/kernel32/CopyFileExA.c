@@ -8,6 +8,7 @@
 
 #define CHUNK_SIZE 65536
 #define CALLBACK_CHUNK_FINISHED 0
+#define COPY_FILE_FAIL_IF_EXISTS 1
 
 typedef int (*progress_routine)(int64_t total, int64_t done, int64_t streamSize, int64_t streamDone,
                                 uint32_t stream, uint32_t reason, void *hSrc, void *hDst, void *data);
@@ -29,7 +30,8 @@ static FILE *open_windows_path(const char *path, const char *mode)
 }
 
 /* Copies src over dst in chunks, calling progress after each chunk with the running total; a
-   non-zero answer from progress cancels. Returns non-zero on success, 0 on failure or cancel. */
+   non-zero answer from progress cancels. With COPY_FILE_FAIL_IF_EXISTS an existing dst is kept
+   and the copy fails. Returns non-zero on success, 0 on failure or cancel. */
 int CopyFileExA(const char *src, const char *dst, progress_routine progress, void *data, int cancel, int flags)
 {
     char buffer[CHUNK_SIZE];
@@ -45,7 +47,7 @@ int CopyFileExA(const char *src, const char *dst, progress_routine progress, voi
     total = ftell(in);
     fseek(in, 0, SEEK_SET);
 
-    out = open_windows_path(dst, "wb");
+    out = open_windows_path(dst, (flags & COPY_FILE_FAIL_IF_EXISTS) ? "wbx" : "wb");
     if (out == NULL)
     {
         fclose(in);
