@@ -77,7 +77,7 @@ namespace Tests.Installer
 
             Assert.False(File.Exists(Path.Combine(Root("app"), "a.txt")));
             Assert.Equal("old content", File.ReadAllText(sOld));
-            Assert.False(File.Exists(Path.Combine(Root("undelete"), "old.txt")));
+            Assert.Empty(Directory.GetFiles(Root("undelete")));
         }
 
         public static bool WriteRollbackMarker(ref Dictionary<string, string> vars, object[] arArguments)
@@ -251,6 +251,23 @@ namespace Tests.Installer
                 AssertTwoLevelFolderArrived(Root("copy"));
             }
             Assert.Equal(lWeight, m_lstProgress.Last());
+        }
+
+        [Fact]
+        public void RecursiveDeleteRollsBackFilesOfTheSameNameInDifferentFolders()
+        {
+            string sSource = TwoLevelFolder();
+            File.WriteAllText(Path.Combine(sSource, "sub", "x.txt"), "other x");
+            m_installer.Queue.QueueBeginInstallTransaction("Install");
+            m_installer.Queue.QueueRecursiveDelete("Delete folder", sSource);
+            m_installer.Queue.QueueEndInstallTransaction("Install");
+
+            m_installer.Install();
+            Assert.Empty(Directory.GetFiles(sSource, "*", SearchOption.AllDirectories));
+            m_installer.Rollback();
+
+            AssertTwoLevelFolderArrived(sSource);
+            Assert.Equal("other x", File.ReadAllText(Path.Combine(sSource, "sub", "x.txt")));
         }
 
         [Fact]

@@ -56,7 +56,7 @@ namespace VelreLia.Installer
                 // Before deleting file move it to the "undelete folder"
                 if (log != null)
                 {
-                    string sUndeletePath = Path.Combine(ExpandVariables("@UNDELETEFOLDER@",vars), Path.GetFileName(strFileName));
+                    string sUndeletePath = UndeletePath(vars, strFileName);
 
                     if (!FileSystem.FileCopyWithProgress(strFileName, sUndeletePath, true, null,
                                                           CopyProgress))

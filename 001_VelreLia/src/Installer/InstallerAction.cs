@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using VelreLia.General;
 
 namespace VelreLia.Installer
@@ -98,6 +99,15 @@ namespace VelreLia.Installer
                 s = s.Replace(variable.Key, variable.Value);
             }
             return s;
+        }
+
+        /// <summary>
+        /// Path in the undelete folder (@UNDELETEFOLDER@) for the backup of sFile, under a name of
+        /// its own, so that backups of files with the same name do not overwrite each other.
+        /// </summary>
+        protected static string UndeletePath(Dictionary<string, string> vars, string sFile)
+        {
+            return Path.Combine(ExpandVariables("@UNDELETEFOLDER@", vars), GenerateIdentifier() + "_" + Path.GetFileName(sFile));
         }
 
         public abstract bool DoAction(MLInstaller installer, MLInstallerTransactionLog log, ref Dictionary<string, string> vars, enumMLInstallerMode enMlInstallerMode);

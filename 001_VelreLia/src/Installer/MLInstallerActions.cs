@@ -228,10 +228,9 @@ namespace VelreLia.Installer
                 {
                     if (log != null)
                     {
-                        // Backups go flat into @UNDELETEFOLDER@ by file name only, so two deleted
-                        // files with the same name in different subfolders overwrite one backup,
-                        // and both restore steps point at that single copy.
-                        string sBackupFileName = System.IO.Path.Combine(InstallerAction.ExpandVariables("@UNDELETEFOLDER@", vars), System.IO.Path.GetFileName(sFolder));
+                        // Each backup gets a name of its own in @UNDELETEFOLDER@, so deleted files
+                        // with the same name in different folders keep separate backups.
+                        string sBackupFileName = UndeletePath(vars, sFolder);
 
                         if (!FileSystem.FileCopyWithProgress(sFolder, sBackupFileName, true, null, null))
                         {
@@ -271,9 +270,7 @@ namespace VelreLia.Installer
                     {
                         if (log != null)
                         {
-                            // Same flat backup naming as the single-file case: only the last file
-                            // with a given name keeps its backup.
-                            string sBackupFileName = System.IO.Path.Combine(InstallerAction.ExpandVariables("@UNDELETEFOLDER@", vars), System.IO.Path.GetFileName(sFile));
+                            string sBackupFileName = UndeletePath(vars, sFile);
 
                             if (!FileSystem.FileCopyWithProgress(sFile, sBackupFileName, true, null, null))
                             {
