@@ -57,11 +57,19 @@ namespace Tests.Installer
             m_installer.Queue.QueueFileDelete("Delete file", sDeleted);
         }
 
-        [Fact]
-        public void TransactionInstallsAndRollsBackInTheSameRun()
+        // bExisting: the folder and the file copied into it are there before the install.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void TransactionInstallsAndRollsBackInTheSameRun(bool bExisting)
         {
             string sSource = WriteFile("a.txt", "0123456789");
             string sOld = WriteFile("old.txt", "old content");
+            if (bExisting)
+            {
+                Directory.CreateDirectory(Root("app"));
+                WriteFile(Path.Combine("app", "a.txt"), "earlier a");
+            }
             QueueFileSteps(sSource, sOld);
             m_installer.Queue.QueueEndInstallTransaction("Install");
             string sLog = TransactionLogOf(m_installer);
@@ -75,7 +83,14 @@ namespace Tests.Installer
 
             m_installer.Rollback();
 
-            Assert.False(File.Exists(Path.Combine(Root("app"), "a.txt")));
+            if (bExisting)
+            {
+                Assert.Equal("earlier a", File.ReadAllText(Path.Combine(Root("app"), "a.txt")));
+            }
+            else
+            {
+                Assert.False(File.Exists(Path.Combine(Root("app"), "a.txt")));
+            }
             Assert.Equal("old content", File.ReadAllText(sOld));
             Assert.Empty(Directory.GetFiles(Root("undelete")));
         }

@@ -72,9 +72,9 @@ namespace VelreLia.Installer
             string sSourceFile = ExpandVariables(m_sSourceFile,vars);
             string sDestinationFile = ExpandVariables(m_sDestinationFile,vars);
 
-            if (log != null)
+            if (log != null && !StoreRemoveCopiedFile(log, vars, sDestinationFile))
             {
-                log.StoreRollbackAction(new DeleteFileInstallerAction("Removing copied file", sDestinationFile));
+                return (false);
             }
 
             if (!FileSystem.FileCopyWithProgress(sSourceFile, sDestinationFile, true, null,

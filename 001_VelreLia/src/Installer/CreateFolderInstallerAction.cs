@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using VelreLia.General;
 
 namespace VelreLia.Installer
@@ -39,7 +40,8 @@ namespace VelreLia.Installer
             try
             {
                 string sPath =  ExpandVariables(m_sPath,vars);
-                if (log != null)
+                // Only a folder made here is emptied on rollback; one already there keeps its files.
+                if (log != null && !Directory.Exists(sPath))
                 {
                     log.StoreRollbackAction(new RecursiveDeleteInstallerAction("Removing folder and contents", sPath));
                 }

@@ -110,6 +110,25 @@ namespace VelreLia.Installer
             return Path.Combine(ExpandVariables("@UNDELETEFOLDER@", vars), GenerateIdentifier() + "_" + Path.GetFileName(sFile));
         }
 
+        /// <summary>
+        /// Stores the undo of a copy to sDestinationFile: the copy is removed, and a file already
+        /// there is backed up now and put back after that. Returns false when the backup fails.
+        /// </summary>
+        protected static bool StoreRemoveCopiedFile(MLInstallerTransactionLog log, Dictionary<string, string> vars, string sDestinationFile)
+        {
+            if (File.Exists(sDestinationFile))
+            {
+                string sUndeletePath = UndeletePath(vars, sDestinationFile);
+                if (!FileSystem.FileCopyWithProgress(sDestinationFile, sUndeletePath, true, null, null))
+                {
+                    return false;
+                }
+                log.StoreRollbackAction(new MoveFileInstallerAction("Replacing overwritten file", sUndeletePath, sDestinationFile));
+            }
+            log.StoreRollbackAction(new DeleteFileInstallerAction("Removing copied file", sDestinationFile));
+            return true;
+        }
+
         public abstract bool DoAction(MLInstaller installer, MLInstallerTransactionLog log, ref Dictionary<string, string> vars, enumMLInstallerMode enMlInstallerMode);
     }
 }

@@ -61,9 +61,9 @@ namespace VelreLia.Installer
 
             try
             {
-                if (log != null)
+                if (log != null && !StoreRemoveCopiedFile(log, vars, sDestinationFile))
                 {
-                    log.StoreRollbackAction(new DeleteFileInstallerAction("Removing copied file", sDestinationFile));
+                    return (false);
                 }
 
                 if (!FileSystem.FileCopyWithProgress(sSourceFile, sDestinationFile, true, null,

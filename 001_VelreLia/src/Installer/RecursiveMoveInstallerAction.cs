@@ -115,9 +115,9 @@ namespace VelreLia.Installer
                 m_lTotalBytes = new FileInfo(sSource).Length;
                 try
                 {
-                    if (log != null)
+                    if (log != null && !StoreRemoveCopiedFile(log, vars, sTarget))
                     {
-                        log.StoreRollbackAction(new DeleteFileInstallerAction("Removing copied file", sTarget));
+                        return (false);
                     }
                     if (!General.FileSystem.FileCopyWithProgress(sSource, sTarget, true, null, CopyProgress))
                     {
@@ -158,9 +158,9 @@ namespace VelreLia.Installer
                             FileSystem.CreateMultipleLevelDirectories(sTargetDir);
                         }
 
-                        if (log != null)
+                        if (log != null && !StoreRemoveCopiedFile(log, vars, sDestFile))
                         {
-                            log.StoreRollbackAction(new DeleteFileInstallerAction("Removing copied file", sDestFile));
+                            return (false);
                         }
 
                         if (!General.FileSystem.FileCopyWithProgress(sSourceFile, sDestFile, true, CopyStart, CopyProgress))
