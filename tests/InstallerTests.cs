@@ -324,14 +324,27 @@ namespace Tests.Installer
             Assert.Equal("kept", File.ReadAllText(sDestination));
         }
 
-        [Fact]
-        public void XcopyPutsEveryFileUnderTheTarget()
+        // bRelative: the source is given as "src", a name that is also part of a file name in it.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void XcopyPutsEveryFileUnderTheTarget(bool bRelative)
         {
             string sSource = TwoLevelFolder();
-
-            VelreLia.General.FileSystem.xcopy(sSource, Root("xcopied"), true, null, null);
+            File.WriteAllText(Path.Combine(sSource, "sub", "src.txt"), "src");
+            string sCurrentDirectory = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = m_sRoot;
+            try
+            {
+                VelreLia.General.FileSystem.xcopy(bRelative ? "src" : sSource, Root("xcopied"), true, null, null);
+            }
+            finally
+            {
+                Environment.CurrentDirectory = sCurrentDirectory;
+            }
 
             AssertTwoLevelFolderArrived(Root("xcopied"));
+            Assert.Equal("src", File.ReadAllText(Path.Combine(Root("xcopied"), "sub", "src.txt")));
         }
 
         [Fact]

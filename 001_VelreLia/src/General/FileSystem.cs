@@ -201,9 +201,9 @@ namespace VelreLia.General
                 {
                     try
                     {
-                        // Replace swaps every occurrence of sSource in the path for sDestination
-                        // plus a backslash, mirroring the tree under sDestination.
-                        var sNewFile = sFile.Replace(sSource, sDestination + @"\");
+                        // The leading sSource of the path is swapped for sDestination plus a
+                        // backslash, mirroring the tree under sDestination.
+                        var sNewFile = sDestination + @"\" + sFile.Substring(sSource.Length);
                         var sDirectory = Path.GetDirectoryName(sNewFile);
                         if (!Directory.Exists(sDirectory))
                         {

@@ -147,7 +147,7 @@ namespace VelreLia.Installer
                 {
                     try
                     {
-                        string sDestFile = sSourceFile.Replace(sSource, sTarget + "\\");
+                        string sDestFile = sTarget + "\\" + sSourceFile.Substring(sSource.Length);
                         string sTargetDir = Path.GetDirectoryName(sDestFile);
                         if (!Directory.Exists(sTargetDir))
                         {
