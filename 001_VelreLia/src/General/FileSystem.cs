@@ -325,7 +325,7 @@ namespace VelreLia.General
 
                 bool bWritable = false;
 
-                WindowsIdentity currentUser = WindowsIdentity.GetCurrent();
+                using WindowsIdentity currentUser = WindowsIdentity.GetCurrent();
                 var groups = currentUser.Groups;
                 string sUserSID = currentUser.User.Value;
 
@@ -377,7 +377,7 @@ namespace VelreLia.General
 
             bool bWritable = false;
 
-            WindowsIdentity currentUser = WindowsIdentity.GetCurrent();
+            using WindowsIdentity currentUser = WindowsIdentity.GetCurrent();
             var groups = currentUser.Groups;
             string sUserSID = currentUser.User.Value;
 
@@ -457,10 +457,12 @@ namespace VelreLia.General
         /// </summary>
         public static string GetMD5HashFromFile(string fileName)
         {
-            var file = new FileStream(fileName, FileMode.Open);
             MD5 md5 = new MD5CryptoServiceProvider();
-            byte[] retVal = md5.ComputeHash(file);
-            file.Close();
+            byte[] retVal;
+            using (var file = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+            {
+                retVal = md5.ComputeHash(file);
+            }
 
             var sb = new StringBuilder();
             for (int i = 0; i < retVal.Length; i++)
@@ -552,11 +554,13 @@ namespace VelreLia.General
             // A missing resource throws; an empty one returns "".
             if (stream == null)
                 throw new Exception(string.Format("ReadResourceFile({0}) - unable to read resource", sResourceName));
-            var sr = new StreamReader(stream);
-            if(sr.Peek() == -1)
-                return "";
+            using (var sr = new StreamReader(stream))
+            {
+                if(sr.Peek() == -1)
+                    return "";
 
-            return sr.ReadToEnd();
+                return sr.ReadToEnd();
+            }
         }
     }
 }
