@@ -35,6 +35,7 @@ namespace VelreLia.Installer
 
         public RecursiveCopyInstallerAction(string sDescription, string sSourceFolder, string sTargetFolder, long nWeight)
         {
+            m_ActionType=e_ActionType.RecursiveCopy;
             m_sDescription=sDescription;
             m_sSource=sSourceFolder;
             m_sTarget=sTargetFolder;

@@ -37,7 +37,7 @@ namespace VelreLia.Installer
         {
             m_sIdentifier=GenerateIdentifier();
 
-            m_ActionType=e_ActionType.RecursiveCopy;
+            m_ActionType=e_ActionType.RecursiveMove;
             m_sDescription=sDescription;
             m_sSource=sSource;
             m_sTarget=sTarget;
