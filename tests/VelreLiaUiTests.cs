@@ -43,8 +43,10 @@ namespace Tests.VelreLiaUI
         [InlineData(enumFieldType.String, false, 0, "[A-Za-z0-9]", "Ann-a", "Name contains invalid characters characters - please use letters and numbers")]
         [InlineData(enumFieldType.Integer, false, 0, null, " 42 ", "")]
         [InlineData(enumFieldType.Integer, false, 0, null, "4x2", "Name must be a number")]
+        [InlineData(enumFieldType.Integer, false, 0, null, "", "")]
         [InlineData(enumFieldType.Date, false, 0, null, "2024-02-29", "")]
         [InlineData(enumFieldType.Date, false, 0, null, "2023-02-29", "Name must be a date")]
+        [InlineData(enumFieldType.Date, false, 0, null, "", "")]
         public void ValidateControl_ReturnsAndShowsTheFirstRuleBroken(enumFieldType type, bool bMandatory, int nMaxLength, string sPermitted, string sText, string sExpected)
         {
             TextBox tb = AddField("tbName", sText);
@@ -82,9 +84,11 @@ namespace Tests.VelreLiaUI
             TextBox tbOk = AddField("tbCity", "Oslo");
             TextBox tbAge = AddField("tbAge", "old");
             TextBox tbName = AddField("tbName", "");
+            TextBox tbZip = AddField("tbZip", "0150");
             m_validator.AddControl(tbOk, "City", m_ep, enumFieldType.String, true, 0, 10);
             m_validator.AddControl(tbAge, "Age", m_ep, enumFieldType.Integer, false, 0, 3);
             m_validator.AddControl(tbName, "Name", m_ep, enumFieldType.String, true, 0, 10);
+            m_validator.AddControl(tbZip, "Zip", m_ep, enumFieldType.Integer, false, 0, 4);
             tbOk.Focus();
 
             string sError;

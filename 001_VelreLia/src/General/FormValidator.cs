@@ -141,7 +141,7 @@ namespace VelreLia.General
                         long l;
                         // Text is trimmed only for parsing. The length and character checks above
                         // use the untrimmed text. Values must fit in a long.
-                        if (m_control.Text != null && !long.TryParse(m_control.Text.Trim(), out l))
+                        if (!string.IsNullOrEmpty(m_control.Text) && !long.TryParse(m_control.Text.Trim(), out l))
                         {
                             sErrorText = m_sControlDescription + " must be a number";
                             m_ep.SetError(m_control, sErrorText);                            
@@ -156,7 +156,7 @@ namespace VelreLia.General
                     case enumFieldType.Date:
                         DateTime dt;
                         // Parsing uses the current culture's date formats.
-                        if (m_control.Text != null && !DateTime.TryParse(m_control.Text.Trim(), out dt))
+                        if (!string.IsNullOrEmpty(m_control.Text) && !DateTime.TryParse(m_control.Text.Trim(), out dt))
                         {
                             sErrorText = m_sControlDescription + " must be a date";
                             m_ep.SetError(m_control, sErrorText);                            
@@ -170,8 +170,8 @@ namespace VelreLia.General
                 }
             }
 
-            // Control is valid - clear any errors
-            m_ep.ClearErrors();
+            // Control is valid - clear its error, leaving those of other controls on the provider
+            m_ep.SetError(m_control, "");
             return "";
         }
 
