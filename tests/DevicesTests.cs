@@ -172,6 +172,40 @@ namespace Tests.Devices
             Assert.Equal(0UL, new USBMassSorageDevice("pen", c_sPenPal).GetFreeSpace());
         }
 
+        [Fact]
+        public void ScanRecordings_KeysEachNumberOnceAndRemovesTheLetterItMapped()
+        {
+            Machine(Controller(Port(c_sPenPal, "free='5'")));
+            AttachedPen pen = new AttachedPen("pen", PenDeviceClass.GetPenClasses().First(), c_sPenPal);
+            string sCurrent = Environment.CurrentDirectory;
+            string sFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            Environment.CurrentDirectory = sFolder;
+            // Under Mono "C:\Rec" names one folder in the current folder, and a move keeps the '\'
+            // that begins each file name, so the scan finds the files as on the pen's drive.
+            Directory.CreateDirectory(@"C:\Rec");
+            try
+            {
+                foreach (string sFile in new[] { "Rec5.wav", "Rec05.wav" })
+                {
+                    File.WriteAllText(sFile, "");
+                    File.Move(sFile, @"C:\Rec/\" + sFile);
+                }
+
+                pen.ScanRecordings();
+
+                Assert.Equal(new[] { 5 }, pen.Recordings.Keys);
+                Assert.Equal("", pen.DriveLetter);
+                Assert.Equal(0U, Win32.GetLogicalDrives());
+            }
+            finally
+            {
+                // Mono deletes no folder with a '\' in its name.
+                Directory.Move(@"C:\Rec", "Rec");
+                Environment.CurrentDirectory = sCurrent;
+                Directory.Delete(sFolder, true);
+            }
+        }
+
         private static void Send(USBWatcher watcher, int nEvent, IntPtr lParam)
         {
             Message m = Message.Create(IntPtr.Zero, Win32.WM_DEVICECHANGE, new IntPtr(nEvent), lParam);

@@ -238,6 +238,10 @@ namespace VelreLia.Pen
 			string path = String.Format(@"{0}:\Rec", DriveLetter);
 			if (!Directory.Exists(path))
 			{
+				if (letterFrig)
+				{
+					RemoveDriveLetter();
+				}
 				return;
 			}
 
@@ -249,8 +253,8 @@ namespace VelreLia.Pen
 					Match m = re.Match(strFile);
 					// The key is the file number and the value is the path below Rec. For example
 					// "F:\Rec\sub\Rec12.wav" gives 12 and "sub\Rec12.wav". Rec5 and Rec05 both
-					// give 5, and Add throws on the second.
-					m_htRecordings.Add(Int32.Parse(m.Groups[1].Value), strFile.Remove(0, path.Length + 1));
+					// give 5, and the file found later replaces the earlier.
+					m_htRecordings[Int32.Parse(m.Groups[1].Value)] = strFile.Remove(0, path.Length + 1);
 				}
 			}
 			if (letterFrig)
