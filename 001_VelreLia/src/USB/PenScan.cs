@@ -51,54 +51,59 @@ namespace VelreLia.USB
             // A value of -1 is the invalid handle returned when the class cannot be queried; the
             // map then stays empty.
             IntPtr hDevicesInClass = Win32.SetupDiGetClassDevs(ref DeviceInterfaceClass, 0, IntPtr.Zero, Win32.DIGCF_DEVICEINTERFACE | Win32.DIGCF_PRESENT);
-            if (hDevicesInClass.ToInt32() != -1)
+            if (hDevicesInClass != new IntPtr(-1))
             {
                 nint nBuffer = Marshal.AllocHGlobal(2048);
                 bool b = true;
                 int nDeviceIndex = 0;
-                // Indices are tried from 0 upward. The loop ends when SetupDiEnumDeviceInterfaces
-                // returns false for the next index.
-                do
+                try
                 {
-                    Win32.Device dev = new Win32.Device();
-                    Win32.SP_DEVINFO_DATA da = dev.da;
-                    Win32.SP_DEVICE_INTERFACE_DATA dia = dev.dia;
-                    Win32.SP_DEVICE_INTERFACE_DETAIL_DATA didd = dev.didd;
-
-                    b = Win32.SetupDiEnumDeviceInterfaces(hDevicesInClass, IntPtr.Zero, ref DeviceInterfaceClass, nDeviceIndex, ref dia);
-                    if (b)
+                    // Indices are tried from 0 upward. The loop ends when SetupDiEnumDeviceInterfaces
+                    // returns false for the next index.
+                    do
                     {
-                        int needed = 0;
-                        b = Win32.SetupDiGetDeviceInterfaceDetail(hDevicesInClass,
-                                    ref dia, ref didd, 2048, ref needed, ref da);
+                        Win32.Device dev = new Win32.Device();
+                        Win32.SP_DEVINFO_DATA da = dev.da;
+                        Win32.SP_DEVICE_INTERFACE_DATA dia = dev.dia;
+                        Win32.SP_DEVICE_INTERFACE_DETAIL_DATA didd = dev.didd;
 
+                        b = Win32.SetupDiEnumDeviceInterfaces(hDevicesInClass, IntPtr.Zero, ref DeviceInterfaceClass, nDeviceIndex, ref dia);
                         if (b)
                         {
-                            // Get Device Serial Number
-                            StringBuilder sb = new StringBuilder(2048);
-                            // The instance ID becomes the key, so Add throws if two interfaces
-                            // report the same instance ID.
-                            Win32.SetupDiGetDeviceInstanceId(hDevicesInClass, ref da, sb, 2048, out needed);
-                            dev.InstanceID = sb.ToString();
-                            dev.da = da;
-                            dev.dia = dia;
-                            dev.didd = didd;
+                            int needed = 0;
+                            b = Win32.SetupDiGetDeviceInterfaceDetail(hDevicesInClass,
+                                        ref dia, ref didd, 2048, ref needed, ref da);
 
-                            // Add to our devices list
-                            Add(dev.InstanceID, dev);
-                        }
-                        else
-                        {
-                            // A failed detail query for an interface that was enumerated aborts
-                            // the whole scan, with the Win32 error code as the message.
-                            throw new Exception(Marshal.GetLastWin32Error().ToString());
-                        }
-                    }
-                    nDeviceIndex++;
-                } while (b);
+                            if (b)
+                            {
+                                // Get Device Serial Number
+                                StringBuilder sb = new StringBuilder(2048);
+                                // The instance ID becomes the key, so Add throws if two interfaces
+                                // report the same instance ID.
+                                Win32.SetupDiGetDeviceInstanceId(hDevicesInClass, ref da, sb, 2048, out needed);
+                                dev.InstanceID = sb.ToString();
+                                dev.da = da;
+                                dev.dia = dia;
+                                dev.didd = didd;
 
-                Marshal.FreeHGlobal(nBuffer);
-                Win32.SetupDiDestroyDeviceInfoList(hDevicesInClass);
+                                // Add to our devices list
+                                Add(dev.InstanceID, dev);
+                            }
+                            else
+                            {
+                                // A failed detail query for an interface that was enumerated aborts
+                                // the whole scan, with the Win32 error code as the message.
+                                throw new Exception(Marshal.GetLastWin32Error().ToString());
+                            }
+                        }
+                        nDeviceIndex++;
+                    } while (b);
+                }
+                finally
+                {
+                    Marshal.FreeHGlobal(nBuffer);
+                    Win32.SetupDiDestroyDeviceInfoList(hDevicesInClass);
+                }
             }
         }
     }

@@ -149,13 +149,18 @@ namespace VelreLia.USB
 
 			// Marshal from Managed to Unmanaged
 			Marshal.StructureToPtr( NF, devHandleBuffer, false );
-			m_RegisterDeviceNotificationHandle = Win32.RegisterDeviceNotification( hRecipient, devHandleBuffer, 0 );
-			if (m_RegisterDeviceNotificationHandle == IntPtr.Zero)
+			try
 			{
-				throw new Exception(Marshal.GetLastWin32Error().ToString());
+				m_RegisterDeviceNotificationHandle = Win32.RegisterDeviceNotification( hRecipient, devHandleBuffer, 0 );
+				if (m_RegisterDeviceNotificationHandle == IntPtr.Zero)
+				{
+					throw new Exception(Marshal.GetLastWin32Error().ToString());
+				}
 			}
-
-			Marshal.FreeHGlobal(devHandleBuffer);
+			finally
+			{
+				Marshal.FreeHGlobal(devHandleBuffer);
+			}
 		}
 
 		private void UnregisterForEvents()
