@@ -149,6 +149,16 @@ namespace Tests.Devices
         }
 
         [Fact]
+        public void AssignDriveLetter_FailsForADeviceCopiedFromTheBusScanAsItHasNoDiskPath()
+        {
+            Machine(Controller(Port(c_sPenPal, "free='5'")));
+            USBMassSorageDevice device = new USBMassSorageDevice(new USBScan()[@"SYSTEM\CurrentControlSet\Enum\" + c_sPenPal]);
+
+            Assert.False(device.AssignDriveLetter(""));
+            Assert.Equal(0U, Win32.GetLogicalDrives());
+        }
+
+        [Fact]
         public void RemoveDriveLetter_FreesAndForgetsTheLetterSoItCanBeMappedAgain()
         {
             Machine(Controller(Port(c_sPenPal, "letter='E'")));

@@ -48,14 +48,15 @@ namespace VelreLia.USB
 		}
 
 		/// <summary>
-		/// Copies only the base USB fields; the name, IDs, paths and drive letter stay null, not
-		/// empty.
+		/// Copies only the base USB fields; the name, IDs and paths stay null, not empty, and no
+		/// drive letter is held.
 		/// </summary>
 		public USBMassSorageDevice(USBDevice dev) :
 			base(dev.DeviceID, dev.HardwareKey, dev.SoftwareKey, dev.DeviceSetupClass,
 				dev.Manufacturer, dev.ProductDescription, dev.SerialNumber,
 				dev.BusPath, dev.HubDevicePath)
 		{
+			m_sDriveLetter = "";
 		}
 
 		#region Public Instance Properties
