@@ -48,13 +48,13 @@ namespace VelreLia.General
             {
                 // Platform is Windows 95, Windows 98, Windows 98 Second Edition, or Windows Me.
                 case PlatformID.Win32Windows:
-                    // Windows 9x versions are 4.x and are told apart by minor version alone: 0, 10
-                    // and 90.
+                    // Windows 9x versions are 4.x and are told apart by minor version: 0, 10 and
+                    // 90; build 2222 of 4.10 is Windows 98 Second Edition.
                     switch (osInfo.Version.Minor)
                     {
                         case 0: return "Windows 95";
                         case 10:
-                            if (osInfo.Version.Revision.ToString() == "2222A")
+                            if (osInfo.Version.Build == 2222)
                                 return "Windows 98 Second Edition";
                             else
                                 return "Windows 98";
