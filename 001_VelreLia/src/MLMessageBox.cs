@@ -155,8 +155,10 @@ namespace VelreLia
         /// </summary>
         public static DialogResult Show(string sMessage, string sCaption, MessageBoxButtons buttons,MLMessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
         {
-            var mb = new MLMessageBox(sMessage,sCaption,buttons,icon,defaultButton);
-            return mb.ShowDialog();
+            using (var mb = new MLMessageBox(sMessage,sCaption,buttons,icon,defaultButton))
+            {
+                return mb.ShowDialog();
+            }
         }
         #endregion
 
