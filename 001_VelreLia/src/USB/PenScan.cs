@@ -56,54 +56,49 @@ namespace VelreLia.USB
                 nint nBuffer = Marshal.AllocHGlobal(2048);
                 bool b = true;
                 int nDeviceIndex = 0;
-                try
+                // Indices are tried from 0 upward. The loop ends when SetupDiEnumDeviceInterfaces
+                // returns false for the next index.
+                do
                 {
-                    // Indices are tried from 0 upward. The loop ends when SetupDiEnumDeviceInterfaces
-                    // returns false for the next index.
-                    do
-                    {
-                        Win32.Device dev = new Win32.Device();
-                        Win32.SP_DEVINFO_DATA da = dev.da;
-                        Win32.SP_DEVICE_INTERFACE_DATA dia = dev.dia;
-                        Win32.SP_DEVICE_INTERFACE_DETAIL_DATA didd = dev.didd;
+                    Win32.Device dev = new Win32.Device();
+                    Win32.SP_DEVINFO_DATA da = dev.da;
+                    Win32.SP_DEVICE_INTERFACE_DATA dia = dev.dia;
+                    Win32.SP_DEVICE_INTERFACE_DETAIL_DATA didd = dev.didd;
 
-                        b = Win32.SetupDiEnumDeviceInterfaces(hDevicesInClass, IntPtr.Zero, ref DeviceInterfaceClass, nDeviceIndex, ref dia);
+                    b = Win32.SetupDiEnumDeviceInterfaces(hDevicesInClass, IntPtr.Zero, ref DeviceInterfaceClass, nDeviceIndex, ref dia);
+                    if (b)
+                    {
+                        int needed = 0;
+                        b = Win32.SetupDiGetDeviceInterfaceDetail(hDevicesInClass,
+                                    ref dia, ref didd, 2048, ref needed, ref da);
+
                         if (b)
                         {
-                            int needed = 0;
-                            b = Win32.SetupDiGetDeviceInterfaceDetail(hDevicesInClass,
-                                        ref dia, ref didd, 2048, ref needed, ref da);
+                            // Get Device Serial Number
+                            StringBuilder sb = new StringBuilder(2048);
+                            // The instance ID becomes the key, so Add throws if two interfaces
+                            // report the same instance ID.
+                            Win32.SetupDiGetDeviceInstanceId(hDevicesInClass, ref da, sb, 2048, out needed);
+                            dev.InstanceID = sb.ToString();
+                            dev.da = da;
+                            dev.dia = dia;
+                            dev.didd = didd;
 
-                            if (b)
-                            {
-                                // Get Device Serial Number
-                                StringBuilder sb = new StringBuilder(2048);
-                                // The instance ID becomes the key, so Add throws if two interfaces
-                                // report the same instance ID.
-                                Win32.SetupDiGetDeviceInstanceId(hDevicesInClass, ref da, sb, 2048, out needed);
-                                dev.InstanceID = sb.ToString();
-                                dev.da = da;
-                                dev.dia = dia;
-                                dev.didd = didd;
-
-                                // Add to our devices list
-                                Add(dev.InstanceID, dev);
-                            }
-                            else
-                            {
-                                // A failed detail query for an interface that was enumerated aborts
-                                // the whole scan, with the Win32 error code as the message.
-                                throw new Exception(Marshal.GetLastWin32Error().ToString());
-                            }
+                            // Add to our devices list
+                            Add(dev.InstanceID, dev);
                         }
-                        nDeviceIndex++;
-                    } while (b);
-                }
-                finally
-                {
-                    Marshal.FreeHGlobal(nBuffer);
-                    Win32.SetupDiDestroyDeviceInfoList(hDevicesInClass);
-                }
+                        else
+                        {
+                            // A failed detail query for an interface that was enumerated aborts
+                            // the whole scan, with the Win32 error code as the message.
+                            throw new Exception(Marshal.GetLastWin32Error().ToString());
+                        }
+                    }
+                    nDeviceIndex++;
+                } while (b);
+
+                Marshal.FreeHGlobal(nBuffer);
+                Win32.SetupDiDestroyDeviceInfoList(hDevicesInClass);
             }
         }
     }
