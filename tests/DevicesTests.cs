@@ -149,6 +149,16 @@ namespace Tests.Devices
         }
 
         [Fact]
+        public void AssignDriveLetter_FailsForADeviceCopiedFromTheBusScanAsItHasNoDiskPath()
+        {
+            Machine(Controller(Port(c_sPenPal, "free='5'")));
+            USBMassSorageDevice device = new USBMassSorageDevice(new USBScan()[@"SYSTEM\CurrentControlSet\Enum\" + c_sPenPal]);
+
+            Assert.False(device.AssignDriveLetter(""));
+            Assert.Equal(0U, Win32.GetLogicalDrives());
+        }
+
+        [Fact]
         public void RemoveDriveLetter_FreesAndForgetsTheLetterSoItCanBeMappedAgain()
         {
             Machine(Controller(Port(c_sPenPal, "letter='E'")));
@@ -170,6 +180,40 @@ namespace Tests.Devices
 
             Assert.Equal(1500UL, new USBMassSorageDevice("pen", c_sRecorderPen).GetFreeSpace());
             Assert.Equal(0UL, new USBMassSorageDevice("pen", c_sPenPal).GetFreeSpace());
+        }
+
+        [Fact]
+        public void ScanRecordings_KeysEachNumberOnceAndRemovesTheLetterItMapped()
+        {
+            Machine(Controller(Port(c_sPenPal, "free='5'")));
+            AttachedPen pen = new AttachedPen("pen", PenDeviceClass.GetPenClasses().First(), c_sPenPal);
+            string sCurrent = Environment.CurrentDirectory;
+            string sFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString())).FullName;
+            Environment.CurrentDirectory = sFolder;
+            // Under Mono "C:\Rec" names one folder in the current folder, and a move keeps the '\'
+            // that begins each file name, so the scan finds the files as on the pen's drive.
+            Directory.CreateDirectory(@"C:\Rec");
+            try
+            {
+                foreach (string sFile in new[] { "Rec5.wav", "Rec05.wav" })
+                {
+                    File.WriteAllText(sFile, "");
+                    File.Move(sFile, @"C:\Rec/\" + sFile);
+                }
+
+                pen.ScanRecordings();
+
+                Assert.Equal(new[] { 5 }, pen.Recordings.Keys);
+                Assert.Equal("", pen.DriveLetter);
+                Assert.Equal(0U, Win32.GetLogicalDrives());
+            }
+            finally
+            {
+                // Mono deletes no folder with a '\' in its name.
+                Directory.Move(@"C:\Rec", "Rec");
+                Environment.CurrentDirectory = sCurrent;
+                Directory.Delete(sFolder, true);
+            }
         }
 
         private static void Send(USBWatcher watcher, int nEvent, IntPtr lParam)

@@ -51,7 +51,7 @@ namespace VelreLia.USB
             // A value of -1 is the invalid handle returned when the class cannot be queried; the
             // map then stays empty.
             IntPtr hDevicesInClass = Win32.SetupDiGetClassDevs(ref DeviceInterfaceClass, 0, IntPtr.Zero, Win32.DIGCF_DEVICEINTERFACE | Win32.DIGCF_PRESENT);
-            if (hDevicesInClass.ToInt32() != -1)
+            if (hDevicesInClass != new IntPtr(-1))
             {
                 nint nBuffer = Marshal.AllocHGlobal(2048);
                 bool b = true;
