@@ -335,10 +335,12 @@ namespace Tests.Editing
 
         /// <summary>
         /// Prints to the default printer, the CUPS PDF printer that .ci/run sets up, whose files
-        /// land in ~/PDF.
+        /// land in ~/PDF; a page range chosen in the dialog counts sheets.
         /// </summary>
-        [Fact]
-        public void Print_SendsTwoSheetsForNinePagesToThePrinter()
+        [Theory]
+        [InlineData(null, 2)]
+        [InlineData("2", 1)]
+        public void Print_SendsTwoSheetsForNinePagesToThePrinter_OrTheSheetsOfTheRangeChosen(string sSheet, int nSheets)
         {
             string sOutput = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "PDF");
             Directory.CreateDirectory(sOutput);
@@ -346,13 +348,23 @@ namespace Tests.Editing
             for (int i = 0; i < 8; i++)
                 Click("New Page");
 
-            WithDialog(() => Click("&Print"), dlg => AllControls(dlg).OfType<Button>().First(b => b.Text == "OK").PerformClick());
+            WithDialog(() => Click("&Print"), dlg =>
+            {
+                if (sSheet != null)
+                {
+                    Control grpRange = AllControls(dlg).OfType<GroupBox>().First(g => g.Text == "Print range");
+                    grpRange.Controls.OfType<RadioButton>().First(r => r.Text == "Pa&ges").Checked = true;
+                    foreach (TextBox txt in grpRange.Controls.OfType<TextBox>())
+                        txt.Text = sSheet;
+                }
+                AllControls(dlg).OfType<Button>().First(b => b.Text == "OK").PerformClick();
+            });
 
             string sPdf = null;
             for (int i = 0; i < 600 && sPdf == null; i++, System.Threading.Thread.Sleep(100))
                 sPdf = Directory.GetFiles(sOutput, "*.pdf").Except(asBefore).FirstOrDefault(f => File.ReadAllText(f).TrimEnd().EndsWith("%%EOF"));
             Assert.NotNull(sPdf);
-            Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(sPdf), @"/Type\s*/Page\b").Count);
+            Assert.Equal(nSheets, System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(sPdf), @"/Type\s*/Page\b").Count);
         }
     }
 }

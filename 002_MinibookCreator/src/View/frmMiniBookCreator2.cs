@@ -693,10 +693,11 @@ namespace MinibookCreator.View
 
         void pd_BeginPrint(object sender, PrintEventArgs e)
         {
-            // The page index must restart at zero for every print run. Preview and print each
-            // render the whole book, and without this reset a second run would begin past the last
-            // page and output nothing.
-            _nPrintedMiniPageIndex = 0;
+            // The page index must restart for every print run, else a second run would begin past
+            // the last page and output nothing. It starts at zero, or, for a page range chosen in
+            // the print dialog, at the first mini-page of its first sheet (eight to a sheet).
+            PrinterSettings ps = ((PrintDocument)sender).PrinterSettings;
+            _nPrintedMiniPageIndex = ps.PrintRange == PrintRange.SomePages ? (ps.FromPage - 1) * 8 : 0;
         }
 
         void pd_PrintPage(object sender, PrintPageEventArgs e)
@@ -843,8 +844,10 @@ namespace MinibookCreator.View
                 }
             }
             // Another sheet is requested only while unprinted pages remain, so a book of exactly 8
-            // or 16 pages never produces a blank trailing sheet.
-            e.HasMorePages = _nPrintedMiniPageIndex < _mb.Pages.Count;
+            // or 16 pages never produces a blank trailing sheet, and, for a page range, only up to
+            // its last sheet.
+            PrinterSettings ps = e.PageSettings.PrinterSettings;
+            e.HasMorePages = _nPrintedMiniPageIndex < _mb.Pages.Count && (ps.PrintRange != PrintRange.SomePages || _nPrintedMiniPageIndex < ps.ToPage * 8);
         }
 
         /// <summary>
