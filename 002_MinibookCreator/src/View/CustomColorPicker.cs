@@ -48,6 +48,8 @@ public class CustomColorPicker : XtraUserControl
             components.Dispose();
 
         base.Dispose(disposing);
+        if (disposing)
+            imgColors.Dispose();
     }
 
     private void InitializeComponent()
@@ -139,6 +141,7 @@ public class CustomColorPicker : XtraUserControl
         this.numericUpDownGreen.StyleController = this.styleController;
         this.numericUpDownGreen.TabIndex = 8;
         this.numericUpDownGreen.ValueChanged += new EventHandler(this.numericUpDownGreen_ValueChanged);
+        this.numericUpDownGreen.Leave += new EventHandler(this.trackBarGreen_Leave);
         // 
         // radioButtonGreen
         // 
@@ -245,6 +248,7 @@ public class CustomColorPicker : XtraUserControl
         this.numericUpDownBlue.StyleController = this.styleController;
         this.numericUpDownBlue.TabIndex = 9;
         this.numericUpDownBlue.ValueChanged += new EventHandler(this.numericUpDownBlue_ValueChanged);
+        this.numericUpDownBlue.Leave += new EventHandler(this.trackBarBlue_Leave);
         // 
         // CustomColorPicker
         // 
@@ -305,8 +309,8 @@ public class CustomColorPicker : XtraUserControl
     {
         int red = trackBarRed.Value;
 
-        for (int i = 0; i < 255; ++i)
-            for (int j = 0; j < 255; ++j)
+        for (int i = 0; i < 256; ++i)
+            for (int j = 0; j < 256; ++j)
                 imgColors.SetPixel(i, j, Color.FromArgb(red, i, j));
     }
 
@@ -317,8 +321,8 @@ public class CustomColorPicker : XtraUserControl
     {
         int blue = trackBarBlue.Value;
 
-        for (int i = 0; i < 255; ++i)
-            for (int j = 0; j < 255; ++j)
+        for (int i = 0; i < 256; ++i)
+            for (int j = 0; j < 256; ++j)
                 imgColors.SetPixel(i, j, Color.FromArgb(i, j, blue));
     }
 
@@ -329,8 +333,8 @@ public class CustomColorPicker : XtraUserControl
     {
         int green = trackBarGreen.Value;
 
-        for (int i = 0; i < 255; ++i)
-            for (int j = 0; j < 255; ++j)
+        for (int i = 0; i < 256; ++i)
+            for (int j = 0; j < 256; ++j)
                 imgColors.SetPixel(i, j, Color.FromArgb(i, green, j));
     }
 

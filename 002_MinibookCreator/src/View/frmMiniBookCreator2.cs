@@ -399,6 +399,8 @@ namespace MinibookCreator.View
         private void bbtnExit_ItemClick(object sender, ItemClickEventArgs e)
         {
                if (!ExitApplication()) return;
+                // Answered: closing does not ask again.
+                Dirty = false;
                 DialogResult = DialogResult.OK;
                 Close();
         }
@@ -442,6 +444,7 @@ namespace MinibookCreator.View
             // Closes with Retry rather than the OK that the Close command sets, so the two exits
             // can be told apart.
             if (!ExitApplication()) return;
+            Dirty = false;
             DialogResult = DialogResult.Retry;
             Close();
         }
@@ -689,6 +692,8 @@ namespace MinibookCreator.View
             ppd.ShowDialog();
             pd.BeginPrint -= pd_BeginPrint;
             pd.PrintPage -= pd_PrintPage;
+            ppd.Dispose();
+            pd.Dispose();
         }
 
         void pd_BeginPrint(object sender, PrintEventArgs e)
@@ -734,6 +739,7 @@ namespace MinibookCreator.View
                 Pen penOuterPrintableArea = new Pen(Color.Red) {Width = 2, DashStyle = DashStyle.Dash};
                 RectangleF rctPrintableArea = MiniPagePrintGuide.TransformRectangleF(rectFlipped, tranRotated); 
                 g.DrawRectangle(penOuterPrintableArea, rctPrintableArea.X, rctPrintableArea.Y, rctPrintableArea.Width, rctPrintableArea.Height);
+                penOuterPrintableArea.Dispose();
             }
 
             // Prints up to eight mini-pages per sheet in slots 1 to 8. The page index carries over
@@ -782,6 +788,7 @@ namespace MinibookCreator.View
                     // if inverted, draw that image and the page number flipped
                     if (smpl.Inverted) piCaption.RotateFlip(RotateFlipType.Rotate180FlipNone);
                     g.DrawImage(piCaption, rctCaptionItemBoxHOA);
+                    piCaption.Dispose();
 
                     if (smpl.Inverted)
                     {
@@ -800,18 +807,21 @@ namespace MinibookCreator.View
                     Pen penInnerOriginalMould = new Pen(Color.Blue) { Width = 2, DashStyle = DashStyle.Dash };
                     RectangleF rctPageLocation = MiniPagePrintGuide.TransformRectangleF(printGuide.PageRectangleHundrethsOfAnInch, tranRotated);
                     g.DrawRectangle(penInnerOriginalMould, rctPageLocation.X, rctPageLocation.Y, rctPageLocation.Width, rctPageLocation.Height);
+                    penInnerOriginalMould.Dispose();
                 }
                 if (_bPrintSettingsShowPageBoundingBox)
                 {
                     Pen penBoundingBox = new Pen(Color.Green) { Width = 2, DashStyle = DashStyle.Dash };
                     RectangleF rctPageBoundingBox = MiniPagePrintGuide.TransformRectangleF(printGuide.GetPageBoundingBoxHundrethsOfAnInch(_fGutterWidthMM, rctPageMM), tranRotated);
                     g.DrawRectangle(penBoundingBox, rctPageBoundingBox.X, rctPageBoundingBox.Y, rctPageBoundingBox.Width, rctPageBoundingBox.Height);
+                    penBoundingBox.Dispose();
                 }
                 if (_bPrintSettingsShowAdjustedPageBox)
                 {
                     Pen penAdjustedPage = new Pen(Color.Orange) { Width = 2, DashStyle = DashStyle.Dash };
                     RectangleF rctAdjustedPage = MiniPagePrintGuide.TransformRectangleF(smpl.PageRectangleHundrethsOfAnInch, tranRotated);
                     g.DrawRectangle(penAdjustedPage, rctAdjustedPage.X, rctAdjustedPage.Y, rctAdjustedPage.Width, rctAdjustedPage.Height);
+                    penAdjustedPage.Dispose();
                 }
                 if (_bPrintSettingsShowPageItems)
                 {
@@ -822,6 +832,7 @@ namespace MinibookCreator.View
                     g.DrawRectangle(penInnerPageItems, rctPageItem.X, rctPageItem.Y, rctPageItem.Width, rctPageItem.Height);
                     rctPageItem = rctPageNumberTransformed;
                     g.DrawRectangle(penInnerPageItems, rctPageItem.X, rctPageItem.Y, rctPageItem.Width, rctPageItem.Height);
+                    penInnerPageItems.Dispose();
                 }
                 if (_bPrintSettingsShowPageLocations)
                 {
@@ -841,8 +852,11 @@ namespace MinibookCreator.View
                     }
                     g.DrawString(nImpIndex.ToString(), fontPageLocation, Brushes.Black, rectText, centred);
                     g.ResetTransform();
+                    fontPageLocation.Dispose();
                 }
+                bmImage.Dispose();
             }
+            font.Dispose();
             // Another sheet is requested only while unprinted pages remain, so a book of exactly 8
             // or 16 pages never produces a blank trailing sheet, and, for a page range, only up to
             // its last sheet.
@@ -1067,7 +1081,7 @@ namespace MinibookCreator.View
         /// </summary>
         private void InitFontsGallery()
         {
-            rgbiFontColour.BeginUpdate();
+            rgbiFont.BeginUpdate();
 
             var grpStarredFonts = rgbiFont.Gallery.Groups[0];
             grpStarredFonts.Items.Clear();
@@ -1091,7 +1105,7 @@ namespace MinibookCreator.View
                 }
             }
 
-            rgbiFontColour.EndUpdate();
+            rgbiFont.EndUpdate();
         }
 
         /// <summary>
@@ -1140,9 +1154,9 @@ namespace MinibookCreator.View
             try
             {
                 using (Font customFont = new Font(fontName, fontSize))
+                using (Graphics graphics = Graphics.FromImage(bmp))
+                using (Brush backgroundBrush = new SolidBrush(Color.FromArgb(255, 250, 250, 250)))
                 {
-                    Graphics graphics = Graphics.FromImage(bmp);
-                    Brush backgroundBrush = new SolidBrush(Color.FromArgb(255, 250, 250, 250));
                     graphics.FillRectangle(backgroundBrush, rect);
                     using (StringFormat stringFormat = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
                     {
@@ -1159,7 +1173,6 @@ namespace MinibookCreator.View
                                 new Pen(Color.DarkGray, nBorderWidth),
                                 bounds);
                         }
-                        graphics.Dispose();
                     }
                 }
             }
@@ -1208,7 +1221,6 @@ namespace MinibookCreator.View
                     gallery.SetItemCheck(galGalleryItem, false, true);
                 }
                 var galNewGalleryItem = new GalleryItem();
-                _nNextCustomColour++;
                 galNewGalleryItem.Caption = sFontName;
                 galNewGalleryItem.Tag = sFontName;
                 galNewGalleryItem.Hint = sFontName;
