@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using DevExpress.LookAndFeel;
 using MinibookCreator;
 using MinibookCreator.Model;
+using MinibookCreator.View;
 using Xunit;
 
 namespace Tests.Model
@@ -102,6 +105,38 @@ namespace Tests.Model
             // The file's fonts and colours follow the user's favourites (left as is).
             Assert.Equal(lstFavouriteFonts.Concat(lstSavedFonts), loaded.Fonts);
             Assert.Equal(lstFavouriteColours.Concat(lstSavedColours), loaded.Colours.Select(c => (Color)c));
+        }
+
+        /// <summary>
+        /// One runner runs task after task, ended within the pause or shown at once, and hands a
+        /// task's failure on to its caller.
+        /// </summary>
+        [Fact]
+        public void BusyRunnerReturnsEachTasksOwnResultOrItsException()
+        {
+            List<object> lstResults = new List<object>();
+            Exception exFailed = null, exRun = null;
+            Thread thread = new Thread(() => exRun = Record.Exception(() =>
+            {
+                using (BusyTaskRunner runner = new BusyTaskRunner())
+                {
+                    lstResults.Add(runner.RunTask((args, r) => 1, null, 500));
+                    lstResults.Add(runner.RunTask((args, r) => { Thread.Sleep(200); return 2; }, null, 0));
+                    exFailed = Record.Exception(() => runner.RunTask((args, r) => { throw new IOException("disk full"); }, null, 0));
+                }
+            })) { IsBackground = true };
+            thread.Start();
+            // Mono hands every worker's completion to the thread that made the first window, this
+            // one, so it pumps messages while it waits.
+            for (int i = 0; i < 100 && thread.IsAlive; i++, Thread.Sleep(100))
+            {
+                Application.DoEvents();
+            }
+
+            Assert.False(thread.IsAlive);
+            Assert.Null(exRun);
+            Assert.Equal(new object[] { 1, 2 }, lstResults);
+            Assert.IsType<IOException>(exFailed);
         }
 
         [Fact]

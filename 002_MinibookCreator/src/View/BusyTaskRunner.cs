@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Threading;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 
 namespace MinibookCreator.View
@@ -166,13 +167,19 @@ namespace MinibookCreator.View
         }
 
         /// <summary>
-        /// Blocks the caller, pumping messages, until the task ends and returns its result. The
-        /// form is shown only if the task outlasts nPauseBeforeShow; zero or a negative pause shows
-        /// it at once.
+        /// Blocks the caller, pumping messages, until the task ends and returns its result or throws
+        /// its exception. The form is shown only if the task outlasts nPauseBeforeShow; zero or a
+        /// negative pause shows it at once.
         /// </summary>
         public object RunTask(BusyTask task, object[] userargs, int nPauseBeforeShow)
         {
             _task = task;
+            _result = null;
+            // The worker stays busy until its completion from an earlier run has been handled here.
+            while (bwTask.IsBusy)
+            {
+                Application.DoEvents();
+            }
             // Holding the mutex while starting the worker keeps DoWork waiting until
             // RunWorkerAsync has returned.
             _mtx.WaitOne();
@@ -189,29 +196,50 @@ namespace MinibookCreator.View
                 {
                     break;
                 }
+                _mtx.ReleaseMutex();
                 if(_result != null)
                 {
-                    return _result.result;
+                    return _result.Get();
                 }
-                _mtx.ReleaseMutex();
                 Thread.Sleep(c_nMilliSecsBetweenFrames);
             }
             Show();
+            bool bEnded = false;
             do
             {
                 pnlIndicator.Invalidate();
                 _nBlobPosition = (_nBlobPosition + 1) % c_nBlobsInIndicator;
                 Application.DoEvents();
-            } while (!_mtx.WaitOne(c_nMilliSecsBetweenFrames) || _result == null);
+                // Each successful wait is let go at once, so a worker that has not started yet
+                // can still take the mutex.
+                if (_mtx.WaitOne(c_nMilliSecsBetweenFrames))
+                {
+                    bEnded = _result != null;
+                    _mtx.ReleaseMutex();
+                }
+            } while (!bEnded);
             Application.DoEvents();
             Hide();
-            return _result.result;
+            return _result.Get();
         }
 
         private BusyTaskResult _result = null;
         class BusyTaskResult
         {
             public object result;
+            public Exception error;
+
+            /// <summary>
+            /// The task's result, or its exception thrown again on the caller's thread.
+            /// </summary>
+            public object Get()
+            {
+                if (error != null)
+                {
+                    ExceptionDispatchInfo.Capture(error).Throw();
+                }
+                return result;
+            }
         }
 
         private void bwTask_DoWork(object sender, DoWorkEventArgs e)
@@ -226,7 +254,9 @@ namespace MinibookCreator.View
             }
             catch (Exception ex)
             {
-                throw ex;
+                // A failed task has ended too; RunTask throws its exception to its caller.
+                _result = new BusyTaskResult();
+                _result.error = ex;
             }
             finally
             {
@@ -275,6 +305,8 @@ namespace MinibookCreator.View
                 // Clears the square under the blob before drawing the ellipse.
                 g.FillRectangle(xBgBrush, xDefaultBlobPosition);
                 g.FillEllipse(xBrush, xDefaultBlobPosition);
+                xBgBrush.Dispose();
+                xBrush.Dispose();
                 // Each blob's rotation starts from identity rather than adding to the previous
                 // one.
                 g.ResetTransform();
