@@ -269,11 +269,13 @@ namespace Tests.Model
             ImageCache cache = new ImageCache();
             cache.Add("Arial", NewPicture(64, 50));
             cache.Add("Courier New", NewPicture(50, 40));
+            cache.Add("Symbol", null);
 
             ImageCache loaded = ImageCache.LoadXML(cache.SaveXML());
 
-            Assert.Equal(new[] { "Arial", "Courier New" }, loaded.Keys);
+            Assert.Equal(new[] { "Arial", "Courier New", "Symbol" }, loaded.Keys);
             Assert.Equal(Pixels(cache["Courier New"]), Pixels(loaded["Courier New"]));
+            Assert.Null(loaded["Symbol"]);
         }
 
         /// <summary>

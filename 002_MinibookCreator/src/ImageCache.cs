@@ -52,17 +52,24 @@ namespace MinibookCreator
                     string key = reader.ReadString();
                     reader.ReadEndElement();
 
-                    // Steps inside value onto the byte-array element the serializer reads.
+                    // Steps inside value onto the byte-array element the serializer reads; an empty
+                    // value element stands for a null image and has no end tag of its own.
+                    bool bNullImage = reader.IsEmptyElement;
                     reader.Read();
-                    byte[] imgSer = (byte[])new XmlSerializer(typeof(byte[])).Deserialize(reader);
-                    MemoryStream stmImg = new MemoryStream(imgSer);
-                    Image img = new Bitmap(stmImg);
+                    Image img = null;
+                    if (!bNullImage)
+                    {
+                        byte[] imgSer = (byte[])new XmlSerializer(typeof(byte[])).Deserialize(reader);
+                        MemoryStream stmImg = new MemoryStream(imgSer);
+                        img = new Bitmap(stmImg);
+                    }
                     // Add throws on a duplicate key.
                     base.Add(key, img);                                        
                     
                     // Closes value, then Item; MoveToContent skips whitespace so the loop sees the
                     // next Item or the root end.
-                    reader.ReadEndElement(); 
+                    if (!bNullImage)
+                        reader.ReadEndElement(); 
 
                     reader.ReadEndElement(); 
                     reader.MoveToContent();
