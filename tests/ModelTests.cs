@@ -102,9 +102,23 @@ namespace Tests.Model
             Assert.Equal(new[] { 190, 120, 190 }, loaded.Pages.Select(p => p.SplitterPosition));
             Assert.Null(loaded.Pages[0].PageImage);
             Assert.Equal(Pixels(pagePicture.PageImage), Pixels(loaded.Pages[1].PageImage));
-            // The file's fonts and colours follow the user's favourites (left as is).
-            Assert.Equal(lstFavouriteFonts.Concat(lstSavedFonts), loaded.Fonts);
-            Assert.Equal(lstFavouriteColours.Concat(lstSavedColours), loaded.Colours.Select(c => (Color)c));
+            // The book takes the file's fonts and colours; the user's favourites stay as they were.
+            Assert.Equal(lstSavedFonts, loaded.Fonts);
+            Assert.Equal(lstSavedColours, loaded.Colours.Select(c => (Color)c));
+            Assert.Equal(lstFavouriteFonts, Program.settings.FavouriteFonts);
+
+            // A trial-format file stores no product version; it opens once its update is confirmed.
+            CompactDatabase cdb = new CompactDatabase(sFile, CompactDatabaseOpenMode.OpenExisting);
+            cdb.ExecuteNonQuery("DELETE FROM BookAttributes WHERE id = 'ProductVersion'");
+            cdb.Close();
+            MiniBook trial;
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += (sender, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
+                timer.Start();
+                trial = new MiniBook(_laf, sFile);
+            }
+            Assert.Equal(loaded.Pages.Select(p => p.Caption), trial.Pages.Select(p => p.Caption));
         }
 
         /// <summary>

@@ -148,7 +148,9 @@ namespace MinibookCreator.Model
                 Version fileVersion = Versioning.GetVersionFromString(sFileVersion);
 
                 string sCurrentVersion = string.Format("{0}.{1}.{2}", currentVersion.Major, currentVersion.Minor, currentVersion.Build);
-                string sOldVersion = string.Format("{0}.{1}.{2}", fileVersion.Major, fileVersion.Minor, fileVersion.Build);
+                // A trial-format file stores no product version: it counts as older and its null
+                // version picks the trial loader.
+                string sOldVersion = fileVersion == null ? null : string.Format("{0}.{1}.{2}", fileVersion.Major, fileVersion.Minor, fileVersion.Build);
 
                 // Refuse files from newer versions and confirm the update of older ones
                 if ((fileVersion > currentVersion) && (sCurrentVersion != sOldVersion))
@@ -156,7 +158,7 @@ namespace MinibookCreator.Model
                     XtraMessageBox.Show(_CurrentLookAndFeel, "This Mini-book file cannot be opened because it was created with a newer version of this software.", "Wrong File Format", MessageBoxButtons.OK, MessageBoxIcon.Stop, MessageBoxDefaultButton.Button1);
                     return false;
                 }
-                else if ((fileVersion < currentVersion) && (sCurrentVersion != sOldVersion))
+                else if ((fileVersion == null || fileVersion < currentVersion) && (sCurrentVersion != sOldVersion))
                 {
                     if (XtraMessageBox.Show(_CurrentLookAndFeel, "This Mini-book file was created with a older version of this software, and must be updated to the current version to work properly.  Do you want to continue?", "Old File Format", MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1) != DialogResult.Yes)
                     {
@@ -235,12 +237,14 @@ namespace MinibookCreator.Model
         private bool LoadVersion_1_0_4(CompactDatabase cdb)
         {
             // Must run first: the 1.0.1 loader resets the font and colour lists from the settings
-            // at its end, so rows read from the file are appended after the user's favourites. A
-            // font or colour held in both appears twice.
+            // at its end, so they are replaced here by the file's own lists. New lists leave the
+            // settings lists untouched.
             if (!LoadVersion_1_0_1(cdb))
             {
                 return false;
             }
+            _lstFonts = new BindingList<string>();
+            _lstColours = new BindingList<ColorEx>();
 
             // Load all favourite fonts from the database, as we have already loaded the fonts readilly 
             // available on the system.
