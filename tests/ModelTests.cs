@@ -217,6 +217,8 @@ namespace Tests.Model
         /// Sheet order 3 2 1 8 over 4 5 6 7; the top row is printed upside down. With a 4 mm
         /// gutter each page shrinks to 70.25 mm wide, keeps its gutter edge 4 mm in from the slot
         /// edge and stays centred in the slot's height; page 9 starts the next sheet in slot 1.
+        /// A 10 mm printer margin at the sheet's top and bottom shortens each page to 95 mm from
+        /// its outer edge, so the page keeps its shape at 67.18 mm wide, nearer the fold.
         /// </summary>
         [Theory]
         [InlineData(1, 148f, 0f, true, false)]
@@ -228,18 +230,20 @@ namespace Tests.Model
         [InlineData(7, 222f, 105f, false, true)]
         [InlineData(8, 222f, 0f, true, true)]
         [InlineData(9, 148f, 0f, true, false)]
-        public void PrintGuidePlacesEachPageInItsSlot(int nPageNumber, float fSlotLeft, float fSlotTop, bool bInverted, bool bGutterLeft)
+        [InlineData(1, 148f, 0f, true, false, 10f, 67.18f)]
+        [InlineData(5, 74f, 105f, false, true, 10f, 67.18f)]
+        public void PrintGuidePlacesEachPageInItsSlot(int nPageNumber, float fSlotLeft, float fSlotTop, bool bInverted, bool bGutterLeft, float fMarginMM = 0, float fWidth = 70.25f)
         {
             MiniBookPage page = new MiniBookPage(-1, nPageNumber, "Page", null, null, "Insert text here", 190);
 
-            MiniPagePrintGuide guide = page.GetPrintGuide(4, new RectangleF(0, 0, 297, 210));
+            MiniPagePrintGuide guide = page.GetPrintGuide(4, new RectangleF(0, fMarginMM, 297, 210 - 2 * fMarginMM));
 
             RectangleF rectPage = guide.PageRectangleMM;
             Assert.Equal(bInverted, guide.Inverted);
             Assert.Equal(bGutterLeft ? MiniPagePrintGuide.enumGutterLocation.Left : MiniPagePrintGuide.enumGutterLocation.Right, guide.GutterLocation);
-            Assert.Equal(70.25f, rectPage.Width, 2);
+            Assert.Equal(fWidth, rectPage.Width, 2);
             Assert.Equal(bGutterLeft ? fSlotLeft + 4 : fSlotLeft + 74.25f - 4, bGutterLeft ? rectPage.Left : rectPage.Right, 2);
-            Assert.Equal(fSlotTop + 52.5f, rectPage.Top + rectPage.Height / 2, 2);
+            Assert.Equal(fSlotTop + 52.5f + (bInverted ? fMarginMM : -fMarginMM) / 2, rectPage.Top + rectPage.Height / 2, 2);
             // The picture sits above the caption on the folded page, so below it on an inverted
             // slot.
             MiniPageItemImage mpi = new MiniPageItemImage(page, new Rectangle(0, 0, page.ImageSize.Width, page.ImageSize.Height), new Bitmap(200, 100));
@@ -251,16 +255,19 @@ namespace Tests.Model
 
         /// <summary>
         /// A picture keeps its shape in the picture box: a wide one fills the width and is centred
-        /// in the height, a tall one the other way round.
+        /// in the height, a tall one the other way round. At 300 dpi it is printed from about 11.8
+        /// pixels per millimetre of its box.
         /// </summary>
         [Theory]
-        [InlineData(200, 100, 0, 27, 272, 136)]
-        [InlineData(100, 200, 88, 0, 95, 190)]
-        public void PicturePrintsCentredInItsBoxWithItsShape(int nWidth, int nHeight, int nX, int nY, int nBoxWidth, int nBoxHeight)
+        [InlineData(200, 100, 0, 27, 272, 136, 803, 402)]
+        [InlineData(100, 200, 88, 0, 95, 190, 281, 561)]
+        public void PicturePrintsCentredInItsBoxWithItsShape(int nWidth, int nHeight, int nX, int nY, int nBoxWidth, int nBoxHeight, int nPrintWidth, int nPrintHeight)
         {
             MiniPageItemImage mpi = new MiniPageItemImage(new MiniBookPage(), new Rectangle(0, 0, 272, 190), new Bitmap(nWidth, nHeight));
 
             Assert.Equal(new Rectangle(nX, nY, nBoxWidth, nBoxHeight), mpi.GetItemBox());
+            SizeF szBoxMM = MiniPagePrintGuide.GetItemSizeMM(mpi.GetItemBox().Size);
+            Assert.Equal(new Size(nPrintWidth, nPrintHeight), MiniPagePrintGuide.GetPrintGuide(1).GetScaledImageSizeForPrinting(szBoxMM, 300));
         }
 
         [Fact]

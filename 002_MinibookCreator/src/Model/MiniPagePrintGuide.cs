@@ -155,8 +155,8 @@ namespace MinibookCreator.Model
             RectangleF rectNot = new RectangleF(rectScreenItem.X / inchesPerScreenPixelMagnified + ptTranslater.X, rectScreenItem.Y / inchesPerScreenPixelMagnified + ptTranslater.Y, rectScreenItem.Width / inchesPerScreenPixelMagnified, rectScreenItem.Height / inchesPerScreenPixelMagnified);
             if (Inverted)
             {
-                Matrix m = GetRotateTransform(null, PageCentreMM, 180);
-                rectNot = TransformRectangleF(rectNot, m);
+                using (Matrix m = GetRotateTransform(null, PageCentreMM, 180))
+                    rectNot = TransformRectangleF(rectNot, m);
                 // After the rotation X and Y sit on the far corner and the size is negative.
                 // Moving by the negative size and flipping its sign restores a top-left origin
                 // with positive width and height.
@@ -167,7 +167,8 @@ namespace MinibookCreator.Model
             }
             // Scales about the page origin. For an unadjusted guide AdjustedPageScale is 1 and the
             // box is unchanged.
-            return TransformRectangleF(rectNot, GetScalingMatrix(null, _ptPageOriginMM, AdjustedPageScale));
+            using (Matrix m = GetScalingMatrix(null, _ptPageOriginMM, AdjustedPageScale))
+                return TransformRectangleF(rectNot, m);
         }
 
         //getting to the point where giving a function the name of the function that is being tested would be appropriate
@@ -180,7 +181,7 @@ namespace MinibookCreator.Model
         public Size GetScaledImageSizeForPrinting(SizeF szPrintingBoxMM, int nDotsPerInch)
         {
             double fDotsPerMM = ConvertDPItoDotsPerMM(nDotsPerInch);
-            return new Size((int)Math.Round(szPrintingBoxMM.Width / fDotsPerMM), (int)Math.Round(szPrintingBoxMM.Height / fDotsPerMM));
+            return new Size((int)Math.Round(szPrintingBoxMM.Width * fDotsPerMM), (int)Math.Round(szPrintingBoxMM.Height * fDotsPerMM));
         }
 
         public static double ConvertDPItoDotsPerMM(int nDotsPerInch)
@@ -197,14 +198,15 @@ namespace MinibookCreator.Model
             RectangleF rectNot = new RectangleF(ptTranslater.X, ptTranslater.Y, c_fMiniPageFooterWidthMM, c_fMiniPageFooterHeightMM);
             if (Inverted)
             {
-                Matrix m = GetRotateTransform(null, PageCentreMM, 180);
-                rectNot = TransformRectangleF(rectNot, m);
+                using (Matrix m = GetRotateTransform(null, PageCentreMM, 180))
+                    rectNot = TransformRectangleF(rectNot, m);
                 rectNot.X += rectNot.Width;
                 rectNot.Y += rectNot.Height;
                 rectNot.Width *= -1;
                 rectNot.Height *= -1;
             }
-            return TransformRectangleF(rectNot, GetScalingMatrix(null, _ptPageOriginMM, AdjustedPageScale));
+            using (Matrix m = GetScalingMatrix(null, _ptPageOriginMM, AdjustedPageScale))
+                return TransformRectangleF(rectNot, m);
         }
 
 
@@ -290,7 +292,8 @@ namespace MinibookCreator.Model
             // outer and foot edges.
             PointF ptOriginTopLeft = new PointF(_GutterLocation == enumGutterLocation.Left ? smallest.Left : smallest.Right, _bInverted ? smallest.Bottom : smallest.Top);
             PointF ptDestinationTopLeft = new PointF(_GutterLocation == enumGutterLocation.Left ? rectPageBox.Left : rectPageBox.Right, _bInverted ? rectPageBox.Bottom : rectPageBox.Top);
-            smallest = TransformRectangleF(smallest, GetTranslationMatrix(null, ptOriginTopLeft, ptDestinationTopLeft));
+            using (Matrix m = GetTranslationMatrix(null, ptOriginTopLeft, ptDestinationTopLeft))
+                smallest = TransformRectangleF(smallest, m);
             return smallest;
         }
 
@@ -349,7 +352,7 @@ namespace MinibookCreator.Model
                 fScaleFactorMM = rectBoundingBoxMM.Height / _szPageSizeMM.Height;
 
                 //the scale basis is the bounding box that we need to centre the height to
-                ptScaleOriginPx = new PointF(GutterLocation == enumGutterLocation.Left ? rectBoundingBoxMM.Right : rectBoundingBoxMM.Left, rectBoundingBoxMM.Top + rectBoundingBoxMM.Height / 2);
+                ptScaleOriginPx = new PointF(GutterLocation == enumGutterLocation.Left ? rectBoundingBoxMM.Left : rectBoundingBoxMM.Right, rectBoundingBoxMM.Top + rectBoundingBoxMM.Height / 2);
             }
             //which point on the mini page is to be transformed
             PointF ptWhichPointToTransform = _GutterLocation == enumGutterLocation.Left ? RectMiddleLeftPoint(PageRectangleMM) : RectMiddleRightPoint(PageRectangleMM);
@@ -360,6 +363,7 @@ namespace MinibookCreator.Model
             GetTranslationMatrix(m, ptWhichPointToTransform, ptScaleOriginPx);
             GetScalingMatrix(m, ptScaleOriginPx, fScaleFactorMM);
             RectangleF rectFinal = TransformRectangleF(PageRectangleMM, m);
+            m.Dispose();
 
             return rectFinal;
         }
