@@ -65,9 +65,11 @@ namespace MinibookCreator
 				throw new Exception("CompactDatabase.ExecuteNonQuery() - connection not open");
 			}
 
-			SqlCeCommand SqlCommand = new SqlCeCommand(sSQL, this.m_cn);
-			SqlCommand.CommandType = CommandType.Text;
-			SqlCommand.ExecuteNonQuery();
+			using (SqlCeCommand SqlCommand = new SqlCeCommand(sSQL, this.m_cn))
+			{
+				SqlCommand.CommandType = CommandType.Text;
+				SqlCommand.ExecuteNonQuery();
+			}
 		}
 
 		public object ExecuteScalar(string sSQL)

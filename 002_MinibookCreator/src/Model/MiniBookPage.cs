@@ -271,7 +271,8 @@ namespace MinibookCreator.Model
                 var fWidth = (int)Math.Floor(img.Height * _fMaximumWidthHeightImageRatio);
                 // offset 1/2 of unused space from left hand edge, and remove 1/2 of unused space from picture right hand edge
                 var r = new Rectangle((img.Width - fWidth) / 2, 0, fWidth, img.Height);
-                bm = bm.Clone(r, bm.PixelFormat);
+                using (Bitmap bmCopy = bm)
+                    bm = bmCopy.Clone(r, bmCopy.PixelFormat);
             }
             else if (fRatio < _fMinimumWidthHeightImageRatio) // vertical
             {
@@ -280,7 +281,8 @@ namespace MinibookCreator.Model
                 var fHeight = (int)Math.Floor(img.Width / _fMinimumWidthHeightImageRatio);
                 // offset 1/2 of unused space from top edge, and remove 1/2 of unused space from picture bottom edge
                 var fRect = new Rectangle(0, (img.Height - fHeight) / 2, img.Width, fHeight);
-                bm = bm.Clone(fRect, bm.PixelFormat);
+                using (Bitmap bmCopy = bm)
+                    bm = bmCopy.Clone(fRect, bmCopy.PixelFormat);
             }
 
 
@@ -295,6 +297,7 @@ namespace MinibookCreator.Model
                 // 352 high.
                 var nWidth = (int)Math.Floor(const_nImageMaximumHeight * fRatio);
                 bmCorrectedAspect = GetResizedBitmap(bm, nWidth, const_nImageMaximumHeight, InterpolationMode.HighQualityBilinear);
+                bm.Dispose();
             }
             else
             {
