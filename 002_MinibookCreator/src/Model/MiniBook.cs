@@ -392,140 +392,134 @@ namespace MinibookCreator.Model
             }
 
             CompactDatabase cdb = new CompactDatabase(sFilename, CompactDatabaseOpenMode.CreateNew);
-            try
+
+            // Create the schema in the database
+            string sSQL = @"
+                CREATE TABLE BookAttributes
+                (
+	                id NVARCHAR(100) PRIMARY KEY NOT NULL,
+	                type NCHAR(1) NOT NULL,
+	                value NVARCHAR(4000) NOT NULL
+                )
+            ";
+            cdb.ExecuteNonQuery(sSQL);
+
+            sSQL = @"
+                CREATE TABLE Pages
+                (
+                	pageid INT IDENTITY(1,1) PRIMARY KEY NOT NULL,
+                    page_number INT NOT NULL,
+                    description NTEXT NOT NULL,
+                	page_image IMAGE NULL,
+                    caption NTEXT NOT NULL,
+                    splitter_position INT NOT NULL
+                );
+            ";
+            cdb.ExecuteNonQuery(sSQL);
+
+            /* 
+                Since 1.0.4
+            */
+            sSQL = @"
+                CREATE TABLE Fonts
+                (
+                	fontid INT IDENTITY(1,1) PRIMARY KEY NOT NULL,
+	                font_name NVARCHAR(4000) NOT NULL
+                );
+            ";
+            cdb.ExecuteNonQuery(sSQL);
+
+            sSQL = @"
+                CREATE TABLE Colours
+                (
+                	colourid INT IDENTITY(1,1) PRIMARY KEY NOT NULL,
+	                html_colour NVARCHAR(4000) NOT NULL
+                );
+            ";
+            cdb.ExecuteNonQuery(sSQL);
+
+            // Write the title
+            SqlCeCommand comAttribute = cdb.NewTextCommand(
+                "INSERT INTO BookAttributes (id, type, value) VALUES (@id, @type, @value)");
+            comAttribute.Parameters.Add("@id", SqlDbType.NVarChar, 100);
+            comAttribute.Parameters.Add("@type", SqlDbType.NChar, 1);
+            comAttribute.Parameters.Add("@value", SqlDbType.NVarChar, 4000);
+            comAttribute.Parameters["@id"].Value = "Title";
+            comAttribute.Parameters["@type"].Value = "S";
+            comAttribute.Parameters["@value"].Value = _sTitle ?? string.Empty;
+            comAttribute.ExecuteNonQuery();
+
+            // Write the product version
+            string sVersion = Versioning.GetVersion(this).ToString();
+            comAttribute.Parameters["@id"].Value = "ProductVersion";
+            comAttribute.Parameters["@value"].Value = sVersion;
+            comAttribute.ExecuteNonQuery();
+
+            // Now ready to save the pages
+            SqlCeCommand com = cdb.NewTextCommand(
+                "INSERT INTO Pages (page_number, description, page_image, caption, splitter_position) VALUES (@page_number, @description, @page_image, @caption, @splitter_position)");
+            com.Parameters.Add("@page_number", SqlDbType.NVarChar, 100);
+            com.Parameters.Add("@description", SqlDbType.NText);
+            com.Parameters.Add("@page_image", SqlDbType.Image);
+            com.Parameters.Add("@caption", SqlDbType.NText);
+            com.Parameters.Add("@splitter_position", SqlDbType.Int);
+
+            // Write each page
+            foreach (MiniBookPage page in _pages)
             {
-                // Create the schema in the database
-                string sSQL = @"
-                    CREATE TABLE BookAttributes
-                    (
-    	                id NVARCHAR(100) PRIMARY KEY NOT NULL,
-    	                type NCHAR(1) NOT NULL,
-    	                value NVARCHAR(4000) NOT NULL
-                    )
-                ";
-                cdb.ExecuteNonQuery(sSQL);
+                // pageid is not written; the IDENTITY column numbers rows from 1 in insert order,
+                // so after a reload ids follow list order.
+                com.Parameters["@page_number"].Value = page.PageNumber;
+                com.Parameters["@description"].Value = page.Description;
+                com.Parameters["@caption"].Value = page.Caption;
+                com.Parameters["@splitter_position"].Value = page.SplitterPosition;
 
-                sSQL = @"
-                    CREATE TABLE Pages
-                    (
-                    	pageid INT IDENTITY(1,1) PRIMARY KEY NOT NULL,
-                        page_number INT NOT NULL,
-                        description NTEXT NOT NULL,
-                    	page_image IMAGE NULL,
-                        caption NTEXT NOT NULL,
-                        splitter_position INT NOT NULL
-                    );
-                ";
-                cdb.ExecuteNonQuery(sSQL);
-
-                /* 
-                    Since 1.0.4
-                */
-                sSQL = @"
-                    CREATE TABLE Fonts
-                    (
-                    	fontid INT IDENTITY(1,1) PRIMARY KEY NOT NULL,
-    	                font_name NVARCHAR(4000) NOT NULL
-                    );
-                ";
-                cdb.ExecuteNonQuery(sSQL);
-
-                sSQL = @"
-                    CREATE TABLE Colours
-                    (
-                    	colourid INT IDENTITY(1,1) PRIMARY KEY NOT NULL,
-    	                html_colour NVARCHAR(4000) NOT NULL
-                    );
-                ";
-                cdb.ExecuteNonQuery(sSQL);
-
-                // Write the title
-                SqlCeCommand comAttribute = cdb.NewTextCommand(
-                    "INSERT INTO BookAttributes (id, type, value) VALUES (@id, @type, @value)");
-                comAttribute.Parameters.Add("@id", SqlDbType.NVarChar, 100);
-                comAttribute.Parameters.Add("@type", SqlDbType.NChar, 1);
-                comAttribute.Parameters.Add("@value", SqlDbType.NVarChar, 4000);
-                comAttribute.Parameters["@id"].Value = "Title";
-                comAttribute.Parameters["@type"].Value = "S";
-                comAttribute.Parameters["@value"].Value = _sTitle ?? string.Empty;
-                comAttribute.ExecuteNonQuery();
-
-                // Write the product version
-                string sVersion = Versioning.GetVersion(this).ToString();
-                comAttribute.Parameters["@id"].Value = "ProductVersion";
-                comAttribute.Parameters["@value"].Value = sVersion;
-                comAttribute.ExecuteNonQuery();
-
-                // Now ready to save the pages
-                SqlCeCommand com = cdb.NewTextCommand(
-                    "INSERT INTO Pages (page_number, description, page_image, caption, splitter_position) VALUES (@page_number, @description, @page_image, @caption, @splitter_position)");
-                com.Parameters.Add("@page_number", SqlDbType.NVarChar, 100);
-                com.Parameters.Add("@description", SqlDbType.NText);
-                com.Parameters.Add("@page_image", SqlDbType.Image);
-                com.Parameters.Add("@caption", SqlDbType.NText);
-                com.Parameters.Add("@splitter_position", SqlDbType.Int);
-
-                // Write each page
-                foreach (MiniBookPage page in _pages)
+                if (page.PageImage == null)
                 {
-                    // pageid is not written; the IDENTITY column numbers rows from 1 in insert order,
-                    // so after a reload ids follow list order.
-                    com.Parameters["@page_number"].Value = page.PageNumber;
-                    com.Parameters["@description"].Value = page.Description;
-                    com.Parameters["@caption"].Value = page.Caption;
-                    com.Parameters["@splitter_position"].Value = page.SplitterPosition;
-
-                    if (page.PageImage == null)
+                    com.Parameters["@page_image"].Value = DBNull.Value;
+                }
+                else
+                {
+                    using (MemoryStream ms = new MemoryStream())
                     {
-                        com.Parameters["@page_image"].Value = DBNull.Value;
+                        // Every image is stored as PNG whatever its source format; ConvertToBitmap
+                        // reads it back on load.
+                        page.PageImage.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                        com.Parameters["@page_image"].Value = ms.ToArray();
                     }
-                    else
-                    {
-                        using (MemoryStream ms = new MemoryStream())
-                        {
-                            // Every image is stored as PNG whatever its source format; ConvertToBitmap
-                            // reads it back on load.
-                            page.PageImage.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
-                            com.Parameters["@page_image"].Value = ms.ToArray();
-                        }
-                    }
-                    com.ExecuteNonQuery();
                 }
-
-                // Write each font to the database
-                com = cdb.NewTextCommand(
-                    "INSERT INTO Fonts (font_name) VALUES (@font_name)");
-                com.Parameters.Add("@font_name", SqlDbType.NVarChar, 500);
-
-                // Write each font
-                foreach (string sFont in _lstFonts)
-                {
-                    com.Parameters["@font_name"].Value = sFont;
-                    com.ExecuteNonQuery();
-                }
-
-                // Write each colour to the database
-                com = cdb.NewTextCommand(
-                    "INSERT INTO Colours (html_colour) VALUES (@colour)");
-                com.Parameters.Add("@colour", SqlDbType.NVarChar, 500);
-
-                // Write each colour
-                foreach (ColorEx col in _lstColours)
-                {
-                    // Loading passes this text to the ColorEx(string) constructor, so the two must
-                    // round-trip.
-                    com.Parameters["@colour"].Value = col.ToString();
-                    com.ExecuteNonQuery();
-                }
-
-                // The saving is complete
-                _sCurrentFilename = sFilename;
+                com.ExecuteNonQuery();
             }
-            finally
+
+            // Write each font to the database
+            com = cdb.NewTextCommand(
+                "INSERT INTO Fonts (font_name) VALUES (@font_name)");
+            com.Parameters.Add("@font_name", SqlDbType.NVarChar, 500);
+
+            // Write each font
+            foreach (string sFont in _lstFonts)
             {
-                // Closes the file also when writing it fails.
-                cdb.Close();
+                com.Parameters["@font_name"].Value = sFont;
+                com.ExecuteNonQuery();
             }
+
+            // Write each colour to the database
+            com = cdb.NewTextCommand(
+                "INSERT INTO Colours (html_colour) VALUES (@colour)");
+            com.Parameters.Add("@colour", SqlDbType.NVarChar, 500);
+
+            // Write each colour
+            foreach (ColorEx col in _lstColours)
+            {
+                // Loading passes this text to the ColorEx(string) constructor, so the two must
+                // round-trip.
+                com.Parameters["@colour"].Value = col.ToString();
+                com.ExecuteNonQuery();
+            }
+
+            // The saving is complete
+            _sCurrentFilename = sFilename;
+            cdb.Close();
         }
 
         /// <summary>
