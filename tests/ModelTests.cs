@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using DevExpress.LookAndFeel;
 using MinibookCreator;
 using MinibookCreator.Model;
+using MinibookCreator.View;
 using Xunit;
 
 namespace Tests.Model
@@ -99,9 +102,55 @@ namespace Tests.Model
             Assert.Equal(new[] { 190, 120, 190 }, loaded.Pages.Select(p => p.SplitterPosition));
             Assert.Null(loaded.Pages[0].PageImage);
             Assert.Equal(Pixels(pagePicture.PageImage), Pixels(loaded.Pages[1].PageImage));
-            // The file's fonts and colours follow the user's favourites (left as is).
-            Assert.Equal(lstFavouriteFonts.Concat(lstSavedFonts), loaded.Fonts);
-            Assert.Equal(lstFavouriteColours.Concat(lstSavedColours), loaded.Colours.Select(c => (Color)c));
+            // The book takes the file's fonts and colours; the user's favourites stay as they were.
+            Assert.Equal(lstSavedFonts, loaded.Fonts);
+            Assert.Equal(lstSavedColours, loaded.Colours.Select(c => (Color)c));
+            Assert.Equal(lstFavouriteFonts, Program.settings.FavouriteFonts);
+
+            // A trial-format file stores no product version; it opens once its update is confirmed.
+            CompactDatabase cdb = new CompactDatabase(sFile, CompactDatabaseOpenMode.OpenExisting);
+            cdb.ExecuteNonQuery("DELETE FROM BookAttributes WHERE id = 'ProductVersion'");
+            cdb.Close();
+            MiniBook trial;
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += (sender, e) => Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
+                timer.Start();
+                trial = new MiniBook(_laf, sFile);
+            }
+            Assert.Equal(loaded.Pages.Select(p => p.Caption), trial.Pages.Select(p => p.Caption));
+        }
+
+        /// <summary>
+        /// One runner runs task after task, ended within the pause or shown at once, and hands a
+        /// task's failure on to its caller.
+        /// </summary>
+        [Fact]
+        public void BusyRunnerReturnsEachTasksOwnResultOrItsException()
+        {
+            List<object> lstResults = new List<object>();
+            Exception exFailed = null, exRun = null;
+            Thread thread = new Thread(() => exRun = Record.Exception(() =>
+            {
+                using (BusyTaskRunner runner = new BusyTaskRunner())
+                {
+                    lstResults.Add(runner.RunTask((args, r) => 1, null, 500));
+                    lstResults.Add(runner.RunTask((args, r) => { Thread.Sleep(200); return 2; }, null, 0));
+                    exFailed = Record.Exception(() => runner.RunTask((args, r) => { throw new IOException("disk full"); }, null, 0));
+                }
+            })) { IsBackground = true };
+            thread.Start();
+            // Mono hands every worker's completion to the thread that made the first window, this
+            // one, so it pumps messages while it waits.
+            for (int i = 0; i < 100 && thread.IsAlive; i++, Thread.Sleep(100))
+            {
+                Application.DoEvents();
+            }
+
+            Assert.False(thread.IsAlive);
+            Assert.Null(exRun);
+            Assert.Equal(new object[] { 1, 2 }, lstResults);
+            Assert.IsType<IOException>(exFailed);
         }
 
         [Fact]
@@ -168,6 +217,8 @@ namespace Tests.Model
         /// Sheet order 3 2 1 8 over 4 5 6 7; the top row is printed upside down. With a 4 mm
         /// gutter each page shrinks to 70.25 mm wide, keeps its gutter edge 4 mm in from the slot
         /// edge and stays centred in the slot's height; page 9 starts the next sheet in slot 1.
+        /// A 10 mm printer margin at the sheet's top and bottom shortens each page to 95 mm from
+        /// its outer edge, so the page keeps its shape at 67.18 mm wide, nearer the fold.
         /// </summary>
         [Theory]
         [InlineData(1, 148f, 0f, true, false)]
@@ -179,18 +230,20 @@ namespace Tests.Model
         [InlineData(7, 222f, 105f, false, true)]
         [InlineData(8, 222f, 0f, true, true)]
         [InlineData(9, 148f, 0f, true, false)]
-        public void PrintGuidePlacesEachPageInItsSlot(int nPageNumber, float fSlotLeft, float fSlotTop, bool bInverted, bool bGutterLeft)
+        [InlineData(1, 148f, 0f, true, false, 10f, 67.18f)]
+        [InlineData(5, 74f, 105f, false, true, 10f, 67.18f)]
+        public void PrintGuidePlacesEachPageInItsSlot(int nPageNumber, float fSlotLeft, float fSlotTop, bool bInverted, bool bGutterLeft, float fMarginMM = 0, float fWidth = 70.25f)
         {
             MiniBookPage page = new MiniBookPage(-1, nPageNumber, "Page", null, null, "Insert text here", 190);
 
-            MiniPagePrintGuide guide = page.GetPrintGuide(4, new RectangleF(0, 0, 297, 210));
+            MiniPagePrintGuide guide = page.GetPrintGuide(4, new RectangleF(0, fMarginMM, 297, 210 - 2 * fMarginMM));
 
             RectangleF rectPage = guide.PageRectangleMM;
             Assert.Equal(bInverted, guide.Inverted);
             Assert.Equal(bGutterLeft ? MiniPagePrintGuide.enumGutterLocation.Left : MiniPagePrintGuide.enumGutterLocation.Right, guide.GutterLocation);
-            Assert.Equal(70.25f, rectPage.Width, 2);
+            Assert.Equal(fWidth, rectPage.Width, 2);
             Assert.Equal(bGutterLeft ? fSlotLeft + 4 : fSlotLeft + 74.25f - 4, bGutterLeft ? rectPage.Left : rectPage.Right, 2);
-            Assert.Equal(fSlotTop + 52.5f, rectPage.Top + rectPage.Height / 2, 2);
+            Assert.Equal(fSlotTop + 52.5f + (bInverted ? fMarginMM : -fMarginMM) / 2, rectPage.Top + rectPage.Height / 2, 2);
             // The picture sits above the caption on the folded page, so below it on an inverted
             // slot.
             MiniPageItemImage mpi = new MiniPageItemImage(page, new Rectangle(0, 0, page.ImageSize.Width, page.ImageSize.Height), new Bitmap(200, 100));
@@ -202,16 +255,19 @@ namespace Tests.Model
 
         /// <summary>
         /// A picture keeps its shape in the picture box: a wide one fills the width and is centred
-        /// in the height, a tall one the other way round.
+        /// in the height, a tall one the other way round. At 300 dpi it is printed from about 11.8
+        /// pixels per millimetre of its box.
         /// </summary>
         [Theory]
-        [InlineData(200, 100, 0, 27, 272, 136)]
-        [InlineData(100, 200, 88, 0, 95, 190)]
-        public void PicturePrintsCentredInItsBoxWithItsShape(int nWidth, int nHeight, int nX, int nY, int nBoxWidth, int nBoxHeight)
+        [InlineData(200, 100, 0, 27, 272, 136, 803, 402)]
+        [InlineData(100, 200, 88, 0, 95, 190, 281, 561)]
+        public void PicturePrintsCentredInItsBoxWithItsShape(int nWidth, int nHeight, int nX, int nY, int nBoxWidth, int nBoxHeight, int nPrintWidth, int nPrintHeight)
         {
             MiniPageItemImage mpi = new MiniPageItemImage(new MiniBookPage(), new Rectangle(0, 0, 272, 190), new Bitmap(nWidth, nHeight));
 
             Assert.Equal(new Rectangle(nX, nY, nBoxWidth, nBoxHeight), mpi.GetItemBox());
+            SizeF szBoxMM = MiniPagePrintGuide.GetItemSizeMM(mpi.GetItemBox().Size);
+            Assert.Equal(new Size(nPrintWidth, nPrintHeight), MiniPagePrintGuide.GetPrintGuide(1).GetScaledImageSizeForPrinting(szBoxMM, 300));
         }
 
         [Fact]
@@ -234,11 +290,13 @@ namespace Tests.Model
             ImageCache cache = new ImageCache();
             cache.Add("Arial", NewPicture(64, 50));
             cache.Add("Courier New", NewPicture(50, 40));
+            cache.Add("Symbol", null);
 
             ImageCache loaded = ImageCache.LoadXML(cache.SaveXML());
 
-            Assert.Equal(new[] { "Arial", "Courier New" }, loaded.Keys);
+            Assert.Equal(new[] { "Arial", "Courier New", "Symbol" }, loaded.Keys);
             Assert.Equal(Pixels(cache["Courier New"]), Pixels(loaded["Courier New"]));
+            Assert.Null(loaded["Symbol"]);
         }
 
         /// <summary>
