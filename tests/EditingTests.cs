@@ -307,6 +307,13 @@ namespace Tests.Editing
             Assert.Equal(2, Find<ThumbnailList>().Items.Count);
             Assert.StartsWith("Hello Insert text here", Find<MiniBookPageView>().CaptionEditor.Text);
             Assert.StartsWith("book", _frm.Text);
+
+            // A save that fails leaves the window enabled, so the book can still be saved elsewhere.
+            Directory.Delete(_sFolder, true);
+            _frm.Dirty = true;
+            Assert.ThrowsAny<Exception>(() => Click("Save"));
+            Assert.True(_frm.Enabled);
+            Directory.CreateDirectory(_sFolder);
         }
 
         [Fact]

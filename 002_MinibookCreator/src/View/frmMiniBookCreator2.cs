@@ -877,8 +877,15 @@ namespace MinibookCreator.View
             }
             pvPage.ForceBindingWrite();
             Enabled = false;
-            _mb.SaveAsync(Filename, 500);
-            Enabled = true;
+            try
+            {
+                _mb.SaveAsync(Filename, 500);
+            }
+            finally
+            {
+                // A failed save leaves the window usable, so the book can be saved elsewhere.
+                Enabled = true;
+            }
 			BringToFront();
             Dirty = false;
             return true;
@@ -912,8 +919,14 @@ namespace MinibookCreator.View
                 {
                     _sLastDefaultSaveFolder = Path.GetDirectoryName(saveFileDialog.FileName);
                     Enabled = false;
-                    _mb.SaveAsync(saveFileDialog.FileName, 500);
-                    Enabled = true;
+                    try
+                    {
+                        _mb.SaveAsync(saveFileDialog.FileName, 500);
+                    }
+                    finally
+                    {
+                        Enabled = true;
+                    }
 					BringToFront();
                     // The name is set only after saving, so the title and later saves use the new
                     // file.
