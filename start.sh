@@ -6,8 +6,8 @@ args=()
 [ $# -gt 0 ] && args=("$(realpath "$1")")
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
-exe=002_MinibookCreator/bin/Debug/net48/MinibookCreator.exe
-[ -f "$exe" ] || dotnet build 002_MinibookCreator/MinibookCreator.csproj -nologo -v q
+exe=MinibookCreator/bin/Debug/net48/MinibookCreator.exe
+[ -f "$exe" ] || dotnet build MinibookCreator/MinibookCreator.csproj -nologo -v q
 if [ -z "${DISPLAY:-}" ]; then
   exec xvfb-run -a -s "-screen 0 1280x1024x24" mono "$exe" "${args[@]}"
 fi

@@ -1,5 +1,5 @@
 /* Stand-in for kernel32's CopyFileExA (file copy with a progress callback), realised with C stdio
-   for Mono on Unix. Built by 001_VelreLia/VelreLia.csproj into libkernel32.so; VelreLia.dll.config
+   for Mono on Unix. Built by VelreLia/VelreLia.csproj into libkernel32.so; VelreLia.dll.config
    maps "kernel32.dll" to it. */
 #include <stdint.h>
 #include <stdio.h>
