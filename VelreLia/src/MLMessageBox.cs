@@ -139,12 +139,12 @@ namespace VelreLia
             // Keep the gap between the message and the buttons fixed while the text grows. With
             // the designer layout, 92 - (12 + 67) = 13, so a new content height of 120 puts the
             // buttons at 12 + 120 + 13 = 145.
-            int top = btnOne.Top - (rtbMessage.Top + rtbMessage.Height);
+            int gap = btnOne.Top - (rtbMessage.Top + rtbMessage.Height);
             rtbMessage.Height = e.NewRectangle.Height;
-            int height = rtbMessage.Top + rtbMessage.Height + top;
-            btnOne.Top = height;
-            btnTwo.Top = height;
-            btnThree.Top = height;
+            int buttonTop = rtbMessage.Top + rtbMessage.Height + gap;
+            btnOne.Top = buttonTop;
+            btnTwo.Top = buttonTop;
+            btnThree.Top = buttonTop;
         }
 
         #endregion

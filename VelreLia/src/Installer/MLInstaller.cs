@@ -103,7 +103,7 @@ namespace VelreLia.Installer
         /// Adds the current action's partial weight to the weight of the actions already finished,
         /// without storing it. For example, 50 finished plus 5 reported gives 55.
         /// </summary>
-        private void OnInstallInstallProgress(string sDescription, long lInstallerActionWeightComplete, long lTotalWeight)
+        private void OnInstallStepProgress(string sDescription, long lInstallerActionWeightComplete, long lTotalWeight)
         {
             if (InstallerProgress != null)
             {
@@ -122,7 +122,7 @@ namespace VelreLia.Installer
             {
                 // If an action throws, the removal loop below is skipped, but
                 // ProcessInstallActions clears every action's callbacks before it rethrows.
-                Action.InstallStepProgress += new d_InstallStepProgress(OnInstallInstallProgress);
+                Action.InstallStepProgress += new d_InstallStepProgress(OnInstallStepProgress);
                 m_lTotalWeight += Action.Weight;
             }
 
@@ -139,7 +139,7 @@ namespace VelreLia.Installer
             // Remove the event handlers 
             foreach (InstallerAction Action in m_queue)
             {
-                Action.InstallStepProgress -= new d_InstallStepProgress(OnInstallInstallProgress);
+                Action.InstallStepProgress -= new d_InstallStepProgress(OnInstallStepProgress);
             }
 
             return true;
@@ -150,13 +150,13 @@ namespace VelreLia.Installer
             // Inserting each action at the front reverses the logged order, so the last action
             // done is undone first. m_TranLog must already be set, either by the rollback-log
             // constructor or by a BeginTransaction action.
-            List<InstallerAction> raisedList = new List<InstallerAction>();
+            List<InstallerAction> reversedList = new List<InstallerAction>();
             foreach (InstallerAction Action in m_TranLog.RollbackActions)
             {
-                raisedList.Insert(0, Action);
+                reversedList.Insert(0, Action);
             }
 
-            foreach (InstallerAction Action in raisedList)
+            foreach (InstallerAction Action in reversedList)
             {
                 // Callbacks are cleared so that rollback progress only moves in whole-action steps
                 // in ProcessInstallActions.
@@ -167,7 +167,7 @@ namespace VelreLia.Installer
             {
                 InstallerProgress("Rolling back...", QueueProgressWeight);
             }
-            ProcessInstallActions(raisedList, enumMLInstallerMode.Rollback);
+            ProcessInstallActions(reversedList, enumMLInstallerMode.Rollback);
 
             return true;
         }

@@ -82,11 +82,11 @@ namespace VelreLia.Pen
 
         public AttachedPen AddPen(string sPenName, PenDeviceClass pdc, string sDeviceID)
         {
-            var id = new AttachedPen(sPenName, pdc, sDeviceID);
+            var pen = new AttachedPen(sPenName, pdc, sDeviceID);
             // Add throws if the ID is already present. RefreshAttachedPens cannot hit this,
             // because it starts from an empty map and scan keys are unique.
-            m_arAttachedPens.Add(sDeviceID, id);
-            return id;
+            m_arAttachedPens.Add(sDeviceID, pen);
+            return pen;
         }
 
         public AttachedPen this[string index] => m_arAttachedPens[index];
@@ -118,13 +118,13 @@ namespace VelreLia.Pen
         {
             get
             {
-                AttachedPen id = null;
+                AttachedPen pen = null;
                 foreach (KeyValuePair<string, AttachedPen> kvp in Pens)
                 {
-                    id = kvp.Value;
+                    pen = kvp.Value;
                     break;
                 }
-                return id;
+                return pen;
             }
         }
     }
