@@ -56,10 +56,9 @@ namespace VelreLia.General
 
             // GetDirectoryName returns null for a root such as "C:\", so a root path is rejected
             // here.
-            var dest = Path.GetDirectoryName(sDestinationFile);
-            if (dest is null)
+            var sDestDir = Path.GetDirectoryName(sDestinationFile);
+            if (sDestDir is null)
                 throw new Exception(string.Format("FileCopyWithProgress({0}, {1}, {2}, ..., ...) - destination filename not recognised", sSourceFile, sDestinationFile, bOverwrite));
-            var sDestDir = dest;
             if (!Directory.Exists(sDestDir))
                 CreateMultipleLevelDirectories(sDestDir);
 
@@ -300,9 +299,7 @@ namespace VelreLia.General
             // A missing file gives 0, the same as an empty one.
             if (!File.Exists(sFile))
                 return 0;
-            var fi = new FileInfo(sFile);
-            long lSize = fi.Length;
-            return lSize;
+            return new FileInfo(sFile).Length;
         }
 
         /// <summary>

@@ -259,7 +259,7 @@ namespace VelreLia.General
 
                 // Platform is Windows CE.
                 case PlatformID.WinCE:
-                return string.Format("Win CE");
+                return "Win CE";
 
                 // Platform is Unix
                 case PlatformID.Unix: return "UNIX";

@@ -363,7 +363,7 @@ namespace VelreLia.Installer
             {
                 // Variables are expanded when the step runs, not when it is queued, so earlier
                 // steps in the queue can still change the path.
-                string sFolder = InstallerAction.ExpandVariables(m_sFolder, vars);;
+                string sFolder = InstallerAction.ExpandVariables(m_sFolder, vars);
 
                 MLTrace.Log(" DeleteEmptyFoldersAction.DoAction() - " + sFolder);
 

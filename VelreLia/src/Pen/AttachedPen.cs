@@ -171,7 +171,7 @@ namespace VelreLia.Pen
 		/// </summary>
 		public bool DetectStartArrow()
 		{
-			FilePair[] filePair = 
+			FilePair[] filePairs = 
 		{
 				new FilePair(@":\Ap4\1_Start.ap4", @":\Rec\1_Start.apf"),
 				new FilePair(@":\Ap4\1_Start MagicPEN.ap4", @":\Rec\1_Start MagicPEN.apf"),
@@ -182,7 +182,6 @@ namespace VelreLia.Pen
 				new FilePair(@":\Ap4\1_start RecorderPEN.ap4", @":\Rec\1_start RecorderPEN.apf"),
 		};
 
-			List<FilePair> filePairs = new List<FilePair>(filePair);
 			bool bAP4Found = false, bAPFFound = false;
 			List<string> allFiles = new List<string>();
 			foreach (string strFile in Directory.GetFiles(this.DriveLetter + @":\", "*.*", SearchOption.AllDirectories))
@@ -209,10 +208,10 @@ namespace VelreLia.Pen
 					return true;
 				}
 			}
-			foreach (FilePair filePair1 in filePairs)
+			foreach (FilePair filePair in filePairs)
 			{
-				if (allFiles.Contains((this.DriveLetter + filePair1.sAP4File).ToLower()) 
-					&& allFiles.Contains((this.DriveLetter + filePair1.sAPFFile).ToLower()))
+				if (allFiles.Contains((this.DriveLetter + filePair.sAP4File).ToLower()) 
+					&& allFiles.Contains((this.DriveLetter + filePair.sAPFFile).ToLower()))
 				{
 					return true;
 				}

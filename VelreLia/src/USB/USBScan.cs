@@ -34,9 +34,7 @@ namespace VelreLia.USB
         {
             _dictUSB.Clear();
 
-            string[] blah = new string[1];
-            blah[0] = "blah";
-            string[] iidList = blah;
+            string[] iidList = { "blah" };
             List<USBMassSorageDevice> massStorageDevList = new List<USBMassSorageDevice>();
 
             Array.Sort(iidList);
