@@ -97,7 +97,7 @@ namespace VelreLia.USB
 		public void RefreshDeviceInfo()
 		{
 			m_sUSBSTORDevicePath = VelreLia.General.Win32.GetDeviceInterfacePathForDeviceID(m_sUSBSTORDeviceID,
-                new Guid("53f56307-b6bf-11d0-94f2-00a0c91efb8b"));
+                VelreLia.General.Win32.GUID_DEVINTERFACE_DISK);
 			
 			
 			VelreLia.General.Win32.DeviceNumberIdentifier dni;
@@ -148,7 +148,7 @@ namespace VelreLia.USB
 			uint uDrives = VelreLia.General.Win32.GetLogicalDrives();
 
 			if (sRequestedDrive == ""
-				|| (((uDrives >> (char)(sRequestedDrive[0] - 'A')) & 1U) != 0))
+				|| (((uDrives >> (sRequestedDrive[0] - 'A')) & 1U) != 0))
 			{
 				// An empty or taken request gets the first free letter from C: to Z:. After this
 				// shift bit 0 is B:; each pass below steps to the next letter, then tests it.
@@ -204,7 +204,7 @@ namespace VelreLia.USB
 		{
 			if (m_sDriveLetter == "")
 			{
-				return ((ulong) 0);
+				return 0;
 			}
 
 			ulong FreeBytesAvailable;
