@@ -150,32 +150,32 @@ namespace MinibookCreator.Model
 
             // 272 / 68 = 4 screen units per mm of active area, and 396 / 99 is also 4, so one
             // factor serves both axes.
-            float inchesPerScreenPixelMagnified = rectScreenMiniPageSize.Width / c_fMiniPageActiveWidthMM;
+            float screenPixelsPerMM = rectScreenMiniPageSize.Width / c_fMiniPageActiveWidthMM;
 
-            RectangleF rectNot = new RectangleF(rectScreenItem.X / inchesPerScreenPixelMagnified + ptTranslater.X, rectScreenItem.Y / inchesPerScreenPixelMagnified + ptTranslater.Y, rectScreenItem.Width / inchesPerScreenPixelMagnified, rectScreenItem.Height / inchesPerScreenPixelMagnified);
+            RectangleF rectItemMM = new RectangleF(rectScreenItem.X / screenPixelsPerMM + ptTranslater.X, rectScreenItem.Y / screenPixelsPerMM + ptTranslater.Y, rectScreenItem.Width / screenPixelsPerMM, rectScreenItem.Height / screenPixelsPerMM);
             if (Inverted)
             {
                 using (Matrix m = GetRotateTransform(null, PageCentreMM, 180))
-                    rectNot = TransformRectangleF(rectNot, m);
+                    rectItemMM = TransformRectangleF(rectItemMM, m);
                 // After the rotation X and Y sit on the far corner and the size is negative.
                 // Moving by the negative size and flipping its sign restores a top-left origin
                 // with positive width and height.
-                rectNot.X += rectNot.Width;
-                rectNot.Y += rectNot.Height;
-                rectNot.Width *= -1;
-                rectNot.Height *= -1;
+                rectItemMM.X += rectItemMM.Width;
+                rectItemMM.Y += rectItemMM.Height;
+                rectItemMM.Width *= -1;
+                rectItemMM.Height *= -1;
             }
             // Scales about the page origin. For an unadjusted guide AdjustedPageScale is 1 and the
             // box is unchanged.
             using (Matrix m = GetScalingMatrix(null, _ptPageOriginMM, AdjustedPageScale))
-                return TransformRectangleF(rectNot, m);
+                return TransformRectangleF(rectItemMM, m);
         }
 
         //getting to the point where giving a function the name of the function that is being tested would be appropriate
         public static SizeF GetItemSizeMM(Size szScreenUnitsItemSize)
         {
-            float inchesPerScreenPixelMagnified = rectScreenMiniPageSize.Width / c_fMiniPageActiveWidthMM;
-            return new SizeF(szScreenUnitsItemSize.Width / inchesPerScreenPixelMagnified, szScreenUnitsItemSize.Height / inchesPerScreenPixelMagnified);
+            float screenPixelsPerMM = rectScreenMiniPageSize.Width / c_fMiniPageActiveWidthMM;
+            return new SizeF(szScreenUnitsItemSize.Width / screenPixelsPerMM, szScreenUnitsItemSize.Height / screenPixelsPerMM);
         }
 
         public Size GetScaledImageSizeForPrinting(SizeF szPrintingBoxMM, int nDotsPerInch)
@@ -195,18 +195,18 @@ namespace MinibookCreator.Model
             // The footer starts 3 + 99 = 102 mm below the page top and fills the 3 mm bottom
             // margin. On an inverted page the rotation puts it in the top margin of the slot.
             PointF ptTranslater = new PointF(_ptPageOriginMM.X + c_fMiniPageHorizontalMarginMM, _ptPageOriginMM.Y + c_fMiniPageVerticalMarginMM + c_fMiniPageActiveHeightMM);
-            RectangleF rectNot = new RectangleF(ptTranslater.X, ptTranslater.Y, c_fMiniPageFooterWidthMM, c_fMiniPageFooterHeightMM);
+            RectangleF rectFooterMM = new RectangleF(ptTranslater.X, ptTranslater.Y, c_fMiniPageFooterWidthMM, c_fMiniPageFooterHeightMM);
             if (Inverted)
             {
                 using (Matrix m = GetRotateTransform(null, PageCentreMM, 180))
-                    rectNot = TransformRectangleF(rectNot, m);
-                rectNot.X += rectNot.Width;
-                rectNot.Y += rectNot.Height;
-                rectNot.Width *= -1;
-                rectNot.Height *= -1;
+                    rectFooterMM = TransformRectangleF(rectFooterMM, m);
+                rectFooterMM.X += rectFooterMM.Width;
+                rectFooterMM.Y += rectFooterMM.Height;
+                rectFooterMM.Width *= -1;
+                rectFooterMM.Height *= -1;
             }
             using (Matrix m = GetScalingMatrix(null, _ptPageOriginMM, AdjustedPageScale))
-                return TransformRectangleF(rectNot, m);
+                return TransformRectangleF(rectFooterMM, m);
         }
 
 
@@ -230,15 +230,13 @@ namespace MinibookCreator.Model
         //in hundreths of an inch for coordinates used in PageSetupDialog
         public RectangleF GetPageBoundingBoxHundrethsOfAnInch(float fGutterWidthMM, RectangleF rectPrintableArea)
         {
-            RectangleF pageBox = GetPageBoundingBoxMM(fGutterWidthMM, rectPrintableArea);
-            return ConvertMMRectToHundrethsOfAnInch(pageBox);
+            return ConvertMMRectToHundrethsOfAnInch(GetPageBoundingBoxMM(fGutterWidthMM, rectPrintableArea));
         }
 
         //in hundreths of an inch for coordinates used in PageSetupDialog
         public RectangleF GetRealBoundingBoxHundrethsOfAnInch(float fGutterWidthMM, RectangleF rectPrintableArea)
         {
-            RectangleF pageBox = GetRealBoundingBoxMM(fGutterWidthMM, rectPrintableArea);
-            return ConvertMMRectToHundrethsOfAnInch(pageBox);
+            return ConvertMMRectToHundrethsOfAnInch(GetRealBoundingBoxMM(fGutterWidthMM, rectPrintableArea));
         }
 
         public static RectangleF ConvertMMRectToHundrethsOfAnInch(RectangleF rectInMM)
@@ -322,8 +320,7 @@ namespace MinibookCreator.Model
 
             // If the gutter and margins leave no room, the width or height comes out zero or
             // negative; nothing here clamps it.
-            RectangleF rectBoundingBoxPx = new RectangleF(X, Y, Right - X, Bottom - Y);
-            return rectBoundingBoxPx;
+            return new RectangleF(X, Y, Right - X, Bottom - Y);
         }
 
         
@@ -336,32 +333,32 @@ namespace MinibookCreator.Model
             // below 1 shrinks the page.
             float fOriginalAspectRatio = _szPageSizeMM.Width / _szPageSizeMM.Height;
             float fBoundingBoxAspectRatio = rectBoundingBoxMM.Width / rectBoundingBoxMM.Height;
-            float fScaleFactorMM;
-            PointF ptScaleOriginPx;
+            float fScaleFactor;
+            PointF ptScaleOriginMM;
             if (fOriginalAspectRatio > fBoundingBoxAspectRatio)
             {
                 // the width is the limit, scale the page to the width of the bounding box
-                fScaleFactorMM = rectBoundingBoxMM.Width / _szPageSizeMM.Width;
+                fScaleFactor = rectBoundingBoxMM.Width / _szPageSizeMM.Width;
 
                 //the scale basis is the bounding box that we need to centre the width to
-                ptScaleOriginPx = new PointF(GutterLocation == enumGutterLocation.Left ? rectBoundingBoxMM.Left : rectBoundingBoxMM.Right, rectBoundingBoxMM.Top + rectBoundingBoxMM.Height / 2);
+                ptScaleOriginMM = new PointF(GutterLocation == enumGutterLocation.Left ? rectBoundingBoxMM.Left : rectBoundingBoxMM.Right, rectBoundingBoxMM.Top + rectBoundingBoxMM.Height / 2);
             }
             else
             {
                 // the height is the limit, scale the page to the height of the bounding box
-                fScaleFactorMM = rectBoundingBoxMM.Height / _szPageSizeMM.Height;
+                fScaleFactor = rectBoundingBoxMM.Height / _szPageSizeMM.Height;
 
                 //the scale basis is the bounding box that we need to centre the height to
-                ptScaleOriginPx = new PointF(GutterLocation == enumGutterLocation.Left ? rectBoundingBoxMM.Left : rectBoundingBoxMM.Right, rectBoundingBoxMM.Top + rectBoundingBoxMM.Height / 2);
+                ptScaleOriginMM = new PointF(GutterLocation == enumGutterLocation.Left ? rectBoundingBoxMM.Left : rectBoundingBoxMM.Right, rectBoundingBoxMM.Top + rectBoundingBoxMM.Height / 2);
             }
             //which point on the mini page is to be transformed
             PointF ptWhichPointToTransform = _GutterLocation == enumGutterLocation.Left ? RectMiddleLeftPoint(PageRectangleMM) : RectMiddleRightPoint(PageRectangleMM);
             // The appended order matters. The gutter-side midpoint is first moved onto
-            // ptScaleOriginPx and then scaled about that same point, so it stays fixed while the
+            // ptScaleOriginMM and then scaled about that same point, so it stays fixed while the
             // page grows or shrinks around it.
             Matrix m = new Matrix();
-            GetTranslationMatrix(m, ptWhichPointToTransform, ptScaleOriginPx);
-            GetScalingMatrix(m, ptScaleOriginPx, fScaleFactorMM);
+            GetTranslationMatrix(m, ptWhichPointToTransform, ptScaleOriginMM);
+            GetScalingMatrix(m, ptScaleOriginMM, fScaleFactor);
             RectangleF rectFinal = TransformRectangleF(PageRectangleMM, m);
             m.Dispose();
 
