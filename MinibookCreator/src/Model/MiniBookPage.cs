@@ -34,12 +34,12 @@ namespace MinibookCreator.Model
 		/// Widest allowed picture shape, equal to const_nImageWidth / const_nImageMinimumHeight
 		/// (190 / 60).
 		/// </summary>
-		private float _fMaximumWidthHeightImageRatio = 3.1666667f;
+		private float _fMaximumWidthHeightImageRatio = (float)const_nImageWidth / const_nImageMinimumHeight;
 		/// <summary>
 		/// Narrowest allowed picture shape, equal to const_nImageWidth / const_nImageMaximumHeight
 		/// (190 / 352).
 		/// </summary>
-		private float _fMinimumWidthHeightImageRatio = 0.53977275f;
+		private float _fMinimumWidthHeightImageRatio = (float)const_nImageWidth / const_nImageMaximumHeight;
         #endregion // Class Member Variables
 
 		#region Constants	
@@ -197,10 +197,9 @@ namespace MinibookCreator.Model
         {
 			get
 			{
-				var rectSize = _szScreenMiniPageSize;
 				// The caption gets what the picture and a 3 pixel gap leave. With the default
 				// divider at 190 that is 396 - 3 - 190 = 203.
-				return new Size(rectSize.Width, _szScreenMiniPageSize.Height - 3 - SplitterPosition);
+				return new Size(_szScreenMiniPageSize.Width, _szScreenMiniPageSize.Height - 3 - SplitterPosition);
 			}
 	    }
 
@@ -268,9 +267,9 @@ namespace MinibookCreator.Model
             {
                 // Keeps the full height and trims the width evenly from both sides. A 1000x200
                 // image gives a width of floor(200 * 3.1666667) = 633, starting at x = 183.
-                var fWidth = (int)Math.Floor(img.Height * _fMaximumWidthHeightImageRatio);
+                var nWidth = (int)Math.Floor(img.Height * _fMaximumWidthHeightImageRatio);
                 // offset 1/2 of unused space from left hand edge, and remove 1/2 of unused space from picture right hand edge
-                var r = new Rectangle((img.Width - fWidth) / 2, 0, fWidth, img.Height);
+                var r = new Rectangle((img.Width - nWidth) / 2, 0, nWidth, img.Height);
                 using (Bitmap bmCopy = bm)
                     bm = bmCopy.Clone(r, bmCopy.PixelFormat);
             }
@@ -278,11 +277,11 @@ namespace MinibookCreator.Model
             {
                 // Keeps the full width and trims the height evenly from top and bottom. A 200x1000
                 // image gives a height of floor(200 / 0.53977275) = 370, starting at y = 315.
-                var fHeight = (int)Math.Floor(img.Width / _fMinimumWidthHeightImageRatio);
+                var nHeight = (int)Math.Floor(img.Width / _fMinimumWidthHeightImageRatio);
                 // offset 1/2 of unused space from top edge, and remove 1/2 of unused space from picture bottom edge
-                var fRect = new Rectangle(0, (img.Height - fHeight) / 2, img.Width, fHeight);
+                var r = new Rectangle(0, (img.Height - nHeight) / 2, img.Width, nHeight);
                 using (Bitmap bmCopy = bm)
-                    bm = bmCopy.Clone(fRect, bmCopy.PixelFormat);
+                    bm = bmCopy.Clone(r, bmCopy.PixelFormat);
             }
 
 
@@ -338,9 +337,7 @@ namespace MinibookCreator.Model
             // The guide is chosen by printed page number, not by PageID, and is then fitted to the
             // gutter and printable area given in millimetres.
             var inPrintGuide = MiniPagePrintGuide.GetPrintGuide(_nPageNumber);
-            var outPrintGuide = inPrintGuide.GetAdjustedGuide(fGutterWidthMM, rectPrintableAreaMM);
-
-            return outPrintGuide;
+            return inPrintGuide.GetAdjustedGuide(fGutterWidthMM, rectPrintableAreaMM);
             
         }
         #endregion // Other Methods
