@@ -105,7 +105,7 @@ namespace MinibookCreator.View
         /// Style waiting to be applied to the next typed character. Both fields null means nothing
         /// is pending.
         /// </summary>
-        TextStyle _ApplyTextStyleToKeystroke = new TextStyle(null, (Color?)null);
+        TextStyle _ApplyTextStyleToKeystroke = new TextStyle(null, null);
         private TextStyle _StyleLastSelected;
         private string _sLastDefaultSaveFolder = null;
         private ImageCache _CacheInGalleryFontThumbnails;
@@ -732,7 +732,7 @@ namespace MinibookCreator.View
             // Hundredths of an inch are converted to millimetres for the layout maths. For
             // example, 1100 hundredths is 11 inches, which is 279.4 mm.
             RectangleF rctPageMM = MiniPagePrintGuide.ConvertHundrethsOfAnInchRectToMM(rectFlipped);
-            MiniPagePrintGuide smpl;
+            MiniPagePrintGuide pageGuide;
             MiniPagePrintGuide printGuide;
             if (_bPrintSettingsShowPrintableArea)
             {
@@ -753,8 +753,8 @@ namespace MinibookCreator.View
                 // overlays below. The page's own guide, built from the gutter width and the sheet
                 // size, places the printed content.
                 printGuide = MiniPagePrintGuide.GetPrintGuide(nImpIndex);
-                smpl = mbpPage.GetPrintGuide(_fGutterWidthMM, rctPageMM);
-                RectangleF rctPageNumberBoxMM = smpl.GetFooterBoxMM();
+                pageGuide = mbpPage.GetPrintGuide(_fGutterWidthMM, rctPageMM);
+                RectangleF rctPageNumberBoxMM = pageGuide.GetFooterBoxMM();
 
                 RectangleF rctPageNumberHOA = MiniPagePrintGuide.ConvertMMRectToHundrethsOfAnInch(rctPageNumberBoxMM);
                 RectangleF rctPageNumberTransformed = MiniPagePrintGuide.TransformRectangleF(rctPageNumberHOA, tranRotated);
@@ -763,7 +763,7 @@ namespace MinibookCreator.View
                 Bitmap bmImage = mbpPage.PageImage != null ? new Bitmap(mbpPage.PageImage) : Properties.Resources.DefaultThumbnail;
                 var mpi = new MiniPageItemImage(mbpPage, new Rectangle(0, 0, mbpPage.ImageSize.Width, mbpPage.ImageSize.Height), bmImage);
                 Rectangle rctImageItemBox = mpi.GetItemBox();
-                RectangleF rctImageItemBoxMM = smpl.GetItemBoxMM(rctImageItemBox);
+                RectangleF rctImageItemBoxMM = pageGuide.GetItemBoxMM(rctImageItemBox);
                 RectangleF rctImageItemBoxHOA = MiniPagePrintGuide.TransformRectangleF(MiniPagePrintGuide.ConvertMMRectToHundrethsOfAnInch(rctImageItemBoxMM), tranRotated);
 
                 // generate the caption image
@@ -772,7 +772,7 @@ namespace MinibookCreator.View
                                                   mbpPage.Caption
                                                  );
                 Rectangle rctCaptionItemBox = mpc.GetItemBox();
-                RectangleF rctCaptionItemBoxMM = smpl.GetItemBoxMM(rctCaptionItemBox);
+                RectangleF rctCaptionItemBoxMM = pageGuide.GetItemBoxMM(rctCaptionItemBox);
                 RectangleF rctCaptionItemBoxHOA = MiniPagePrintGuide.TransformRectangleF(MiniPagePrintGuide.ConvertMMRectToHundrethsOfAnInch(rctCaptionItemBoxMM), tranRotated);
 
                 // Only the page content switch is on by default. The other switches draw coloured
@@ -781,16 +781,16 @@ namespace MinibookCreator.View
                 {
                     // Inverted pages are drawn upside down so they read correctly once the sheet
                     // is folded. The picture, the caption and the page number are all turned.
-                    if (smpl.Inverted) bmImage.RotateFlip(RotateFlipType.Rotate180FlipNone);
+                    if (pageGuide.Inverted) bmImage.RotateFlip(RotateFlipType.Rotate180FlipNone);
                     g.DrawImage(bmImage, rctImageItemBoxHOA);
 
                     Image piCaption = mpc.RenderCaption();
                     // if inverted, draw that image and the page number flipped
-                    if (smpl.Inverted) piCaption.RotateFlip(RotateFlipType.Rotate180FlipNone);
+                    if (pageGuide.Inverted) piCaption.RotateFlip(RotateFlipType.Rotate180FlipNone);
                     g.DrawImage(piCaption, rctCaptionItemBoxHOA);
                     piCaption.Dispose();
 
-                    if (smpl.Inverted)
+                    if (pageGuide.Inverted)
                     {
                         // Rotating about the centre of the page number box keeps the number inside
                         // its box while turning it upside down.
@@ -819,7 +819,7 @@ namespace MinibookCreator.View
                 if (_bPrintSettingsShowAdjustedPageBox)
                 {
                     Pen penAdjustedPage = new Pen(Color.Orange) { Width = 2, DashStyle = DashStyle.Dash };
-                    RectangleF rctAdjustedPage = MiniPagePrintGuide.TransformRectangleF(smpl.PageRectangleHundrethsOfAnInch, tranRotated);
+                    RectangleF rctAdjustedPage = MiniPagePrintGuide.TransformRectangleF(pageGuide.PageRectangleHundrethsOfAnInch, tranRotated);
                     g.DrawRectangle(penAdjustedPage, rctAdjustedPage.X, rctAdjustedPage.Y, rctAdjustedPage.Width, rctAdjustedPage.Height);
                     penAdjustedPage.Dispose();
                 }
@@ -836,14 +836,14 @@ namespace MinibookCreator.View
                 }
                 if (_bPrintSettingsShowPageLocations)
                 {
-                    RectangleF rctPage = smpl.PageRectangleHundrethsOfAnInch; PointF pntCentre = new PointF(rctPage.X + rctPage.Width / 2, rctPage.Y + rctPage.Height / 2);
+                    RectangleF rctPage = pageGuide.PageRectangleHundrethsOfAnInch; PointF pntCentre = new PointF(rctPage.X + rctPage.Width / 2, rctPage.Y + rctPage.Height / 2);
                     Font fontPageLocation = new Font("Arial", 20);
                     SizeF szTextSize = TextRenderer.MeasureText(g, nImpIndex.ToString(), fontPageLocation);
                     RectangleF rectText = new RectangleF(pntCentre.X - szTextSize.Width / 2, pntCentre.Y - szTextSize.Height / 2, szTextSize.Width, szTextSize.Height);
                     rectText = MiniPagePrintGuide.TransformRectangleF(rectText, tranRotated);
                     // Inverted slots get their slot number rotated 180 degrees about the page
                     // centre, matching the page content.
-                    if (smpl.Inverted)
+                    if (pageGuide.Inverted)
                     {
                         PointF pntLeftTop = rectText.Location;
                         Matrix mRotate = MiniPagePrintGuide.GetRotateTransform(null, pntCentre, 180);
@@ -1028,8 +1028,7 @@ namespace MinibookCreator.View
         private void SetPageViewer()
         {
             pvPage.Page = (MiniBookPage)_bs.Current;
-            recController.RichEditControl = (DevExpress.XtraRichEdit.RichEditControl)pvPage.CaptionEditor;
-            RichEditControlML newRedCurrentEditor = pvPage.CaptionEditor;
+            recController.RichEditControl = pvPage.CaptionEditor;
             if (_redCurrentEditor != null)
             {
                 _redCurrentEditor.UpdateUI -= red_UpdateUI;
@@ -1037,7 +1036,7 @@ namespace MinibookCreator.View
                 _redCurrentEditor.KeyPress -= red_KeyPress;
                 _redCurrentEditor.ContentChanged -= red_ContentChanged;
             }
-            _redCurrentEditor = newRedCurrentEditor;
+            _redCurrentEditor = pvPage.CaptionEditor;
             _redCurrentEditor.UpdateUI += red_UpdateUI;
             _redCurrentEditor.SelectionChanged += red_SelectionChanged;
             _redCurrentEditor.KeyPress += red_KeyPress;
@@ -1135,9 +1134,7 @@ namespace MinibookCreator.View
                 if (f.IsStyleAvailable(FontStyle.Regular))
                 {
                     string sFontName = f.Name;
-                    GalleryItem itmFont;
-                    var tplItem = new GalleryItem {Caption = " " + sFontName};
-                    itmFont = tplItem;
+                    var itmFont = new GalleryItem {Caption = " " + sFontName};
                     if (_CacheDropDownFontImages.ContainsKey(sFontName))
                     {
                         itmFont.Image = _CacheDropDownFontImages[sFontName];
@@ -1181,7 +1178,6 @@ namespace MinibookCreator.View
                         {
                             // derived from http://msdn.microsoft.com/en-us/library/4af86sz5(v=vs.90).aspx
                             Rectangle bounds = new Rectangle(rect.X, rect.Y, rect.Width - 1, rect.Height - 1);
-                            bounds = new Rectangle(0, 0, 63, 49);
                             graphics.DrawRectangle(
                                 new Pen(Color.DarkGray, nBorderWidth),
                                 bounds);
