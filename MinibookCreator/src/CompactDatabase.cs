@@ -31,7 +31,7 @@ namespace MinibookCreator
 					Open(sFilename);
 					break;
 				default:
-					throw new Exception(string.Format("CompactDatabase() - unknown mode {0}", mode.ToString()));
+					throw new Exception(string.Format("CompactDatabase() - unknown mode {0}", mode));
 			}
 		}
 

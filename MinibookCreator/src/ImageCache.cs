@@ -13,9 +13,8 @@ namespace MinibookCreator
         public static ImageCache LoadXML(string sXML)
         {
             XmlSerializer xmlSer = new XmlSerializer(typeof(ImageCache));
-            ImageCache lstRes = (ImageCache)xmlSer.Deserialize(
+            return (ImageCache)xmlSer.Deserialize(
                 new StringReader(sXML));
-            return lstRes;
         }
 
         public string SaveXML()

@@ -140,25 +140,25 @@ namespace MinibookCreator.Model
                 cdb = new CompactDatabase(sFilename, CompactDatabaseOpenMode.OpenExisting);
                 Application.DoEvents();
                 string sTitle = GetBookAttribute(cdb, "Title");
-                string sFileVersion = GetBookAttribute(cdb, "ProductVersion");
+                string sProductVersion = GetBookAttribute(cdb, "ProductVersion");
 
                 // Use my code to convert a string to a version
                 Application.DoEvents();
                 Version currentVersion = Versioning.GetVersion(this);
-                Version fileVersion = Versioning.GetVersionFromString(sFileVersion);
+                Version fileVersion = Versioning.GetVersionFromString(sProductVersion);
 
                 string sCurrentVersion = string.Format("{0}.{1}.{2}", currentVersion.Major, currentVersion.Minor, currentVersion.Build);
                 // A trial-format file stores no product version: it counts as older and its null
                 // version picks the trial loader.
-                string sOldVersion = fileVersion == null ? null : string.Format("{0}.{1}.{2}", fileVersion.Major, fileVersion.Minor, fileVersion.Build);
+                string sFileVersion = fileVersion == null ? null : string.Format("{0}.{1}.{2}", fileVersion.Major, fileVersion.Minor, fileVersion.Build);
 
                 // Refuse files from newer versions and confirm the update of older ones
-                if ((fileVersion > currentVersion) && (sCurrentVersion != sOldVersion))
+                if ((fileVersion > currentVersion) && (sCurrentVersion != sFileVersion))
                 {
                     XtraMessageBox.Show(_CurrentLookAndFeel, "This Mini-book file cannot be opened because it was created with a newer version of this software.", "Wrong File Format", MessageBoxButtons.OK, MessageBoxIcon.Stop, MessageBoxDefaultButton.Button1);
                     return false;
                 }
-                else if ((fileVersion == null || fileVersion < currentVersion) && (sCurrentVersion != sOldVersion))
+                else if ((fileVersion == null || fileVersion < currentVersion) && (sCurrentVersion != sFileVersion))
                 {
                     if (XtraMessageBox.Show(_CurrentLookAndFeel, "This Mini-book file was created with a older version of this software, and must be updated to the current version to work properly.  Do you want to continue?", "Old File Format", MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1) != DialogResult.Yes)
                     {
@@ -170,7 +170,7 @@ namespace MinibookCreator.Model
                 delVersionLoader fnVersionLoader;
                 // The switch also works on three parts, so every fourth-part value of a release
                 // uses the same loader.
-                switch (sOldVersion)
+                switch (sFileVersion)
                 {
                     case null:
                         fnVersionLoader = LoadVersionTrial;
@@ -562,8 +562,7 @@ namespace MinibookCreator.Model
                 System.ComponentModel.TypeConverter tc = System.ComponentModel.TypeDescriptor.GetConverter(typeof(Bitmap));
                 if (tc != null)
                 {
-                    Bitmap bitmap = (Bitmap)tc.ConvertFrom(bmp);
-                    return bitmap;
+                    return (Bitmap)tc.ConvertFrom(bmp);
                 }
             }
 
