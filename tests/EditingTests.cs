@@ -351,7 +351,7 @@ namespace Tests.Editing
         {
             string sOutput = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "PDF");
             Directory.CreateDirectory(sOutput);
-            string[] asBefore = Directory.GetFiles(sOutput, "*.pdf");
+            DateTime dtBefore = DateTime.UtcNow; // a restarted cupsd may count jobs from 1 again and write over an older file
             for (int i = 0; i < 8; i++)
                 Click("New Page");
 
@@ -369,7 +369,7 @@ namespace Tests.Editing
 
             string sPdf = null;
             for (int i = 0; i < 600 && sPdf == null; i++, System.Threading.Thread.Sleep(100))
-                sPdf = Directory.GetFiles(sOutput, "*.pdf").Except(asBefore).FirstOrDefault(f => File.ReadAllText(f).TrimEnd().EndsWith("%%EOF"));
+                sPdf = Directory.GetFiles(sOutput, "*.pdf").FirstOrDefault(f => File.GetLastWriteTimeUtc(f) >= dtBefore && File.ReadAllText(f).TrimEnd().EndsWith("%%EOF"));
             Assert.NotNull(sPdf);
             Assert.Equal(nSheets, System.Text.RegularExpressions.Regex.Matches(File.ReadAllText(sPdf), @"/Type\s*/Page\b").Count);
         }
