@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.LookAndFeel;
 using MinibookCreator;
@@ -79,6 +81,23 @@ namespace Tests.Start
             finally
             {
                 File.Delete(sCopy);
+            }
+        }
+
+        /// <summary>
+        /// The template shipped beside the program, opened from the list the program builds at
+        /// start, gives a book with the default favourite fonts and colours.
+        /// </summary>
+        [Fact]
+        public void ShippedStoryTemplateGivesABookWithTheDefaultFontsAndColours()
+        {
+            Program.LoadSettingsAndTemplates(Path.Combine(Path.GetDirectoryName(typeof(Program).Assembly.Location), "Templates"));
+            UserSettings defaults = UserSettings.LoadFromXML(null);
+            using (frmMiniBookCreator2 frm = new frmMiniBookCreator2(Program.lstTemplates.Single(t => t.Title == "Story")))
+            {
+                MiniBook mb = (MiniBook)typeof(frmMiniBookCreator2).GetField("_mb", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(frm);
+                Assert.Equal(defaults.FavouriteFonts, mb.Fonts);
+                Assert.Equal(defaults.FavouriteColours.Select(c => (Color)c), mb.Colours.Select(c => (Color)c));
             }
         }
 
