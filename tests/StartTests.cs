@@ -58,6 +58,31 @@ namespace Tests.Start
             Assert.Empty(Program.lstTemplates);
         }
 
+        /// <summary>
+        /// Mono drops the formatting of RTF set before the editor is shown, and the file given at
+        /// start is loaded by the constructor.
+        /// </summary>
+        [Fact]
+        public void BookGivenAtStartShowsPage1CaptionWithItsFontAndColour_Unchanged()
+        {
+            Program.LoadSettingsAndTemplates(_sFolder);
+            string sFile = Path.Combine(_sFolder, "Red.mbk");
+            MiniBook mb = new MiniBook(new UserLookAndFeel());
+            mb.Pages.Add(new MiniBookPage(-1, 1, "Page 1", null, null, @"{\rtf1\ansi{\fonttbl{\f0 DejaVu Serif;}}{\colortbl;\red255\green0\blue0;}\f0\fs28\cf1 A red hat\par}", 190));
+            mb.Save(sFile);
+
+            using (frmMiniBookCreator2 frm = new frmMiniBookCreator2(new[] { sFile }))
+            {
+                frm.Show();
+                Application.DoEvents();
+                string sRtf = frm.Controls.Find("pvPage", true).OfType<MiniBookPageView>().Single().CaptionEditor.Rtf;
+                Assert.Contains("DejaVu Serif", sRtf);
+                Assert.Contains(@"\red255\green0\blue0", sRtf);
+                Assert.False(frm.Dirty);
+                frm.Close();
+            }
+        }
+
         [Fact]
         public void FormBuiltWithATemplateOpensACopyOfItAsANewBook()
         {

@@ -157,6 +157,16 @@ namespace MinibookCreator.View
         }
 
         /// <summary>
+        /// Mono's RichTextBox drops the formatting of RTF set before it is first shown, so a page
+        /// loaded before then is loaded again.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            if (_page != null) LoadPage();
+        }
+
+        /// <summary>
         /// Captions are RTF, except the plain text of new pages. Mono's RichTextBox reads RTF with
         /// one newline more than it writes, so that newline is removed again; otherwise each load
         /// and save would add a line.
